@@ -1,0 +1,12 @@
+namespace App
+{
+	public enum AppState : byte
+	{
+		None,
+		Initialization,
+		Home,
+		HeroesSetup,
+		CardDeckSetup,
+		Battle,
+	}
+}

@@ -1,0 +1,243 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Framework.Common;
+using Framework.Photon;
+using Framework.Photon.Data.Users;
+using Framework.Photon.Requests.DB;
+using Framework.Photon.Responses.DB;
+using App.Data;
+using App.Data.Requests;
+using App.Data.Responses;
+using App.Data.Static;
+using ClientFramework.Server;
+
+namespace App.DB
+{
+	/// <summary>
+	/// Offline replacement for the data server: requests are answered locally through
+	/// ProcessProtoOperationResponse, with no network.
+	/// </summary>
+	public class OfflineDBProxy : BasicServerProxy
+	{
+		/// <summary>
+		/// Generated on the first user-data request and reused for the rest of this proxy's life.
+		/// </summary>
+		private TdpAppUserData _appUserData;
+		
+		public OfflineDBProxy()
+		{
+		}
+		
+		protected override void SendProtoOperationRequest(ProtoOperationRequest protoOpRequest)
+		{
+			// Only opcodes 12, 13 and 51-55 are handled; any other opcode throws
+			// NotSupportedException.
+			switch(protoOpRequest.opCode)
+			{
+				case 12:
+				HandleLoginRequest(protoOpRequest);
+				break;
+				case 13:
+				HandleGetUserDataRequest(protoOpRequest);
+				break;
+
+				case 51:
+				HandleSaveBattleDeckRequest(protoOpRequest);
+				break;
+				case 52:
+				HandleSaveBattleHeroesRequest(protoOpRequest);
+				break;
+				case 53:
+				HandleUpgradeCardRequest(protoOpRequest);
+				break;
+				case 54:
+				HandleUpgradeHeroRequest(protoOpRequest);
+				break;
+				case 55:
+				HandleRecoveryHeroRequest(protoOpRequest);
+				break;
+
+				default: throw new NotSupportedException();
+			}
+		}
+
+		/// <summary>
+		/// Echoes the request's authType and userId without checking them, stamped with serverTime.
+		/// </summary>
+		private void HandleLoginRequest(ProtoOperationRequest protoOpRequest)
+		{
+			LoginOpRequest request = (LoginOpRequest)protoOpRequest;
+			LoginOpResponse response = new LoginOpResponse()
+			{
+				opCode = protoOpRequest.opCode,
+				roomId = protoOpRequest.roomId,
+				requestId = protoOpRequest.requestId,
+				
+				timeStamp = serverTime,
+				
+				authData = new UserAuthData()
+				{
+					authType = request.loginData.authType,
+					userId = request.loginData.userId
+				}
+			};
+			
+			ProcessProtoOperationResponse(response);
+		}
+
+		private void HandleGetUserDataRequest(ProtoOperationRequest protoOpRequest)
+		{
+			// Later requests return the cached data, so the random values stay the same between
+			// calls. Each response carries MakeClone() rather than the cached instance.
+			if(_appUserData != null)
+			{
+				GetUserDataOpResponse res = new GetUserDataOpResponse()
+				{
+					opCode = protoOpRequest.opCode,
+					roomId = protoOpRequest.roomId,
+					requestId = protoOpRequest.requestId,
+					
+					userData = _appUserData.MakeClone()
+				};
+
+				ProcessProtoOperationResponse(res);
+				return;
+			}
+
+			List<string> battleDeck = new List<string>();
+			List<AppCardTemplate> allCards = TdpApplication.instance.staticAppData.cards.Values.ToList();
+			List<AppCardTemplate> tempCards = new List<AppCardTemplate>(allCards);
+			// Draws 8 distinct cards. Removing each pick from tempCards prevents duplicates, so at
+			// least 8 card templates must exist.
+			for(int i = 0; i < 8; i++)
+			{
+				AppCardTemplate selectedCard = tempCards.RandomListElement();
+				battleDeck.Add(selectedCard.id);
+				tempCards.Remove(selectedCard);
+			}
+
+			Dictionary<string, AppCardData> cards = new Dictionary<string, AppCardData>();
+			// Every template gets an entry, not only the ones in the battle deck.
+			foreach(AppCardTemplate card in allCards)
+			{
+				cards.Add(card.id, new AppCardData 
+				{ 
+					templateId = card.id,
+					expPoints = RandomUtils.SharedRandom.Next(0, 100),
+					level = RandomUtils.SharedRandom.Next(0, 3)
+				});
+			}
+
+			List<string> battleHeroes = new List<string>();
+			List<AppHeroTemplate> allHeroes = TdpApplication.instance.staticAppData.heroes.Values.ToList();
+			List<AppHeroTemplate> tempHeroes = new List<AppHeroTemplate>(allHeroes);
+			// Draws 3 distinct heroes the same way, so at least 3 hero templates must exist.
+			for(int i = 0; i < 3; i++)
+			{
+				AppHeroTemplate selectedHero = tempHeroes.RandomListElement();
+				battleHeroes.Add(selectedHero.id);
+				tempHeroes.Remove(selectedHero);
+			}
+			Dictionary<string, AppHeroData> heroes = new Dictionary<string, AppHeroData>();
+			foreach(AppHeroTemplate hero in allHeroes)
+			{
+				heroes.Add(hero.id, new AppHeroData 
+				{ 
+					templateId = hero.id,
+					expPoints = RandomUtils.SharedRandom.Next(0, 100),
+					level = RandomUtils.SharedRandom.Next(0, 3),
+					recoveryTime = 0
+				});
+			}
+
+			_appUserData = new TdpAppUserData 
+			{
+				id = ClientApplication.instance.appUser.userId,
+				resources = new Dictionary<string, int>(),
+				cards = cards,
+				heroes = heroes,
+				battleDeck = battleDeck,
+				battleHeroes = battleHeroes,
+				chestCount = RandomUtils.SharedRandom.Next(0, 6),
+				chestChargeTime = DateTime.Now.Ticks + RandomUtils.SharedRandom.Next(0, 3601)
+			};
+
+			GetUserDataOpResponse response = new GetUserDataOpResponse()
+			{
+				opCode = protoOpRequest.opCode,
+				roomId = protoOpRequest.roomId,
+				requestId = protoOpRequest.requestId,
+				
+				userData = _appUserData.MakeClone()
+			};
+
+			ProcessProtoOperationResponse(response);
+		}
+
+		/// <summary>
+		/// This handler and the four below only acknowledge the request. They copy the routing
+		/// fields and leave _appUserData unchanged, so a later user-data request returns the data
+		/// as first generated.
+		/// </summary>
+		private void HandleSaveBattleDeckRequest(ProtoOperationRequest protoOpRequest)
+		{
+			ProtoOperationResponse response = new ProtoOperationResponse()
+			{
+				opCode = protoOpRequest.opCode,
+				roomId = protoOpRequest.roomId,
+				requestId = protoOpRequest.requestId
+			};
+
+			ProcessProtoOperationResponse(response);
+		}
+
+		private void HandleSaveBattleHeroesRequest(ProtoOperationRequest protoOpRequest)
+		{
+			ProtoOperationResponse response = new ProtoOperationResponse()
+			{
+				opCode = protoOpRequest.opCode,
+				roomId = protoOpRequest.roomId,
+				requestId = protoOpRequest.requestId
+			};
+
+			ProcessProtoOperationResponse(response);
+		}
+
+		private void HandleUpgradeCardRequest(ProtoOperationRequest protoOpRequest)
+		{
+			ProtoOperationResponse response = new ProtoOperationResponse()
+			{
+				opCode = protoOpRequest.opCode,
+				roomId = protoOpRequest.roomId,
+				requestId = protoOpRequest.requestId
+			};
+
+			ProcessProtoOperationResponse(response);
+		}
+
+		private void HandleUpgradeHeroRequest(ProtoOperationRequest protoOpRequest)
+		{
+			ProtoOperationResponse response = new ProtoOperationResponse()
+			{
+				opCode = protoOpRequest.opCode,
+				roomId = protoOpRequest.roomId,
+				requestId = protoOpRequest.requestId
+			};
+
+			ProcessProtoOperationResponse(response);
+		}
+
+		private void HandleRecoveryHeroRequest(ProtoOperationRequest protoOpRequest)
+		{
+			ProtoOperationResponse response = new ProtoOperationResponse()
+			{
+				opCode = protoOpRequest.opCode,
+				roomId = protoOpRequest.roomId,
+				requestId = protoOpRequest.requestId
+			};
+
+			ProcessProtoOperationResponse(response);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace App.Data
+{
+	public enum AppEventCode : int
+	{
+		BattleReward = 1001,
+	}
+}

@@ -1,0 +1,11 @@
+namespace App.Data
+{
+	public class AppMagicNumbers
+	{
+		public const int maxСhests = 5;
+		/// <summary>
+		/// One hour per chest recharge; with 5 chests, charging all of them takes 18000 seconds.
+		/// </summary>
+		public const int chestRechargeTime = 3600; //in seconds
+	}
+}

@@ -1,0 +1,15 @@
+namespace App.Data
+{
+	public enum AppOpCode : byte
+	{
+		SaveBattleDeck = 51,
+		SaveBattleHeroes,
+		UpgradeCard,
+		UpgradeHero,
+		RecoveryHero,
+		ChargeChests,
+		OpenChest,
+
+		AddReward = 60,
+	}
+}

@@ -1,0 +1,8 @@
+namespace App.Data
+{
+	public static class UserRepositoryId
+	{
+		public const string Heroes = "Heroes";
+		public const string Cards = "Cards";
+	}
+}

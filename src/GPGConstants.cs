@@ -1,0 +1,3 @@
+public static class GPGConstants {
+	public const string achievement_first_blood = "YOUR_ACHIEVEMENT_ID";
+}

@@ -1,0 +1,63 @@
+using UnityEngine;
+using ClientFramework.UI;
+using Games.Tdp.Sim.Models;
+using UnityEngine.UI;
+using TMPro;
+
+namespace GameVis.Tdp.UI
+{
+	public class ManaPanel : UIElement
+	{
+		public GameScreen gameScreen {get; private set;}
+
+		private Image _progessBar;
+		private Image _progessBarFloat;
+		private TextMeshProUGUI _valueText;
+
+		/// <summary>
+		/// Stores the screen before running the base initialization, because Update reads
+		/// gameScreen every frame.
+		/// </summary>
+		public void Initialize(GameScreen gameScreen)
+		{
+			this.gameScreen = gameScreen;
+			Initialize();
+		}
+
+		protected override bool Initialize()
+		{
+			if(!base.Initialize())
+				return false;
+
+			_progessBar = rectTransform.Find("Bar").GetComponent<Image>();
+			_progessBarFloat = rectTransform.Find("FloatBar").GetComponent<Image>();
+			_valueText = rectTransform.Find("Text").GetComponent<TextMeshProUGUI>();
+
+			return true;
+		}
+
+		protected override void Update()
+		{
+			Player player = gameScreen.gameVisualization.appPlayerController.player;
+			if(player == null)
+				return;
+			_valueText.text = player.mana.ToString();
+			// Fill is mana over 10, so a full bar means 10 mana; 5 mana fills half the bar.
+			_progessBar.fillAmount = player.mana / 10f;
+			// The float bar shows predicted mana on the same scale of 10, drawn alongside the
+			// current mana.
+			_progessBarFloat.fillAmount = player.predictedMana / 10f;
+		}
+
+		public override void Dispose()
+		{
+			if(isDisposed)
+				return;
+			_progessBar = null;
+			_progessBarFloat = null;
+			_valueText = null;
+			gameScreen = null;
+			base.Dispose();
+		}
+	}
+}

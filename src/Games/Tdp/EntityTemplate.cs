@@ -1,0 +1,56 @@
+using ProtoBuf;
+
+namespace Games.Tdp
+{
+    namespace Data
+    {
+        namespace Static
+        {
+            namespace Entities
+            {
+                /// <summary>
+                /// Base for all entity templates. Subclasses set type in their constructor and must
+                /// implement MakeClone through CopyParametersTo.
+                /// </summary>
+                [ProtoBuf.ProtoContract]
+                public abstract class EntityTemplate
+                {
+                    [ProtoBuf.ProtoMember(1)]
+                    public string id;
+                    
+                    /// <summary>
+                    /// id and level share protobuf tag 1 here; changing either tag alters the wire
+                    /// format.
+                    /// </summary>
+                    [ProtoBuf.ProtoMember(1)]
+                    public int level;
+                    
+                    [ProtoBuf.ProtoMember(2)]
+                    public string viewDataId;
+
+                    [ProtoBuf.ProtoMember(3)]
+                    public EntityType type;
+
+                    public abstract EntityTemplate MakeClone();
+                    
+                    protected EntityTemplate()
+                    {
+                    }
+
+                    /// <summary>
+                    /// Copies only the base fields; subclasses call this first and then copy their
+                    /// own.
+                    /// </summary>
+                    protected virtual void CopyParametersTo(EntityTemplate target)
+                    {
+                        var targetTyped = (EntityTemplate)target;
+                        targetTyped.id = id;
+                        targetTyped.level = level;
+                        targetTyped.viewDataId = viewDataId;
+                        targetTyped.type = type;
+                    }
+                }
+            }
+        }
+    }
+}
