@@ -86,13 +86,13 @@ namespace App
 
 			//initialize state machine states
 			stateMachine.Add(
-				State.None
+				(byte)AppState.None
 			);
 
 			// Each state shows its screen on entry; the Battle state takes the Battle as its
 			// parameter.
 			stateMachine.Add(
-				State.Connected,
+				(byte)AppState.Home,
 				p =>
 				{
 					ScreenManager.instance.GotoScreen(homeScreen);
@@ -100,7 +100,7 @@ namespace App
 			);
 
 			stateMachine.Add(
-				State.HeroesSetup,
+				(byte)AppState.HeroesSetup,
 				to =>
 				{
 					ScreenManager.instance.GotoScreen(heroesSetupScreen);
@@ -108,7 +108,7 @@ namespace App
 			);
 
 			stateMachine.Add(
-				State.CardDeckSetup,
+				(byte)AppState.CardDeckSetup,
 				to =>
 				{
 					ScreenManager.instance.GotoScreen(cardDeckSetupScreen);
@@ -116,7 +116,7 @@ namespace App
 			);
 
 			stateMachine.Add(
-				State.Battle,
+				(byte)AppState.Battle,
 				p =>
 				{
 					// The battle screen comes from the battle's own visualization, not from a
@@ -229,7 +229,7 @@ namespace App
 			}
 			else
 			{
-				stateMachine.SetState(State.Connected);
+				stateMachine.SetState((byte)AppState.Home);
 			}
 		}
 
@@ -269,12 +269,12 @@ namespace App
 
 		public void OnBattleStarting(Battle battle)
 		{
-			stateMachine.SetState(State.Battle, battle);
+			stateMachine.SetState((byte)AppState.Battle, battle);
 		}
 
 		public void OnBattleComplete(Battle battle)
 		{
-			stateMachine.SetState(State.Connected);
+			stateMachine.SetState((byte)AppState.Home);
 		}
 
 		void OnApplicationFocus(bool focusStatus)
@@ -326,7 +326,7 @@ namespace App
 			Debug.Log("TdpApplication.Dispose");
 			// Leaves the current state before the states are cleared, so the state's exit action
 			// still runs.
-			stateMachine.SetState(State.None);
+			stateMachine.SetState((byte)AppState.None);
 			stateMachine.Clear(false);
 
 			if (homeScreen != null)

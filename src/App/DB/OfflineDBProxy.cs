@@ -10,6 +10,7 @@ using App.Data;
 using App.Data.Requests;
 using App.Data.Responses;
 using App.Data.Static;
+using ClientFramework.App;
 using ClientFramework.Server;
 
 namespace App.DB

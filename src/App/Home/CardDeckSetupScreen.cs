@@ -100,7 +100,7 @@ namespace App.Home
             }
 
             if (!changed) {
-                TdpApplication.instance.stateMachine.SetState((int) GameState.MainMenu, null);
+                TdpApplication.instance.stateMachine.SetState((int) AppState.Home, null);
                 return;
             }
 
@@ -117,7 +117,7 @@ namespace App.Home
                     if (!success) {
                         Debug.LogWarning("Saving deck failed");
                     }
-                    TdpApplication.instance.stateMachine.SetState((int)GameState.MainMenu, null);
+                    TdpApplication.instance.stateMachine.SetState((int)AppState.Home, null);
                 });
         }
 

@@ -106,20 +106,20 @@ namespace App.Home {
 			
 			if (!heroesChanged) {
 				// nothing changed, back to home screen
-				TdpApplication.instance.stateMachine.SetState((int)TdpApplication.TdpAppState.HOME);
+				TdpApplication.instance.stateMachine.SetState((int)AppState.Home);
 				return;
 			}
 			
 			// The user's lineup is updated before the save result is known, and the home state is
 			// entered even when saving fails.
 			user.battleHeroes = new List<AppHero>(_battleHeroes);
-			var waitWindow = ClientApplication.instance.ShowWaitWindow("Saving deck...");
+			var waitWindow = ClientApplication.instance.ShowWaitWindow("Saving deck...", string.Empty);
 			TdpApplication.instance.dbMediator.SaveBattleHeroes(user.battleHeroes.Select(c => c.id).ToList(), success => {
 				waitWindow.Dispose();
 				if (!success) {
 					Debug.LogWarning("Saving heroes failed");
 				}
-				TdpApplication.instance.stateMachine.SetState((int)TdpApplication.TdpAppState.HOME);
+				TdpApplication.instance.stateMachine.SetState((int)AppState.Home);
 			});
 		}
 
@@ -250,7 +250,7 @@ namespace App.Home {
 			
 			var entity = new GameObject("Hero View " + unitViewData.id);
 			var view = entity.AddComponent<UnitView>();
-			view.Initialize(unitTemplate, unitViewData);
+			view.Initialize(unitTemplate, unitViewData, 1);
 			view.SetPos(VisUtils.PointToVector3(pos.x, pos.z, _mapData.width, _mapData.length));
 			return view;
 		}

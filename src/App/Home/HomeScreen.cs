@@ -26,8 +26,8 @@ namespace App.Home
         /// <summary>
         /// State ids passed to the app state machine; they must match the states it registers.
         /// </summary>
-        private const int HeroesSetupState = 3;
-        private const int CardDeckSetupState = 4;
+        private const int HeroesSetupState = (int)AppState.HeroesSetup;
+        private const int CardDeckSetupState = (int)AppState.CardDeckSetup;
 
         /// <summary>
         /// Views created by RefreshCards; ClearCards disposes them and empties these lists so views

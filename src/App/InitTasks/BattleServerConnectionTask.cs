@@ -1,5 +1,4 @@
 using Framework.Common;
-using Framework.Common.EventMessenger;
 using Framework.Common.Tasks;
 using ClientFramework;
 using ClientFramework.App;

@@ -307,7 +307,7 @@ namespace GameVis.Tdp
             BattleResult gameResult = (BattleResult)gameEvent.battleResult;
 
             // Synchronizes to the final tick so the timer and effects settle on the ending moment.
-            time.Synchronize(gameResult.tick);
+            time.Synchronize(gameResult.tick, gameEvent.timestamp);
 
             // After a surrender the zoom-out starts at once; otherwise it waits 2 seconds so the
             // last actions stay visible.
@@ -643,13 +643,4 @@ namespace GameVis.Tdp
         }
         #endregion
     }
-	
-	public class TextEffectDescription
-	{
-		public string effectId;
-		public int tick;
-		public float lifetime;
-		public float shakePower;
-		public float shakeTime;
-	}
 }

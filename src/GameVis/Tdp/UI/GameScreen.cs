@@ -94,7 +94,7 @@ namespace GameVis.Tdp.UI
                     }
 
                     var command = new SurrenderGameCommand { playerId = gameVisualization.appPlayerController.player.id };
-                    gameVisualization.SendPlayerTurn(command);
+                    gameVisualization.SendPlayerTurn(command, null);
                 });
 
             // The dialog is registered with the mass disposer, so it is disposed when this screen

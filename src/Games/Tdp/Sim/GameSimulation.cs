@@ -21,6 +21,16 @@ namespace Games.Tdp.Sim
 {
 	public class GameSimulation : IDisposable, IHaveEvents, IGameSimulation
 	{
+		/// <summary>
+		/// The simulation's own events, raised on eventMessenger beside the game events.
+		/// </summary>
+		public enum Event
+		{
+			Disposing = 8,
+			EntityCreated = 101,
+			EntityDisposing = 102,
+		}
+
 		public EventMessenger eventMessenger { get; private set; }
 
 		public string battleId { get; private set; }

@@ -1,5 +1,6 @@
 using System;
 using Framework.Common;
+using Framework.GameCore;
 using System.Collections.Generic;
 using System.Linq;
 using Games.Tdp.Data;

@@ -1,4 +1,3 @@
-using UnityEngine;
 using Games.Tdp.Data.Static;
 using ProtoBuf;
 

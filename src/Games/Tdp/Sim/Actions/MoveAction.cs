@@ -21,11 +21,11 @@ namespace Games.Tdp.Sim.Actions
         private MovementComponent _entityMovement;
 
         //----------------------------------------------------------------------
-        public MoveAction(Entity entity, CellPoint toPos, bool urgent = false) : base (Data.EntityActionType.Move, entity) {
+        public MoveAction(Entity entity, CellPoint toPos, bool urgent = false) : base (Data.EntityActionType.Move, entity, 0) {
             _toPos = toPos;
 
-            _entityBody = entity.GetComponent<BodyComponent>((byte)ComponentName.Body);
-            _entityMovement = entity.GetComponent<MovementComponent>((byte)ComponentName.Movement);
+            _entityBody = entity.GetComponent<BodyComponent>(Data.ComponentType.Body);
+            _entityMovement = entity.GetComponent<MovementComponent>(Data.ComponentType.Movement);
 
             if (urgent) {
                 // An urgent move jumps straight to the destination: two steps and zero duration,
@@ -63,8 +63,10 @@ namespace Games.Tdp.Sim.Actions
             }
 
             // The step index is derived from elapsed ticks rather than counted per call, so a
-            // skipped tick still lands on the right cell.
-            int passedSteps = (this.entity.simulation.time.tick - this.startTick) / _entityMovement.stepDuration;
+            // skipped tick still lands on the right cell. Step k is taken on the last tick of its
+            // stepDuration, so the last step lands on the tick the action completes; an urgent
+            // (zero-duration) move takes its step at once.
+            int passedSteps = this.duration == 0 ? _steps.Count - 1 : (this.entity.simulation.time.tick - this.startTick + 1) / _entityMovement.stepDuration;
             // Indexes at or past the step count are ignored, so the last cell is set once and
             // never overrun.
             if (_currentStep < passedSteps && passedSteps < _steps.Count) {

@@ -18,7 +18,7 @@ namespace Games.Tdp.Sim.Actions
         private CellPoint _pos;
 
         //----------------------------------------------------------------------
-        public SpawnAction(Entity entity, EntityTemplate entityTemplate, CellPoint pos) : base (Data.EntityActionType.Spawn, entity) {
+        public SpawnAction(Entity entity, EntityTemplate entityTemplate, CellPoint pos) : base (Data.EntityActionType.Spawn, entity, 0) {
             _entityTemplate = entityTemplate;
             _pos = pos;
         }

@@ -47,8 +47,7 @@ namespace Games.Tdp.Sim.Behaviors
                 this.state = TaskState.Failed;
                 return;
             }
-            // This compares references; a cell equal in value but held in another object does not
-            // count as arrival.
+            // CellPoint compares by value, so standing on the target cell counts as arrival.
             if (normalizedTargetPoint == unit.body.pos) {
                 this.state = TaskState.Complete;
             }
@@ -134,6 +133,11 @@ namespace Games.Tdp.Sim.Behaviors
 
             // Node 0 is the unit's own cell, so the first move goes to node 1.
             CellPoint currentPoint = _path.GetNode(_currentPathNode);
+            // A unit pushed off its path (an urgent move, or a move cut short) plans again.
+            if (currentPoint != unit.body.pos) {
+                _path = null;
+                return this.state;
+            }
             _currentPathNode++;
             CellPoint moveTarget = _path.GetNode(_currentPathNode);
 

@@ -88,8 +88,8 @@ namespace Games.Tdp.Sim.Behaviors
                 return false;
             }
             CheckpointTarget ct = (CheckpointTarget)otherTarget;
-            // This compares references; Board clones the checkpoints once and FindCheckpointTarget
-            // clones again, so two searches never count as the same.
+            // CellPoint compares by value, so two searches for one checkpoint count as the same even
+            // though FindCheckpointTarget clones it each time.
             return ct.target == this.target;
         }
 

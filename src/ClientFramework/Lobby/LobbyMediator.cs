@@ -1,0 +1,92 @@
+namespace ClientFramework.Lobby
+{
+    using System;
+    using ClientFramework.Server;
+    using Framework.Common;
+    using UnityEngine;
+
+    /// <summary>
+    /// The client side of the lobby server, which knows the user's battles and starts new ones.
+    /// Its lobby operations come with server mode; without a connection it is not ready and its
+    /// lobby info stays empty.
+    /// </summary>
+    public class LobbyMediator : PumpBehaviour
+    {
+        private ServerProxy _server;
+
+        private Action<bool> _connectCallback;
+
+        public bool isReady { get; private set; }
+
+        public LobbyInfoCollection lobbyInfoCollection { get; private set; }
+
+        protected override void Awake()
+        {
+            base.Awake();
+
+            Initialize();
+        }
+
+        protected override bool Initialize()
+        {
+            if (!base.Initialize()) return false;
+
+            this.lobbyInfoCollection = new LobbyInfoCollection();
+
+            var serverGameObject = new GameObject("Server");
+            serverGameObject.transform.SetParent(this.transform);
+            _server = serverGameObject.AddComponent<ServerProxy>();
+            _server.eventMessenger.AddListener((int)ConnectionEventType.ConnectionAuthenticated, OnConnectionAuthenticated);
+            _server.eventMessenger.AddListener((int)ConnectionEventType.ConnectionError, OnConnectionError);
+
+            return true;
+        }
+
+        /// <summary>
+        /// Connects and authenticates; the callback gets true once authenticated, false on a
+        /// connection error.
+        /// </summary>
+        public void Connect(string url, string appId, Action<bool> callback)
+        {
+            _connectCallback = callback;
+            _server.Connect(url, appId, true);
+        }
+
+        private void OnConnectionAuthenticated(IEvent e)
+        {
+            this.isReady = true;
+            CallConnectCallback(true);
+        }
+
+        private void OnConnectionError(IEvent e)
+        {
+            this.isReady = false;
+            CallConnectCallback(false);
+        }
+
+        private void CallConnectCallback(bool success)
+        {
+            var callback = _connectCallback;
+            _connectCallback = null;
+            if (callback != null)
+                callback(success);
+        }
+
+        public void GetCurrentBattles(Action<bool> callback)
+        {
+            throw new NotImplementedException("Lobby operations come with server mode");
+        }
+
+        public override void Dispose()
+        {
+            if (this.isDisposed)
+                return;
+
+            _connectCallback = null;
+            _server.Dispose();
+            _server = null;
+            this.lobbyInfoCollection.Dispose();
+            base.Dispose();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Namespaces the files import without taking a type from them.
+namespace ClientFramework.Network
+{
+}
+
+namespace ClientFramework.Pool
+{
+}
+
+namespace ClientFramework.Utils
+{
+}

@@ -1,0 +1,7 @@
+namespace Framework.Common
+{
+	public interface IHaveID<T>
+	{
+		T id { get; }
+	}
+}

@@ -1,0 +1,4 @@
+// Named by a using in GameVis; it holds no types.
+namespace Framework.GameCore.Data.Battle
+{
+}

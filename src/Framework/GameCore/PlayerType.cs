@@ -1,0 +1,8 @@
+namespace Framework.GameCore
+{
+	public enum PlayerType
+	{
+		Player,
+		AI,
+	}
+}

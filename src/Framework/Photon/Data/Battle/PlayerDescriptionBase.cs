@@ -1,0 +1,21 @@
+using Framework.GameCore;
+using ProtoBuf;
+
+namespace Framework.Photon.Data.Battle
+{
+	/// <summary>
+	/// Who plays one side of a battle.
+	/// </summary>
+	[ProtoContract]
+	public class PlayerDescriptionBase
+	{
+		[ProtoMember(1)] public string userId;
+		[ProtoMember(2)] public string userName;
+		[ProtoMember(3)] public PlayerType type;
+
+		public virtual PlayerDescriptionBase MakeClone()
+		{
+			return new PlayerDescriptionBase { userId = userId, userName = userName, type = type };
+		}
+	}
+}

@@ -1,0 +1,35 @@
+using Framework.Photon.Data.Users;
+using ProtoBuf;
+
+namespace Framework.Photon.Requests.DB
+{
+	/// <summary>
+	/// Signs the user in to the DB server with the social model's login data and the app version.
+	/// </summary>
+	[ProtoContract]
+	public class LoginOpRequest : ProtoOperationRequest
+	{
+		[ProtoMember(1)] public UserLoginData loginData;
+		[ProtoMember(2)] public string appVersion;
+
+		public LoginOpRequest()
+		{
+			opCode = 12;
+		}
+
+		public override ProtoOperationRequest MakeClone()
+		{
+			var clone = new LoginOpRequest();
+			CopyParametersTo(clone);
+			return clone;
+		}
+
+		protected override void CopyParametersTo(ProtoOperationRequest target)
+		{
+			base.CopyParametersTo(target);
+			var request = (LoginOpRequest)target;
+			request.loginData = loginData;
+			request.appVersion = appVersion;
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using ProtoBuf;
+
+namespace Framework.Photon.Requests
+{
+	/// <summary>
+	/// Joins the room (battle) named by roomId.
+	/// </summary>
+	[ProtoContract]
+	public class JoinRoomOpRequest : ProtoOperationRequest
+	{
+		public JoinRoomOpRequest()
+		{
+			opCode = 10;
+		}
+
+		public override ProtoOperationRequest MakeClone()
+		{
+			var clone = new JoinRoomOpRequest();
+			CopyParametersTo(clone);
+			return clone;
+		}
+	}
+}

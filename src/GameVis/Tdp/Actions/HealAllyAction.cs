@@ -1,0 +1,24 @@
+using Games.Tdp.Data.Actions;
+
+namespace GameVis.Tdp.Actions
+{
+	/// <summary>
+	/// Heals every ally the simulation found around the target point; like the simulation, with
+	/// no cap at the unit's maximum.
+	/// </summary>
+	public class HealAllyAction : EntityAction
+	{
+		protected override void OnComplete()
+		{
+			HealAllyActionData healAllyActionData = (HealAllyActionData)this.data;
+			if (healAllyActionData.targets == null)
+			{
+				return;
+			}
+			foreach (int target in healAllyActionData.targets)
+			{
+				this.AddHealth(target, healAllyActionData.hitpoints);
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Games.Tdp.Data
+{
+	public enum EntityType
+	{
+		Unit,
+		Area,
+		Player,
+	}
+}

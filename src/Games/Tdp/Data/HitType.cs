@@ -1,0 +1,10 @@
+namespace Games.Tdp.Data
+{
+	public enum HitType
+	{
+		Meelee,
+		Range,
+		Splash,
+		Ground,
+	}
+}

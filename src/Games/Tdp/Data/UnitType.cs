@@ -1,0 +1,10 @@
+namespace Games.Tdp.Data
+{
+	public enum UnitType
+	{
+		Hero,
+		Troop,
+		Flying,
+		Building,
+	}
+}
