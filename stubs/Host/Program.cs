@@ -31,7 +31,8 @@ namespace Host
 			reader.IsBackground = true;
 			reader.Start();
 
-			double resumeAt = 0;
+			// The start-up frames run before the first command.
+			double resumeAt = 1;
 			int framesLeft = 0;
 			var clock = System.Diagnostics.Stopwatch.StartNew();
 			while (!UnityEngine.Player.hasQuit)

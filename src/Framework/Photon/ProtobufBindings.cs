@@ -1,5 +1,10 @@
 using Framework.GameCore.Data;
 using Framework.GameCore.Data.Events;
+using Framework.Photon.Data.Users;
+using Framework.Photon.Requests;
+using Framework.Photon.Requests.DB;
+using Framework.Photon.Responses;
+using Framework.Photon.Responses.DB;
 using ProtoBuf.Meta;
 
 namespace Framework.Photon
@@ -22,6 +27,15 @@ namespace Framework.Photon
 			RuntimeTypeModel.Default[typeof(GameEventBase)].AddSubType(100, typeof(BattleStartedGameEvent));
 			RuntimeTypeModel.Default[typeof(GameEventBase)].AddSubType(101, typeof(BattleFinishedGameEvent));
 			RuntimeTypeModel.Default[typeof(ProtoOperationRequest)].AddSubType(100, typeof(GameCommandBase));
+			RuntimeTypeModel.Default[typeof(ProtoOperationRequest)].AddSubType(101, typeof(JoinRoomOpRequest));
+			RuntimeTypeModel.Default[typeof(ProtoOperationRequest)].AddSubType(102, typeof(LeaveRoomOpRequest));
+			RuntimeTypeModel.Default[typeof(ProtoOperationRequest)].AddSubType(103, typeof(LoginOpRequest));
+			RuntimeTypeModel.Default[typeof(ProtoOperationRequest)].AddSubType(104, typeof(GetUserDataOpRequest));
+			RuntimeTypeModel.Default[typeof(ProtoOperationResponse)].AddSubType(101, typeof(JoinRoomOpResponse));
+			RuntimeTypeModel.Default[typeof(ProtoOperationResponse)].AddSubType(102, typeof(LeaveRoomOpResponse));
+			RuntimeTypeModel.Default[typeof(ProtoOperationResponse)].AddSubType(103, typeof(LoginOpResponse));
+			RuntimeTypeModel.Default[typeof(ProtoOperationResponse)].AddSubType(104, typeof(GetUserDataOpResponse));
+			RuntimeTypeModel.Default[typeof(UserLoginData)].AddSubType(100, typeof(FBUserLoginData));
 		}
 	}
 }
