@@ -12,7 +12,7 @@ using Games.Tdp.Sim;
 namespace Tdp.Tests
 {
 	/// <summary>
-	/// Starts a local battle between two AI players as the client does: the bindings, the fake
+	/// Starts a local battle between two AI players as the client does: all the bindings, the fake
 	/// static data and a map read from its .bytes file.
 	/// </summary>
 	public static class BattleRunner
@@ -32,6 +32,7 @@ namespace Tdp.Tests
 			lock (_bindLock)
 			{
 				Framework.Photon.ProtobufBindings.Bind();
+				App.ProtobufBindings.Bind();
 				Games.Tdp.ProtobufBindings.Bind();
 			}
 		}

@@ -1,0 +1,65 @@
+using System;
+using App;
+using UnityEngine;
+using Xunit;
+
+namespace Tdp.Tests
+{
+	/// <summary>
+	/// Tests that drive the engine stand-in share its static scene, so they run one at a time.
+	/// </summary>
+	[CollectionDefinition("Engine", DisableParallelization = true)]
+	public class EngineCollection
+	{
+	}
+
+	/// <summary>
+	/// Starts the program as the host does and carries out the host's commands.
+	/// </summary>
+	public static class AppRunner
+	{
+		public const string HomeScreenPath = "App/Canvas/Screens/HomeScreen(Clone)";
+
+		/// <summary>A clean scene, the launcher as the host makes it, then frames until the home screen is up (or the time is out).</summary>
+		public static TdpApplication StartToHome(double seconds = 5)
+		{
+			UnityEngine.Player.Reset();
+			Host.Program.Start();
+			RunUntil(() => IsActive(HomeScreenPath), seconds);
+			return TdpApplication.instance;
+		}
+
+		/// <summary>Runs frames in real time until the condition holds or the time is out; returns the condition.</summary>
+		public static bool RunUntil(Func<bool> condition, double seconds)
+		{
+			var end = DateTime.Now.AddSeconds(seconds);
+			while (!condition() && DateTime.Now < end)
+				UnityEngine.Player.Run(0.05);
+			return condition();
+		}
+
+		/// <summary>One host command line, then one frame.</summary>
+		public static void Command(string line)
+		{
+			Host.Program.Execute(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+			UnityEngine.Player.RunFrame();
+		}
+
+		public static bool IsActive(string path)
+		{
+			var go = Find(path);
+			return go != null && go.activeInHierarchy;
+		}
+
+		/// <summary>The object at a hierarchy path, or null; makes no placeholder children.</summary>
+		public static GameObject Find(string path)
+		{
+			return Host.Program.Resolve(path, false);
+		}
+
+		public static string Text(string path)
+		{
+			return Find(path).GetComponent<TMPro.TMP_Text>().text;
+		}
+	}
+}
