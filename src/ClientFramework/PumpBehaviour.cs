@@ -6,8 +6,8 @@ namespace ClientFramework
 
     /// <summary>
     /// Base of the project's behaviours: the Unity messages as overridable methods, an explicit
-    /// Initialize that runs once, and a Dispose that runs once and destroys the GameObject unless
-    /// it is kept on dispose.
+    /// Initialize that runs once, and a Dispose that runs once and switches off and destroys the
+    /// GameObject unless it is kept on dispose.
     /// </summary>
     public class PumpBehaviour : MonoBehaviour, IDisposable
     {
@@ -72,8 +72,12 @@ namespace ClientFramework
             this.isDisposed = true;
             _massDisposer.Dispose();
 
+            // Switched off at once, so no Update reaches it in the frame before its object goes.
             if (!_dontDestroyOnDispose)
+            {
+                this.enabled = false;
                 Destroy(this.gameObject);
+            }
         }
     }
 }

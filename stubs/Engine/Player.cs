@@ -150,7 +150,8 @@ namespace UnityEngine
 			Execute<IPointerEnterHandler>(target, h => h.OnPointerEnter(data));
 			Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));
 			Execute<IPointerUpHandler>(target, h => h.OnPointerUp(data));
-			bool clicked = Execute<IPointerClickHandler>(target, h => h.OnPointerClick(data)) != null;
+			// "is not null": a click that quits leaves the object destroyed, which "!= null" reads as null.
+			bool clicked = Execute<IPointerClickHandler>(target, h => h.OnPointerClick(data)) is not null;
 			Execute<IPointerExitHandler>(target, h => h.OnPointerExit(data));
 			return clicked;
 		}

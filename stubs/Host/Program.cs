@@ -155,13 +155,12 @@ namespace Host
 				?? UnityEngine.Player.roots.FirstOrDefault(r => r.name == names[0]);
 			for (int i = 1; current != null && i < names.Length; i++)
 			{
-				Transform next = null;
-				for (int c = 0; c < current.transform.childCount; c++)
-				{
-					var child = current.transform.GetChild(c);
-					if (child.name == names[i] && (next == null || child.gameObject.activeSelf))
-						next = child;
-				}
+				// "Name#N" picks the N-th (from 0) of the children so named; else the last active one.
+				var mark = names[i].LastIndexOf('#');
+				int index = 0;
+				var name = mark > 0 && int.TryParse(names[i].Substring(mark + 1), out index) ? names[i].Substring(0, mark) : names[i];
+				var named = Enumerable.Range(0, current.transform.childCount).Select(current.transform.GetChild).Where(t => t.name == name).ToList();
+				var next = name != names[i] ? named.ElementAtOrDefault(index) : named.LastOrDefault(t => t.gameObject.activeSelf) ?? named.FirstOrDefault();
 				current = next == null ? null : next.gameObject;
 			}
 			if (current == null)
