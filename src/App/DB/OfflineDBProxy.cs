@@ -106,8 +106,28 @@ namespace App.DB
 				return;
 			}
 
+			_appUserData = CreateUserData(TdpApplication.instance.staticAppData, ClientApplication.instance.appUser.userId);
+
+			GetUserDataOpResponse response = new GetUserDataOpResponse()
+			{
+				opCode = protoOpRequest.opCode,
+				roomId = protoOpRequest.roomId,
+				requestId = protoOpRequest.requestId,
+				
+				userData = _appUserData.MakeClone()
+			};
+
+			ProcessProtoOperationResponse(response);
+		}
+
+		/// <summary>
+		/// A new user's data: random levels and experience for every card and hero, a random deck,
+		/// lineup and chest count. The stand-in DB server makes its users' data here too.
+		/// </summary>
+		public static TdpAppUserData CreateUserData(StaticAppData staticAppData, string userId)
+		{
 			List<string> battleDeck = new List<string>();
-			List<AppCardTemplate> allCards = TdpApplication.instance.staticAppData.cards.Values.ToList();
+			List<AppCardTemplate> allCards = staticAppData.cards.Values.ToList();
 			List<AppCardTemplate> tempCards = new List<AppCardTemplate>(allCards);
 			// Draws 8 distinct cards. Removing each pick from tempCards prevents duplicates, so at
 			// least 8 card templates must exist.
@@ -131,7 +151,7 @@ namespace App.DB
 			}
 
 			List<string> battleHeroes = new List<string>();
-			List<AppHeroTemplate> allHeroes = TdpApplication.instance.staticAppData.heroes.Values.ToList();
+			List<AppHeroTemplate> allHeroes = staticAppData.heroes.Values.ToList();
 			List<AppHeroTemplate> tempHeroes = new List<AppHeroTemplate>(allHeroes);
 			// Draws 3 distinct heroes the same way, so at least 3 hero templates must exist.
 			for(int i = 0; i < 3; i++)
@@ -152,9 +172,9 @@ namespace App.DB
 				});
 			}
 
-			_appUserData = new TdpAppUserData 
+			return new TdpAppUserData 
 			{
-				id = ClientApplication.instance.appUser.userId,
+				id = userId,
 				resources = new Dictionary<string, int>(),
 				cards = cards,
 				heroes = heroes,
@@ -163,17 +183,6 @@ namespace App.DB
 				chestCount = RandomUtils.SharedRandom.Next(0, 6),
 				chestChargeTime = DateTime.Now.Ticks + RandomUtils.SharedRandom.Next(0, 3601)
 			};
-
-			GetUserDataOpResponse response = new GetUserDataOpResponse()
-			{
-				opCode = protoOpRequest.opCode,
-				roomId = protoOpRequest.roomId,
-				requestId = protoOpRequest.requestId,
-				
-				userData = _appUserData.MakeClone()
-			};
-
-			ProcessProtoOperationResponse(response);
 		}
 
 		/// <summary>

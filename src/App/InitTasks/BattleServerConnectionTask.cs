@@ -58,7 +58,7 @@ namespace App.InitTasks
         public override void Dispose()
         {
             if (isDisposed) {return;}
-            if(_started)
+            if(_started && TdpApplication.instance.battleMediator != null)
             {
                 BattleServerProxy server = TdpApplication.instance.battleMediator.server;
                 server.eventMessenger.RemoveListener(ConnectErrorEvent, OnConnectionError);

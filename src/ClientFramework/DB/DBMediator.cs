@@ -44,7 +44,7 @@ namespace ClientFramework.DB
 
             _server = CreateServerProxy();
             _server.eventMessenger.AddListener((int)ConnectionEventType.ConnectionEstablished, OnConnectionEstablished);
-            _server.eventMessenger.AddListener((int)ConnectionEventType.ConnectionError, OnConnectionError);
+            _server.eventMessenger.AddListener((int)ConnectionEventType.ConnectionError, OnServerConnectionError);
 
             return true;
         }
@@ -73,10 +73,21 @@ namespace ClientFramework.DB
             CallConnectCallback(true);
         }
 
+        /// <summary>
+        /// A connection refused goes to Connect's callback; a connection lost later to
+        /// OnConnectionError.
+        /// </summary>
+        private void OnServerConnectionError(IEvent e)
+        {
+            if (_connectCallback != null)
+                CallConnectCallback(false);
+            else
+                OnConnectionError(e);
+        }
+
         protected virtual void OnConnectionError(IEvent e)
         {
-            Debug.LogWarning("DB server connection error");
-            CallConnectCallback(false);
+            Debug.LogWarning("DB server connection lost");
         }
 
         private void CallConnectCallback(bool success)

@@ -3,12 +3,13 @@ namespace ClientFramework.Lobby
     using System;
     using ClientFramework.Server;
     using Framework.Common;
+    using Framework.Photon.Requests.Lobby;
+    using Framework.Photon.Responses.Lobby;
     using UnityEngine;
 
     /// <summary>
     /// The client side of the lobby server, which knows the user's battles and starts new ones.
-    /// Its lobby operations come with server mode; without a connection it is not ready and its
-    /// lobby info stays empty.
+    /// Without a connection it is not ready and its lobby info stays empty.
     /// </summary>
     public class LobbyMediator : PumpBehaviour
     {
@@ -72,9 +73,26 @@ namespace ClientFramework.Lobby
                 callback(success);
         }
 
+        /// <summary>
+        /// Fills lobbyInfoCollection with the user's unfinished battles.
+        /// </summary>
         public void GetCurrentBattles(Action<bool> callback)
         {
-            throw new NotImplementedException("Lobby operations come with server mode");
+            _server.AddServerOperation(new ServerOperation(new GetCurrentBattlesOpRequest(), op =>
+            {
+                var response = op.response as GetCurrentBattlesOpResponse;
+                if (!op.success || response == null)
+                {
+                    callback(false);
+                    return;
+                }
+
+                foreach (var battleId in this.lobbyInfoCollection.GetKeys())
+                    this.lobbyInfoCollection.RemoveItem(battleId, false);
+                foreach (var battleId in response.battleIds)
+                    this.lobbyInfoCollection.AddItem(new BattleLobbyInfo() { id = battleId });
+                callback(true);
+            }));
         }
 
         public override void Dispose()

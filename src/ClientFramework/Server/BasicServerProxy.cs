@@ -16,6 +16,11 @@ namespace ClientFramework.Server
         private int _nextRequestId = 1;
 
         /// <summary>
+        /// The server's clock less the local one, as the server tells it on connecting.
+        /// </summary>
+        protected long _serverTimeOffset;
+
+        /// <summary>
         /// Made with the proxy, so listeners can be added right after AddComponent.
         /// </summary>
         public EventMessenger eventMessenger { get; private set; }
@@ -23,11 +28,11 @@ namespace ClientFramework.Server
         public bool isConnected { get; protected set; }
 
         /// <summary>
-        /// The proxy's clock in DateTime ticks; without a server it is the local time.
+        /// The server's clock in DateTime ticks; without a server it is the local time.
         /// </summary>
         public long serverTime
         {
-            get { return DateTime.Now.Ticks; }
+            get { return DateTime.Now.Ticks + _serverTimeOffset; }
         }
 
         protected BasicServerProxy()

@@ -3,8 +3,10 @@ using Framework.GameCore.Data.Events;
 using Framework.Photon.Data.Users;
 using Framework.Photon.Requests;
 using Framework.Photon.Requests.DB;
+using Framework.Photon.Requests.Lobby;
 using Framework.Photon.Responses;
 using Framework.Photon.Responses.DB;
+using Framework.Photon.Responses.Lobby;
 using ProtoBuf.Meta;
 
 namespace Framework.Photon
@@ -31,10 +33,12 @@ namespace Framework.Photon
 			RuntimeTypeModel.Default[typeof(ProtoOperationRequest)].AddSubType(102, typeof(LeaveRoomOpRequest));
 			RuntimeTypeModel.Default[typeof(ProtoOperationRequest)].AddSubType(103, typeof(LoginOpRequest));
 			RuntimeTypeModel.Default[typeof(ProtoOperationRequest)].AddSubType(104, typeof(GetUserDataOpRequest));
+			RuntimeTypeModel.Default[typeof(ProtoOperationRequest)].AddSubType(105, typeof(GetCurrentBattlesOpRequest));
 			RuntimeTypeModel.Default[typeof(ProtoOperationResponse)].AddSubType(101, typeof(JoinRoomOpResponse));
 			RuntimeTypeModel.Default[typeof(ProtoOperationResponse)].AddSubType(102, typeof(LeaveRoomOpResponse));
 			RuntimeTypeModel.Default[typeof(ProtoOperationResponse)].AddSubType(103, typeof(LoginOpResponse));
 			RuntimeTypeModel.Default[typeof(ProtoOperationResponse)].AddSubType(104, typeof(GetUserDataOpResponse));
+			RuntimeTypeModel.Default[typeof(ProtoOperationResponse)].AddSubType(105, typeof(GetCurrentBattlesOpResponse));
 			RuntimeTypeModel.Default[typeof(UserLoginData)].AddSubType(100, typeof(FBUserLoginData));
 		}
 	}

@@ -1,0 +1,204 @@
+// Stands in for the game's DB server: each user's data kept in memory while it runs, changed as each operation asks.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using App.Data;
+using App.Data.Requests;
+using App.Data.Responses;
+using App.Data.Rewards;
+using App.Data.Static;
+using App.DB;
+using Framework.Common;
+using Framework.Photon;
+using Framework.Photon.Data.Users;
+using Framework.Photon.Requests.DB;
+using Framework.Photon.Responses.DB;
+
+namespace Server
+{
+	/// <summary>
+	/// Login makes a new user's data as the offline DB does; the other operations need a signed-in
+	/// connection and follow the rules the client applies to its own copy (AppCard, AppHero,
+	/// TdpAppUser). An operation its rules refuse answers NotAllowed and changes nothing.
+	/// </summary>
+	public class DBApplication : ServerApplication
+	{
+		private readonly StaticAppData _staticAppData = FakeStaticData.FakeStaticAppData.CreateFakeData();
+		private readonly Dictionary<string, TdpAppUserData> _users = new Dictionary<string, TdpAppUserData>();
+
+		public DBApplication() : base(null)
+		{
+		}
+
+		public bool HasUser(string userId)
+		{
+			return _users.ContainsKey(userId);
+		}
+
+		public override bool Authenticate(UserAuthData authData)
+		{
+			return false;
+		}
+
+		public override ProtoOperationResponse Handle(Connection connection, ProtoOperationRequest request)
+		{
+			var login = request as LoginOpRequest;
+			if (login != null)
+			{
+				var userId = login.loginData.userId;
+				if (!_users.ContainsKey(userId))
+					_users.Add(userId, OfflineDBProxy.CreateUserData(_staticAppData, userId));
+				connection.userId = userId;
+				return new LoginOpResponse()
+				{
+					timeStamp = DateTime.Now.Ticks,
+					authData = new UserAuthData() { userId = userId, authType = login.loginData.authType }
+				};
+			}
+
+			if (connection.userId == null)
+				return new ProtoOperationResponse() { returnCode = NotSignedIn };
+
+			var user = _users[connection.userId];
+			switch ((AppOpCode)request.opCode)
+			{
+				case AppOpCode.SaveBattleDeck:
+					user.battleDeck = ((SaveBattleDeckOpRequest)request).battleDeck ?? new List<string>();
+					return Done(true);
+				case AppOpCode.SaveBattleHeroes:
+					user.battleHeroes = ((SaveBattleHeroesOpRequest)request).battleHeroes ?? new List<string>();
+					return Done(true);
+				case AppOpCode.UpgradeCard:
+					return Done(UpgradeCard(user, ((UpgradeCardOpRequest)request).cardId));
+				case AppOpCode.UpgradeHero:
+					return Done(UpgradeHero(user, ((UpgradeHeroOpRequest)request).heroId));
+				case AppOpCode.RecoveryHero:
+					AppHeroData hero;
+					if (!user.heroes.TryGetValue(((RecoveryHeroOpRequest)request).heroId ?? "", out hero))
+						return Done(false);
+					hero.recoveryTime = 0;
+					return Done(true);
+				case AppOpCode.ChargeChests:
+					user.chestCount = AppMagicNumbers.maxСhests;
+					user.chestChargeTime = DateTime.Now.AddSeconds(AppMagicNumbers.chestRechargeTime).Ticks;
+					return Done(true);
+				case AppOpCode.OpenChest:
+					return OpenChest(user);
+				case AppOpCode.AddReward:
+					var reward = ((AddRewardOpRequest)request).reward;
+					if (reward == null)
+						return Done(false);
+					AddReward(user, reward);
+					return new AddRewardOpResponse() { reward = reward };
+			}
+
+			if (request is GetUserDataOpRequest)
+				return new GetUserDataOpResponse() { userData = user.MakeClone() };
+			return null;
+		}
+
+		private static ProtoOperationResponse Done(bool success)
+		{
+			return new ProtoOperationResponse() { returnCode = success ? (short)0 : NotAllowed };
+		}
+
+		/// <summary>
+		/// As AppCard.UpgradeCard: the next level's experience is spent, the level goes up.
+		/// </summary>
+		private bool UpgradeCard(TdpAppUserData user, string cardId)
+		{
+			AppCardData card;
+			if (cardId == null || !user.cards.TryGetValue(cardId, out card))
+				return false;
+			var template = _staticAppData.cards[cardId];
+			if (card.level >= template.maxLevel || card.expPoints < template.cardLevels[card.level + 1].expRequired)
+				return false;
+
+			card.expPoints -= template.cardLevels[card.level + 1].expRequired;
+			card.level++;
+			return true;
+		}
+
+		/// <summary>
+		/// As AppHero.UpgradeHero: as a card's upgrade, and the hero's recovery ends.
+		/// </summary>
+		private bool UpgradeHero(TdpAppUserData user, string heroId)
+		{
+			AppHeroData hero;
+			if (heroId == null || !user.heroes.TryGetValue(heroId, out hero))
+				return false;
+			var template = _staticAppData.heroes[heroId];
+			if (hero.level >= template.maxLevel || hero.expPoints < template.heroLevels[hero.level + 1].expRequired)
+				return false;
+
+			hero.expPoints -= template.heroLevels[hero.level + 1].expRequired;
+			hero.level++;
+			hero.recoveryTime = 0;
+			return true;
+		}
+
+		/// <summary>
+		/// Opens the next chest: gold, card experience and, from the last (gold) chest, gems too;
+		/// the reward is added to the user.
+		/// </summary>
+		private ProtoOperationResponse OpenChest(TdpAppUserData user)
+		{
+			if (user.chestCount <= 0)
+				return Done(false);
+
+			var isGoldChest = user.chestCount == 1;
+			var random = RandomUtils.SharedRandom;
+			var resources = new Dictionary<string, int>() { { ResourceId.Gold, isGoldChest ? random.Next(100, 201) : random.Next(10, 51) } };
+			if (isGoldChest)
+				resources.Add(ResourceId.Gems, random.Next(5, 11));
+			var cardId = _staticAppData.cards.Keys.ToList().RandomListElement();
+			var reward = new CompositeRewardData()
+			{
+				rewards = new List<RewardData>()
+				{
+					new ResourceRewardData() { resources = resources },
+					new CardRewardData() { cards = new Dictionary<string, int>() { { cardId, isGoldChest ? 50 : random.Next(5, 21) } } }
+				}
+			};
+
+			AddReward(user, reward);
+			user.chestCount--;
+			return new OpenChestOpResponse() { reward = reward, isGoldChest = isGoldChest };
+		}
+
+		/// <summary>
+		/// As TdpAppUser.AddReward: resources are added, cards become experience (a card not owned
+		/// yet comes at level 0).
+		/// </summary>
+		private static void AddReward(TdpAppUserData user, RewardData reward)
+		{
+			switch (reward.type)
+			{
+				case RewardType.Resource:
+					foreach (var pair in ((ResourceRewardData)reward).resources ?? new Dictionary<string, int>())
+					{
+						if (user.resources == null)
+							user.resources = new Dictionary<string, int>();
+						int amount;
+						user.resources.TryGetValue(pair.Key, out amount);
+						user.resources[pair.Key] = amount + pair.Value;
+					}
+					break;
+				case RewardType.Card:
+					foreach (var pair in ((CardRewardData)reward).cards ?? new Dictionary<string, int>())
+					{
+						AppCardData card;
+						if (user.cards.TryGetValue(pair.Key, out card))
+							card.expPoints += pair.Value;
+						else
+							user.cards.Add(pair.Key, new AppCardData() { templateId = pair.Key, level = 0, expPoints = pair.Value });
+					}
+					break;
+				case RewardType.Composite:
+					foreach (var child in ((CompositeRewardData)reward).rewards ?? new List<RewardData>())
+						AddReward(user, child);
+					break;
+			}
+		}
+	}
+}
