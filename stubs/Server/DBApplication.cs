@@ -35,6 +35,16 @@ namespace Server
 			return _users.ContainsKey(userId);
 		}
 
+		/// <summary>
+		/// The user's data, made on first use.
+		/// </summary>
+		public TdpAppUserData GetUser(string userId)
+		{
+			if (!_users.ContainsKey(userId))
+				_users.Add(userId, OfflineDBProxy.CreateUserData(_staticAppData, userId));
+			return _users[userId];
+		}
+
 		public override bool Authenticate(UserAuthData authData)
 		{
 			return false;
@@ -46,8 +56,7 @@ namespace Server
 			if (login != null)
 			{
 				var userId = login.loginData.userId;
-				if (!_users.ContainsKey(userId))
-					_users.Add(userId, OfflineDBProxy.CreateUserData(_staticAppData, userId));
+				GetUser(userId);
 				connection.userId = userId;
 				return new LoginOpResponse()
 				{
@@ -59,7 +68,11 @@ namespace Server
 			if (connection.userId == null)
 				return new ProtoOperationResponse() { returnCode = NotSignedIn };
 
-			var user = _users[connection.userId];
+			// As TdpAppUser.Update: with no chests left, they are charged once their time is up.
+			var user = GetUser(connection.userId);
+			if (user.chestCount <= 0 && user.chestChargeTime <= DateTime.Now.Ticks)
+				ChargeChests(user);
+
 			switch ((AppOpCode)request.opCode)
 			{
 				case AppOpCode.SaveBattleDeck:
@@ -79,8 +92,7 @@ namespace Server
 					hero.recoveryTime = 0;
 					return Done(true);
 				case AppOpCode.ChargeChests:
-					user.chestCount = AppMagicNumbers.maxСhests;
-					user.chestChargeTime = DateTime.Now.AddSeconds(AppMagicNumbers.chestRechargeTime).Ticks;
+					ChargeChests(user);
 					return Done(true);
 				case AppOpCode.OpenChest:
 					return OpenChest(user);
@@ -100,6 +112,15 @@ namespace Server
 		private static ProtoOperationResponse Done(bool success)
 		{
 			return new ProtoOperationResponse() { returnCode = success ? (short)0 : NotAllowed };
+		}
+
+		/// <summary>
+		/// As TdpAppUser.ChargeChests: all chests, the next charge an hour on.
+		/// </summary>
+		private static void ChargeChests(TdpAppUserData user)
+		{
+			user.chestCount = AppMagicNumbers.maxСhests;
+			user.chestChargeTime = DateTime.Now.AddSeconds(AppMagicNumbers.chestRechargeTime).Ticks;
 		}
 
 		/// <summary>

@@ -33,6 +33,8 @@ namespace Server
 		/// </summary>
 		public int port { get; private set; }
 
+		public DBApplication db { get; private set; }
+
 		public GameServer(int port)
 		{
 			Framework.Photon.ProtobufBindings.Bind();
@@ -40,10 +42,10 @@ namespace Server
 			Games.Tdp.ProtobufBindings.Bind();
 
 			var settings = new AppSettings();
-			var db = new DBApplication();
-			_applications.Add(settings.dbServerAppId, db);
-			_applications.Add(settings.lobbyServerAppId, new LobbyApplication(db));
-			_applications.Add(settings.battleServerAppId, new ServerApplication(db));
+			this.db = new DBApplication();
+			_applications.Add(settings.dbServerAppId, this.db);
+			_applications.Add(settings.lobbyServerAppId, new LobbyApplication(this.db));
+			_applications.Add(settings.battleServerAppId, new ServerApplication(this.db));
 
 			_listener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 			_listener.Bind(new IPEndPoint(IPAddress.Loopback, port));

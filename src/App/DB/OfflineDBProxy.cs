@@ -181,7 +181,7 @@ namespace App.DB
 				battleDeck = battleDeck,
 				battleHeroes = battleHeroes,
 				chestCount = RandomUtils.SharedRandom.Next(0, 6),
-				chestChargeTime = DateTime.Now.Ticks + RandomUtils.SharedRandom.Next(0, 3601)
+				chestChargeTime = DateTime.Now.AddSeconds(RandomUtils.SharedRandom.Next(0, 3601)).Ticks
 			};
 		}
 
