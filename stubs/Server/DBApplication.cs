@@ -82,13 +82,21 @@ namespace Server
 					user.battleHeroes = ((SaveBattleHeroesOpRequest)request).battleHeroes ?? new List<string>();
 					return Done(true);
 				case AppOpCode.UpgradeCard:
-					return Done(UpgradeCard(user, ((UpgradeCardOpRequest)request).cardId));
+					AppCardData card;
+					if (!user.cards.TryGetValue(((UpgradeCardOpRequest)request).cardId ?? "", out card))
+						return Done(false);
+					var cardTemplate = _staticAppData.cards[card.templateId];
+					return Done(Upgrade(ref card.level, ref card.expPoints, cardTemplate.maxLevel, level => cardTemplate.cardLevels[level].expRequired));
 				case AppOpCode.UpgradeHero:
-					return Done(UpgradeHero(user, ((UpgradeHeroOpRequest)request).heroId));
 				case AppOpCode.RecoveryHero:
 					AppHeroData hero;
-					if (!user.heroes.TryGetValue(((RecoveryHeroOpRequest)request).heroId ?? "", out hero))
+					var heroId = request is UpgradeHeroOpRequest ? ((UpgradeHeroOpRequest)request).heroId : ((RecoveryHeroOpRequest)request).heroId;
+					if (!user.heroes.TryGetValue(heroId ?? "", out hero))
 						return Done(false);
+					var heroTemplate = _staticAppData.heroes[hero.templateId];
+					if (request is UpgradeHeroOpRequest && !Upgrade(ref hero.level, ref hero.expPoints, heroTemplate.maxLevel, level => heroTemplate.heroLevels[level].expRequired))
+						return Done(false);
+					// An upgraded hero's recovery ends as well.
 					hero.recoveryTime = 0;
 					return Done(true);
 				case AppOpCode.ChargeChests:
@@ -124,37 +132,16 @@ namespace Server
 		}
 
 		/// <summary>
-		/// As AppCard.UpgradeCard: the next level's experience is spent, the level goes up.
+		/// As AppCard.UpgradeCard and AppHero.UpgradeHero: the next level's experience is spent, the
+		/// level goes up; false at the top level or with too little experience.
 		/// </summary>
-		private bool UpgradeCard(TdpAppUserData user, string cardId)
+		private static bool Upgrade(ref int level, ref int expPoints, int maxLevel, Func<int, int> expRequired)
 		{
-			AppCardData card;
-			if (cardId == null || !user.cards.TryGetValue(cardId, out card))
-				return false;
-			var template = _staticAppData.cards[cardId];
-			if (card.level >= template.maxLevel || card.expPoints < template.cardLevels[card.level + 1].expRequired)
+			if (level >= maxLevel || expPoints < expRequired(level + 1))
 				return false;
 
-			card.expPoints -= template.cardLevels[card.level + 1].expRequired;
-			card.level++;
-			return true;
-		}
-
-		/// <summary>
-		/// As AppHero.UpgradeHero: as a card's upgrade, and the hero's recovery ends.
-		/// </summary>
-		private bool UpgradeHero(TdpAppUserData user, string heroId)
-		{
-			AppHeroData hero;
-			if (heroId == null || !user.heroes.TryGetValue(heroId, out hero))
-				return false;
-			var template = _staticAppData.heroes[heroId];
-			if (hero.level >= template.maxLevel || hero.expPoints < template.heroLevels[hero.level + 1].expRequired)
-				return false;
-
-			hero.expPoints -= template.heroLevels[hero.level + 1].expRequired;
-			hero.level++;
-			hero.recoveryTime = 0;
+			expPoints -= expRequired(level + 1);
+			level++;
 			return true;
 		}
 

@@ -107,17 +107,7 @@ namespace App.DB
 			}
 
 			_appUserData = CreateUserData(TdpApplication.instance.staticAppData, ClientApplication.instance.appUser.userId);
-
-			GetUserDataOpResponse response = new GetUserDataOpResponse()
-			{
-				opCode = protoOpRequest.opCode,
-				roomId = protoOpRequest.roomId,
-				requestId = protoOpRequest.requestId,
-				
-				userData = _appUserData.MakeClone()
-			};
-
-			ProcessProtoOperationResponse(response);
+			HandleGetUserDataRequest(protoOpRequest);
 		}
 
 		/// <summary>
