@@ -73,47 +73,46 @@ namespace Server
 			if (user.chestCount <= 0 && user.chestChargeTime <= DateTime.Now.Ticks)
 				ChargeChests(user);
 
-			switch ((AppOpCode)request.opCode)
+			switch (request)
 			{
-				case AppOpCode.SaveBattleDeck:
-					user.battleDeck = ((SaveBattleDeckOpRequest)request).battleDeck ?? new List<string>();
+				case GetUserDataOpRequest _:
+					return new GetUserDataOpResponse() { userData = user.MakeClone() };
+				case SaveBattleDeckOpRequest saveDeck:
+					user.battleDeck = saveDeck.battleDeck ?? new List<string>();
 					return Done(true);
-				case AppOpCode.SaveBattleHeroes:
-					user.battleHeroes = ((SaveBattleHeroesOpRequest)request).battleHeroes ?? new List<string>();
+				case SaveBattleHeroesOpRequest saveHeroes:
+					user.battleHeroes = saveHeroes.battleHeroes ?? new List<string>();
 					return Done(true);
-				case AppOpCode.UpgradeCard:
+				case UpgradeCardOpRequest upgradeCard:
 					AppCardData card;
-					if (!user.cards.TryGetValue(((UpgradeCardOpRequest)request).cardId ?? "", out card))
+					if (!user.cards.TryGetValue(upgradeCard.cardId ?? "", out card))
 						return Done(false);
 					var cardTemplate = _staticAppData.cards[card.templateId];
 					return Done(Upgrade(ref card.level, ref card.expPoints, cardTemplate.maxLevel, level => cardTemplate.cardLevels[level].expRequired));
-				case AppOpCode.UpgradeHero:
-				case AppOpCode.RecoveryHero:
+				case UpgradeHeroOpRequest _:
+				case RecoveryHeroOpRequest _:
 					AppHeroData hero;
-					var heroId = request is UpgradeHeroOpRequest ? ((UpgradeHeroOpRequest)request).heroId : ((RecoveryHeroOpRequest)request).heroId;
-					if (!user.heroes.TryGetValue(heroId ?? "", out hero))
+					var upgradeHero = request as UpgradeHeroOpRequest;
+					if (!user.heroes.TryGetValue((upgradeHero != null ? upgradeHero.heroId : ((RecoveryHeroOpRequest)request).heroId) ?? "", out hero))
 						return Done(false);
 					var heroTemplate = _staticAppData.heroes[hero.templateId];
-					if (request is UpgradeHeroOpRequest && !Upgrade(ref hero.level, ref hero.expPoints, heroTemplate.maxLevel, level => heroTemplate.heroLevels[level].expRequired))
+					if (upgradeHero != null && !Upgrade(ref hero.level, ref hero.expPoints, heroTemplate.maxLevel, level => heroTemplate.heroLevels[level].expRequired))
 						return Done(false);
 					// An upgraded hero's recovery ends as well.
 					hero.recoveryTime = 0;
 					return Done(true);
-				case AppOpCode.ChargeChests:
+				case ChargeChestsOpRequest _:
 					ChargeChests(user);
 					return Done(true);
-				case AppOpCode.OpenChest:
+				case OpenChestOpRequest _:
 					return OpenChest(user);
-				case AppOpCode.AddReward:
-					var reward = ((AddRewardOpRequest)request).reward;
-					if (reward == null)
+				case AddRewardOpRequest addReward:
+					if (addReward.reward == null)
 						return Done(false);
-					AddReward(user, reward);
-					return new AddRewardOpResponse() { reward = reward };
+					AddReward(user, addReward.reward);
+					return new AddRewardOpResponse() { reward = addReward.reward };
 			}
 
-			if (request is GetUserDataOpRequest)
-				return new GetUserDataOpResponse() { userData = user.MakeClone() };
 			return null;
 		}
 
