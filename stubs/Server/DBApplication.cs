@@ -1,0 +1,211 @@
+// Stands in for the game's DB server: each user's data kept in memory while it runs, changed as each operation asks.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using App.Data;
+using App.Data.Requests;
+using App.Data.Responses;
+using App.Data.Rewards;
+using App.Data.Static;
+using App.DB;
+using Framework.Common;
+using Framework.Photon;
+using Framework.Photon.Data.Users;
+using Framework.Photon.Requests.DB;
+using Framework.Photon.Responses.DB;
+
+namespace Server
+{
+	/// <summary>
+	/// Login makes a new user's data as the offline DB does; the other operations need a signed-in
+	/// connection and follow the rules the client applies to its own copy (AppCard, AppHero,
+	/// TdpAppUser). An operation its rules refuse answers NotAllowed and changes nothing.
+	/// </summary>
+	public class DBApplication : ServerApplication
+	{
+		private readonly StaticAppData _staticAppData = FakeStaticData.FakeStaticAppData.CreateFakeData();
+		private readonly Dictionary<string, TdpAppUserData> _users = new Dictionary<string, TdpAppUserData>();
+
+		public DBApplication() : base(null)
+		{
+		}
+
+		public bool HasUser(string userId)
+		{
+			return _users.ContainsKey(userId);
+		}
+
+		/// <summary>
+		/// The user's data, made on first use.
+		/// </summary>
+		public TdpAppUserData GetUser(string userId)
+		{
+			if (!_users.ContainsKey(userId))
+				_users.Add(userId, OfflineDBProxy.CreateUserData(_staticAppData, userId));
+			return _users[userId];
+		}
+
+		public override bool Authenticate(UserAuthData authData)
+		{
+			return false;
+		}
+
+		public override ProtoOperationResponse Handle(Connection connection, ProtoOperationRequest request)
+		{
+			var login = request as LoginOpRequest;
+			if (login != null)
+			{
+				var userId = login.loginData.userId;
+				GetUser(userId);
+				connection.userId = userId;
+				return new LoginOpResponse()
+				{
+					timeStamp = DateTime.Now.Ticks,
+					authData = new UserAuthData() { userId = userId, authType = login.loginData.authType }
+				};
+			}
+
+			if (connection.userId == null)
+				return new ProtoOperationResponse() { returnCode = NotSignedIn };
+
+			// As TdpAppUser.Update: with no chests left, they are charged once their time is up.
+			var user = GetUser(connection.userId);
+			if (user.chestCount <= 0 && user.chestChargeTime <= DateTime.Now.Ticks)
+				ChargeChests(user);
+
+			switch (request)
+			{
+				case GetUserDataOpRequest _:
+					return new GetUserDataOpResponse() { userData = user.MakeClone() };
+				case SaveBattleDeckOpRequest saveDeck:
+					user.battleDeck = saveDeck.battleDeck ?? new List<string>();
+					return Done(true);
+				case SaveBattleHeroesOpRequest saveHeroes:
+					user.battleHeroes = saveHeroes.battleHeroes ?? new List<string>();
+					return Done(true);
+				case UpgradeCardOpRequest upgradeCard:
+					AppCardData card;
+					if (!user.cards.TryGetValue(upgradeCard.cardId ?? "", out card))
+						return Done(false);
+					var cardTemplate = _staticAppData.cards[card.templateId];
+					return Done(Upgrade(ref card.level, ref card.expPoints, cardTemplate.maxLevel, level => cardTemplate.cardLevels[level].expRequired));
+				case UpgradeHeroOpRequest _:
+				case RecoveryHeroOpRequest _:
+					AppHeroData hero;
+					var upgradeHero = request as UpgradeHeroOpRequest;
+					if (!user.heroes.TryGetValue((upgradeHero != null ? upgradeHero.heroId : ((RecoveryHeroOpRequest)request).heroId) ?? "", out hero))
+						return Done(false);
+					var heroTemplate = _staticAppData.heroes[hero.templateId];
+					if (upgradeHero != null && !Upgrade(ref hero.level, ref hero.expPoints, heroTemplate.maxLevel, level => heroTemplate.heroLevels[level].expRequired))
+						return Done(false);
+					// An upgraded hero's recovery ends as well.
+					hero.recoveryTime = 0;
+					return Done(true);
+				case ChargeChestsOpRequest _:
+					ChargeChests(user);
+					return Done(true);
+				case OpenChestOpRequest _:
+					return OpenChest(user);
+				case AddRewardOpRequest addReward:
+					if (addReward.reward == null)
+						return Done(false);
+					AddReward(user, addReward.reward);
+					return new AddRewardOpResponse() { reward = addReward.reward };
+			}
+
+			return null;
+		}
+
+		private static ProtoOperationResponse Done(bool success)
+		{
+			return new ProtoOperationResponse() { returnCode = success ? (short)0 : NotAllowed };
+		}
+
+		/// <summary>
+		/// As TdpAppUser.ChargeChests: all chests, the next charge an hour on.
+		/// </summary>
+		private static void ChargeChests(TdpAppUserData user)
+		{
+			user.chestCount = AppMagicNumbers.maxСhests;
+			user.chestChargeTime = DateTime.Now.AddSeconds(AppMagicNumbers.chestRechargeTime).Ticks;
+		}
+
+		/// <summary>
+		/// As AppCard.UpgradeCard and AppHero.UpgradeHero: the next level's experience is spent, the
+		/// level goes up; false at the top level or with too little experience.
+		/// </summary>
+		private static bool Upgrade(ref int level, ref int expPoints, int maxLevel, Func<int, int> expRequired)
+		{
+			if (level >= maxLevel || expPoints < expRequired(level + 1))
+				return false;
+
+			expPoints -= expRequired(level + 1);
+			level++;
+			return true;
+		}
+
+		/// <summary>
+		/// Opens the next chest: gold, card experience and, from the last (gold) chest, gems too;
+		/// the reward is added to the user.
+		/// </summary>
+		private ProtoOperationResponse OpenChest(TdpAppUserData user)
+		{
+			if (user.chestCount <= 0)
+				return Done(false);
+
+			var isGoldChest = user.chestCount == 1;
+			var random = RandomUtils.SharedRandom;
+			var resources = new Dictionary<string, int>() { { ResourceId.Gold, isGoldChest ? random.Next(100, 201) : random.Next(10, 51) } };
+			if (isGoldChest)
+				resources.Add(ResourceId.Gems, random.Next(5, 11));
+			var cardId = _staticAppData.cards.Keys.ToList().RandomListElement();
+			var reward = new CompositeRewardData()
+			{
+				rewards = new List<RewardData>()
+				{
+					new ResourceRewardData() { resources = resources },
+					new CardRewardData() { cards = new Dictionary<string, int>() { { cardId, isGoldChest ? 50 : random.Next(5, 21) } } }
+				}
+			};
+
+			AddReward(user, reward);
+			user.chestCount--;
+			return new OpenChestOpResponse() { reward = reward, isGoldChest = isGoldChest };
+		}
+
+		/// <summary>
+		/// As TdpAppUser.AddReward: resources are added, cards become experience (a card not owned
+		/// yet comes at level 0).
+		/// </summary>
+		private static void AddReward(TdpAppUserData user, RewardData reward)
+		{
+			switch (reward.type)
+			{
+				case RewardType.Resource:
+					foreach (var pair in ((ResourceRewardData)reward).resources ?? new Dictionary<string, int>())
+					{
+						if (user.resources == null)
+							user.resources = new Dictionary<string, int>();
+						int amount;
+						user.resources.TryGetValue(pair.Key, out amount);
+						user.resources[pair.Key] = amount + pair.Value;
+					}
+					break;
+				case RewardType.Card:
+					foreach (var pair in ((CardRewardData)reward).cards ?? new Dictionary<string, int>())
+					{
+						AppCardData card;
+						if (user.cards.TryGetValue(pair.Key, out card))
+							card.expPoints += pair.Value;
+						else
+							user.cards.Add(pair.Key, new AppCardData() { templateId = pair.Key, level = 0, expPoints = pair.Value });
+					}
+					break;
+				case RewardType.Composite:
+					foreach (var child in ((CompositeRewardData)reward).rewards ?? new List<RewardData>())
+						AddReward(user, child);
+					break;
+			}
+		}
+	}
+}
