@@ -51,6 +51,13 @@ namespace App
 			var gameVis = obj.AddComponent<GameVisualization>();
 
 			gameVis.Initialize(simulation, TdpApplication.instance.staticGameData, TdpApplication.instance.staticGameViewData, battleDescription);
+			// A simulation run on this device is also drawn by the debug view, on a child of the visualization.
+			if (simulation is GameSimulation localSimulation)
+			{
+				var debugView = new GameObject("DebugGameView");
+				debugView.transform.SetParent(obj.transform, false);
+				debugView.AddComponent<GameVis.TdpDebug.DebugGameView>().Initialize(localSimulation, gameVis);
+			}
 			return gameVis;
 		}
 

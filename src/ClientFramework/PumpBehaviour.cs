@@ -6,8 +6,9 @@ namespace ClientFramework
 
     /// <summary>
     /// Base of the project's behaviours: the Unity messages as overridable methods, an explicit
-    /// Initialize that runs once, and a Dispose that runs once and destroys the GameObject unless
-    /// it is kept on dispose.
+    /// Initialize that runs once, and a Dispose that runs once, stops the messages (the state it
+    /// clears is not read again in the frame's remaining Updates) and destroys the GameObject
+    /// unless it is kept on dispose.
     /// </summary>
     public class PumpBehaviour : MonoBehaviour, IDisposable
     {
@@ -70,6 +71,7 @@ namespace ClientFramework
                 return;
 
             this.isDisposed = true;
+            this.enabled = false;
             _massDisposer.Dispose();
 
             if (!_dontDestroyOnDispose)

@@ -12,7 +12,7 @@ using Games.Tdp.Sim;
 namespace Tdp.Tests
 {
 	/// <summary>
-	/// Starts a local battle between two AI players as the client does: all the bindings, the fake
+	/// Starts a local battle between two players (AI unless told) as the client does: all the bindings, the fake
 	/// static data and a map read from its .bytes file.
 	/// </summary>
 	public static class BattleRunner
@@ -37,7 +37,7 @@ namespace Tdp.Tests
 			}
 		}
 
-		public static GameSimulation CreateBattle(string mapId)
+		public static GameSimulation CreateBattle(string mapId, PlayerType type = PlayerType.AI)
 		{
 			var battleDescription = new BattleDescriptionBase
 			{
@@ -52,7 +52,7 @@ namespace Tdp.Tests
 				{
 					userId = userId,
 					userName = userId,
-					type = PlayerType.AI,
+					type = type,
 					mapId = mapId,
 					cardDeck = new List<string> { "Footmans_0", "Archers_0", "Glooms_0", "Knight_0", "Gnolls_0", "Skeletons_0", "Fireball_0", "WatchTower_0" },
 					heroes = new List<string> { "Palladin_0", "Elf_0", "Mage_0" },
