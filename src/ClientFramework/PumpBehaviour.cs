@@ -6,8 +6,14 @@ namespace ClientFramework
 
     /// <summary>
     /// Base of the project's behaviours: the Unity messages as overridable methods, an explicit
+<<<<<<< HEAD
     /// Initialize that runs once, and a Dispose that runs once and switches off and destroys the
     /// GameObject unless it is kept on dispose.
+=======
+    /// Initialize that runs once, and a Dispose that runs once, stops the messages (the state it
+    /// clears is not read again in the frame's remaining Updates) and destroys the GameObject
+    /// unless it is kept on dispose.
+>>>>>>> workH
     /// </summary>
     public class PumpBehaviour : MonoBehaviour, IDisposable
     {
@@ -70,14 +76,12 @@ namespace ClientFramework
                 return;
 
             this.isDisposed = true;
+            // Switched off at once, so no Update reaches it in the frame before its object goes.
+            this.enabled = false;
             _massDisposer.Dispose();
 
-            // Switched off at once, so no Update reaches it in the frame before its object goes.
             if (!_dontDestroyOnDispose)
-            {
-                this.enabled = false;
                 Destroy(this.gameObject);
-            }
         }
     }
 }
