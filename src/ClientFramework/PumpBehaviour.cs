@@ -6,14 +6,8 @@ namespace ClientFramework
 
     /// <summary>
     /// Base of the project's behaviours: the Unity messages as overridable methods, an explicit
-<<<<<<< HEAD
-    /// Initialize that runs once, and a Dispose that runs once and switches off and destroys the
-    /// GameObject unless it is kept on dispose.
-=======
-    /// Initialize that runs once, and a Dispose that runs once, stops the messages (the state it
-    /// clears is not read again in the frame's remaining Updates) and destroys the GameObject
-    /// unless it is kept on dispose.
->>>>>>> workH
+    /// Initialize that runs once, and a Dispose that runs once, switches the messages off and
+    /// destroys the GameObject unless it is kept on dispose.
     /// </summary>
     public class PumpBehaviour : MonoBehaviour, IDisposable
     {
