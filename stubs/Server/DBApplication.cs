@@ -8,9 +8,13 @@ using App.Data.Responses;
 using App.Data.Rewards;
 using App.Data.Static;
 using App.DB;
+using App.Data.Events;
 using Framework.Common;
 using Framework.Photon;
+using Framework.Photon.Data.Battle;
 using Framework.Photon.Data.Users;
+using Framework.GameCore;
+using Games.Tdp.Data;
 using Framework.Photon.Requests.DB;
 using Framework.Photon.Responses.DB;
 
@@ -145,8 +149,7 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Opens the next chest: gold, card experience and, from the last (gold) chest, gems too;
-		/// the reward is added to the user.
+		/// Opens the next chest: the reward is added to the user.
 		/// </summary>
 		private ProtoOperationResponse OpenChest(TdpAppUserData user)
 		{
@@ -154,12 +157,23 @@ namespace Server
 				return Done(false);
 
 			var isGoldChest = user.chestCount == 1;
+			var reward = MakeChestReward(isGoldChest);
+			AddReward(user, reward);
+			user.chestCount--;
+			return new OpenChestOpResponse() { reward = reward, isGoldChest = isGoldChest };
+		}
+
+		/// <summary>
+		/// A chest's content: gold, card experience and, from the last (gold) chest, gems too.
+		/// </summary>
+		private RewardData MakeChestReward(bool isGoldChest)
+		{
 			var random = RandomUtils.SharedRandom;
 			var resources = new Dictionary<string, int>() { { ResourceId.Gold, isGoldChest ? random.Next(100, 201) : random.Next(10, 51) } };
 			if (isGoldChest)
 				resources.Add(ResourceId.Gems, random.Next(5, 11));
 			var cardId = _staticAppData.cards.Keys.ToList().RandomListElement();
-			var reward = new CompositeRewardData()
+			return new CompositeRewardData()
 			{
 				rewards = new List<RewardData>()
 				{
@@ -167,10 +181,59 @@ namespace Server
 					new CardRewardData() { cards = new Dictionary<string, int>() { { cardId, isGoldChest ? 50 : random.Next(5, 21) } } }
 				}
 			};
+		}
 
-			AddReward(user, reward);
-			user.chestCount--;
-			return new OpenChestOpResponse() { reward = reward, isGoldChest = isGoldChest };
+		/// <summary>
+		/// Rewards each (human) player of a finished battle and sends the reward to the user's
+		/// connections (BattleRewardEvent): 10 gold per star (heroes of the opponent killed) and 10
+		/// more for a win; each battle hero's experience goes up by the stars, as the result window
+		/// shows; the heroes that died recover for their level's recovery time; a win opens the
+		/// next chest while the user has chests. The user's data here change as the client changes
+		/// its own copy (TdpDBMediator.OnBattleReward).
+		/// </summary>
+		public void RewardBattle(string battleId, BattleDescriptionBase battleDescription, BattleResult result)
+		{
+			foreach (var pair in result.userIds)
+			{
+				if (battleDescription.players[pair.Value].type != PlayerType.Player)
+					continue;
+
+				var user = GetUser(pair.Value);
+				var score = result.scores[pair.Key];
+				var won = result.winnerPlayerId == pair.Key;
+				var reward = new BattleRewardEvent()
+				{
+					battleId = battleId,
+					resources = new Dictionary<string, int>() { { ResourceId.Gold, 10 * score + (won ? 10 : 0) } },
+					heroesExp = new Dictionary<string, int>(),
+					deadHeroes = new List<string>(),
+				};
+				AddReward(user, new ResourceRewardData() { resources = reward.resources });
+
+				var heroStates = result.heroStates[pair.Key];
+				for (var i = 0; i < user.battleHeroes.Count && i < heroStates.Count; i++)
+				{
+					var hero = user.heroes[user.battleHeroes[i]];
+					reward.heroesExp.Add(user.battleHeroes[i], score);
+					hero.expPoints += score;
+					if (heroStates[i])
+						continue;
+					reward.deadHeroes.Add(user.battleHeroes[i]);
+					hero.recoveryTime = DateTime.Now.AddSeconds(_staticAppData.heroes[hero.templateId].heroLevels[hero.level].recoveryTime).Ticks;
+				}
+
+				if (won && user.chestCount > 0)
+				{
+					reward.isGoldChest = user.chestCount == 1;
+					reward.chestReward = MakeChestReward(reward.isGoldChest);
+					AddReward(user, reward.chestReward);
+					user.chestCount--;
+					if (user.chestChargeTime <= 0)
+						user.chestChargeTime = DateTime.Now.Ticks;
+				}
+
+				SendEvent(pair.Value, reward);
+			}
 		}
 
 		/// <summary>

@@ -2,6 +2,7 @@
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -16,7 +17,8 @@ namespace Server
 {
 	/// <summary>
 	/// Serves the DB, lobby and battle applications under the appIds of AppSettings. One thread
-	/// reads every connection, so the applications need no locks. A frame it cannot take (an
+	/// reads every connection and runs the battles, under a lock on the server (taken by whoever
+	/// else changes the applications' data), so the applications need no locks of their own. A frame it cannot take (an
 	/// unknown appId, refused auth data, a request before Connect, bad bytes) closes the connection.
 	/// </summary>
 	public class GameServer : IDisposable
@@ -35,6 +37,8 @@ namespace Server
 
 		public DBApplication db { get; private set; }
 
+		public BattleApplication battle { get; private set; }
+
 		public GameServer(int port)
 		{
 			Framework.Photon.ProtobufBindings.Bind();
@@ -44,8 +48,9 @@ namespace Server
 			var settings = new AppSettings();
 			this.db = new DBApplication();
 			_applications.Add(settings.dbServerAppId, this.db);
-			_applications.Add(settings.lobbyServerAppId, new LobbyApplication(this.db));
-			_applications.Add(settings.battleServerAppId, new ServerApplication(this.db));
+			this.battle = new BattleApplication(this.db);
+			_applications.Add(settings.lobbyServerAppId, new LobbyApplication(this.db, this.battle));
+			_applications.Add(settings.battleServerAppId, this.battle);
 
 			_listener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 			_listener.Bind(new IPEndPoint(IPAddress.Loopback, port));
@@ -64,45 +69,53 @@ namespace Server
 			while (!_stopped)
 			{
 				var readable = new List<Socket>(_connections.Keys) { _listener };
-				Socket.Select(readable, null, null, 100000);
-				foreach (var socket in readable)
+				// Battles tick every 0.1 s, so the wait is shorter than that.
+				Socket.Select(readable, null, null, 20000);
+				lock (this)
+					Serve(readable);
+			}
+		}
+
+		private void Serve(List<Socket> readable)
+		{
+			foreach (var socket in readable)
+			{
+				if (socket == _listener)
 				{
-					if (socket == _listener)
-					{
-						var accepted = _listener.Accept();
-						_connections.Add(accepted, new Connection(accepted));
-						continue;
-					}
+					var accepted = _listener.Accept();
+					_connections.Add(accepted, new Connection(accepted));
+					continue;
+				}
 
-					var connection = _connections[socket];
-					int count;
-					try
-					{
-						count = socket.Receive(_buffer);
-					}
-					catch (SocketException)
-					{
-						count = 0;
-					}
-					if (count == 0)
-					{
-						Close(connection);
-						continue;
-					}
+				var connection = _connections[socket];
+				int count;
+				try
+				{
+					count = socket.Receive(_buffer);
+				}
+				catch (SocketException)
+				{
+					count = 0;
+				}
+				if (count == 0)
+				{
+					Close(connection);
+					continue;
+				}
 
-					connection.frameReader.Add(_buffer, count);
-					try
-					{
-						Frame frame;
-						while (_connections.ContainsKey(socket) && connection.frameReader.TryRead(out frame))
-							OnFrame(connection, frame);
-					}
-					catch (Exception e) when (e is FormatException || e is ProtoBuf.ProtoException || e is SocketException)
-					{
-						Close(connection);
-					}
+				connection.frameReader.Add(_buffer, count);
+				try
+				{
+					Frame frame;
+					while (_connections.ContainsKey(socket) && connection.frameReader.TryRead(out frame))
+						OnFrame(connection, frame);
+				}
+				catch (Exception e) when (e is FormatException || e is ProtoBuf.ProtoException || e is SocketException)
+				{
+					Close(connection);
 				}
 			}
+			this.battle.Update();
 		}
 
 		private void OnFrame(Connection connection, Frame frame)
@@ -118,6 +131,7 @@ namespace Server
 				}
 
 				connection.application = application;
+				application.connections.Add(connection);
 				connection.appId = appId;
 				var time = new byte[8];
 				BinaryPrimitives.WriteInt64LittleEndian(time, DateTime.Now.Ticks);
@@ -156,6 +170,8 @@ namespace Server
 		{
 			_connections.Remove(connection.socket);
 			connection.socket.Close();
+			if (connection.application != null)
+				connection.application.Close(connection);
 		}
 
 		public void Dispose()
@@ -192,8 +208,8 @@ namespace Server
 	}
 
 	/// <summary>
-	/// An application of the server; as it is, the battle application: it takes the users the DB
-	/// application signed in and answers no operation yet (OperationInvalid).
+	/// An application of the server: it takes the users the DB application signed in and knows
+	/// their connections.
 	/// </summary>
 	public class ServerApplication
 	{
@@ -202,6 +218,8 @@ namespace Server
 		public const short NotAllowed = -3;
 
 		protected readonly DBApplication _db;
+
+		public readonly List<Connection> connections = new List<Connection>();
 
 		public ServerApplication(DBApplication db)
 		{
@@ -223,6 +241,34 @@ namespace Server
 		public virtual ProtoOperationResponse Handle(Connection connection, ProtoOperationRequest request)
 		{
 			return null;
+		}
+
+		public virtual void Close(Connection connection)
+		{
+			connections.Remove(connection);
+		}
+
+		/// <summary>
+		/// Sends the event to the user's connections to this application.
+		/// </summary>
+		public void SendEvent(string userId, ProtoEvent e)
+		{
+			foreach (var connection in connections.Where(c => c.userId == userId))
+				SendEvent(connection, e);
+		}
+
+		/// <summary>
+		/// A connection that is gone is left to the reading loop.
+		/// </summary>
+		public void SendEvent(Connection connection, ProtoEvent e)
+		{
+			try
+			{
+				connection.Send(FrameKind.Event, ProtobufUtils.SerializeObject(e));
+			}
+			catch (SocketException)
+			{
+			}
 		}
 	}
 }

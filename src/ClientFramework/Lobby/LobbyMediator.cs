@@ -1,15 +1,20 @@
 namespace ClientFramework.Lobby
 {
     using System;
+    using System.Collections.Generic;
     using ClientFramework.Server;
     using Framework.Common;
+    using Framework.Photon.Data.Battle;
+    using Framework.Photon.Events.Lobby;
     using Framework.Photon.Requests.Lobby;
     using Framework.Photon.Responses.Lobby;
     using UnityEngine;
 
     /// <summary>
     /// The client side of the lobby server, which knows the user's battles and starts new ones.
-    /// Without a connection it is not ready and its lobby info stays empty.
+    /// Without a connection it is not ready and its lobby info stays empty. When the lobby tells
+    /// of a change in the user's battles, the lobby info is refilled and BattlesInfoChanged is
+    /// raised on eventMessenger.
     /// </summary>
     public class LobbyMediator : PumpBehaviour
     {
@@ -20,6 +25,8 @@ namespace ClientFramework.Lobby
         public bool isReady { get; private set; }
 
         public LobbyInfoCollection lobbyInfoCollection { get; private set; }
+
+        public EventMessenger eventMessenger { get; private set; }
 
         protected override void Awake()
         {
@@ -33,12 +40,14 @@ namespace ClientFramework.Lobby
             if (!base.Initialize()) return false;
 
             this.lobbyInfoCollection = new LobbyInfoCollection();
+            this.eventMessenger = new EventMessenger();
 
             var serverGameObject = new GameObject("Server");
             serverGameObject.transform.SetParent(this.transform);
             _server = serverGameObject.AddComponent<ServerProxy>();
             _server.eventMessenger.AddListener((int)ConnectionEventType.ConnectionAuthenticated, OnConnectionAuthenticated);
             _server.eventMessenger.AddListener((int)ConnectionEventType.ConnectionError, OnConnectionError);
+            _server.eventMessenger.AddListener((int)LobbyEventType.BattlesInfoChanged, OnBattlesInfoChanged);
 
             return true;
         }
@@ -87,12 +96,44 @@ namespace ClientFramework.Lobby
                     return;
                 }
 
-                foreach (var battleId in this.lobbyInfoCollection.GetKeys())
-                    this.lobbyInfoCollection.RemoveItem(battleId, false);
-                foreach (var battleId in response.battleIds)
-                    this.lobbyInfoCollection.AddItem(new BattleLobbyInfo() { id = battleId });
+                SetBattles(response.battles);
                 callback(true);
             }));
+        }
+
+        /// <summary>
+        /// Asks the lobby to make a battle of the description; the callback gets the battle id.
+        /// </summary>
+        public void CreateBattle(BattleDescriptionBase battleDescription, Action<bool, string> callback)
+        {
+            _server.AddServerOperation(new ServerOperation(new CreateBattleOpRequest() { battleDescription = battleDescription }, op =>
+            {
+                var response = op.response as CreateBattleOpResponse;
+                callback(op.success && response != null, response != null ? response.battleId : null);
+            }));
+        }
+
+        /// <summary>
+        /// Asks the lobby for a battle of the game type against another user; the callback tells
+        /// whether the lobby took the request. The battle itself comes with BattlesInfoChanged.
+        /// </summary>
+        public void FindBattle(string gameType, PlayerDescriptionBase playerDescription, Action<bool> callback)
+        {
+            _server.AddServerOperation(new ServerOperation(new FindBattleOpRequest() { gameType = gameType, playerDescription = playerDescription }, op => callback(op.success)));
+        }
+
+        private void OnBattlesInfoChanged(IEvent e)
+        {
+            SetBattles(((BattlesInfoChangedEvent)e).battles);
+            this.eventMessenger.Raise(new SimpleEvent((int)LobbyEventType.BattlesInfoChanged));
+        }
+
+        private void SetBattles(List<BattleLobbyInfo> battles)
+        {
+            foreach (var battleId in this.lobbyInfoCollection.GetKeys())
+                this.lobbyInfoCollection.RemoveItem(battleId, false);
+            foreach (var battle in battles)
+                this.lobbyInfoCollection.AddItem(battle);
         }
 
         public override void Dispose()
@@ -104,6 +145,7 @@ namespace ClientFramework.Lobby
             _server.Dispose();
             _server = null;
             this.lobbyInfoCollection.Dispose();
+            this.eventMessenger.Dispose();
             base.Dispose();
         }
     }

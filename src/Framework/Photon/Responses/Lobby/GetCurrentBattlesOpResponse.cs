@@ -1,15 +1,16 @@
 using System.Collections.Generic;
+using ClientFramework.Lobby;
 using ProtoBuf;
 
 namespace Framework.Photon.Responses.Lobby
 {
 	/// <summary>
-	/// Answers GetCurrentBattlesOpRequest with the ids of the user's unfinished battles (rooms).
+	/// Answers GetCurrentBattlesOpRequest with the user's unfinished battles (rooms).
 	/// </summary>
 	[ProtoContract]
 	public class GetCurrentBattlesOpResponse : ProtoOperationResponse
 	{
-		[ProtoMember(1)] public List<string> battleIds = new List<string>();
+		[ProtoMember(1)] public List<BattleLobbyInfo> battles = new List<BattleLobbyInfo>();
 
 		public GetCurrentBattlesOpResponse()
 		{
