@@ -292,8 +292,10 @@ namespace App
 				return;
 			}
 
-			// Assumes every current battle runs a Tdp GameSimulation.
-			var gameSimulation = (Games.Tdp.Sim.GameSimulation)battleMediator.currentBattle.simulation;
+			// A battle on the battle server goes on; only one run on this device is paused.
+			var gameSimulation = battleMediator.currentBattle.simulation as Games.Tdp.Sim.GameSimulation;
+			if (gameSimulation == null)
+				return;
 			gameSimulation.time.SetPause(pauseStatus);
 		}
 

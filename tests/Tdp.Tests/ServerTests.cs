@@ -21,7 +21,7 @@ namespace Tdp.Tests
 	/// free loopback port. The fake social model signs in user "0".
 	/// </summary>
 	[Collection("Engine")]
-	public class ServerTests : IDisposable
+	public partial class ServerTests : IDisposable
 	{
 		private const string Screens = "App/Canvas/Screens/";
 		private const string Windows = "App/Canvas/ModalWindows/";

@@ -1,6 +1,7 @@
 namespace ClientFramework.Battles.Launchers
 {
     using System;
+    using ClientFramework.Lobby;
     using Framework.Photon.Data.Battle;
 
     /// <summary>
@@ -13,7 +14,7 @@ namespace ClientFramework.Battles.Launchers
         public void Initialize(BattleDescriptionBase battleDescription, BattleMediator battleMediator, Action<Battle> onBattleStarting, Action<Battle> onBattleComplete)
         {
             _battleDescription = battleDescription;
-            Initialize(null, battleMediator, onBattleStarting, onBattleComplete);
+            Initialize((LobbyMediator)null, battleMediator, onBattleStarting, onBattleComplete);
         }
 
         public void Launch()
