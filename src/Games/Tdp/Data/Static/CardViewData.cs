@@ -1,3 +1,4 @@
+using UnityEngine;
 using Games.Tdp.Data.Static;
 using ProtoBuf;
 
