@@ -156,10 +156,11 @@ namespace Host
 			for (int i = 1; current != null && i < names.Length; i++)
 			{
 				// "Name#N" picks the N-th (from 0) of the children so named; else the last active one.
+				// An instance answers to its prefab's name too, without the "(Clone)" suffix.
 				var mark = names[i].LastIndexOf('#');
 				int index = 0;
 				var name = mark > 0 && int.TryParse(names[i].Substring(mark + 1), out index) ? names[i].Substring(0, mark) : names[i];
-				var named = Enumerable.Range(0, current.transform.childCount).Select(current.transform.GetChild).Where(t => t.name == name).ToList();
+				var named = Enumerable.Range(0, current.transform.childCount).Select(current.transform.GetChild).Where(t => t.name == name || t.name == name + "(Clone)").ToList();
 				var next = name != names[i] ? named.ElementAtOrDefault(index) : named.LastOrDefault(t => t.gameObject.activeSelf) ?? named.FirstOrDefault();
 				current = next == null ? null : next.gameObject;
 			}
