@@ -33,8 +33,6 @@ namespace UnityEngine
 		/// <summary>Exceptions thrown by messages and coroutines (logged and kept, as the player goes on).</summary>
 		public static readonly List<Exception> errors = new List<Exception>();
 
-		public static int frameCount { get; private set; }
-
 		public static bool hasQuit { get; private set; }
 
 		/// <summary>Runs one frame.</summary>
@@ -68,7 +66,6 @@ namespace UnityEngine
 					Send(b, "LateUpdate");
 			DestroyQueued();
 			Input.keysUp.Clear();
-			frameCount++;
 		}
 
 		/// <summary>Runs frames for the given seconds of real time, at about FrameRate frames a second.</summary>
@@ -125,7 +122,6 @@ namespace UnityEngine
 			Resources.cache.Clear();
 			_pressed = null;
 			hasQuit = false;
-			frameCount = 0;
 			_lastFrame = _clock.Elapsed.TotalSeconds;
 		}
 

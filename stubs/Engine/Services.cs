@@ -17,7 +17,7 @@ namespace UnityEngine
 		private static readonly Dictionary<string, List<Type>> _prefabComponents = new Dictionary<string, List<Type>>();
 
 		/// <summary>The folder read for TextAssets; by default Resources beside the running assembly.</summary>
-		public static string folder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static string folder { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		/// <summary>Every instance of the prefab at the path gets the component on its root (e.g. "App/App" carries the application).</summary>
 		public static void RegisterPrefabComponent(string path, Type component)

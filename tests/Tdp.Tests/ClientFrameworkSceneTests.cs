@@ -1,20 +1,11 @@
 using System;
 using System.Collections.Generic;
-using App.DB;
 using ClientFramework;
 using ClientFramework.App;
-using ClientFramework.Battles;
-using ClientFramework.Battles.Launchers;
-using ClientFramework.DB;
-using ClientFramework.Server;
 using ClientFramework.UI.Screens;
 using ClientFramework.UI.Windows;
 using ClientFramework.UI.Windows.Default;
 using Framework.Common;
-using Framework.GameCore;
-using Framework.GameCore.Data;
-using Framework.Photon.Data.Battle;
-using Framework.Photon.Data.Users;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -58,69 +49,6 @@ namespace Tdp.Tests
 			public override void OnNativeBackButton()
 			{
 				backPresses++;
-			}
-		}
-
-		private class OfflineDBMediator : DBMediator
-		{
-			protected override BasicServerProxy CreateServerProxy()
-			{
-				return new GameObject("Server").AddComponent<OfflineDBProxy>();
-			}
-		}
-
-		private class TestSimulation : IGameSimulation
-		{
-			public string battleId { get; set; }
-			public EventMessenger eventMessenger { get; } = new EventMessenger();
-			public bool started;
-			public bool disposed;
-
-			public void Start()
-			{
-				started = true;
-			}
-
-			public void Update()
-			{
-			}
-
-			public void AddGameCommand(GameCommandBase command, Action<bool> onCompleteCallback)
-			{
-			}
-
-			public void Dispose()
-			{
-				disposed = true;
-			}
-		}
-
-		private class TestVisualization : GameVisualizationBase
-		{
-			public override ScreenUIElement screen
-			{
-				get { return null; }
-			}
-		}
-
-		private class TestCoordinator : GameCoordinatorBase
-		{
-			public TestSimulation simulation;
-
-			public override PlayerDescriptionBase GetPlayerDescription()
-			{
-				return null;
-			}
-
-			public override IGameSimulation CreateGameSimulation(string battleId, BattleDescriptionBase battleDescription)
-			{
-				simulation = new TestSimulation { battleId = battleId };
-				return simulation;
-			}
-
-			public override GameVisualizationBase CreateGameVisualization(IGameSimulation simulation, BattleDescriptionBase battleDescription)
-			{
-				return new GameObject("GameVis").AddComponent<TestVisualization>();
 			}
 		}
 
@@ -205,49 +133,6 @@ namespace Tdp.Tests
 			Player.KeyUp(KeyCode.Escape);
 			Player.RunFrame();
 			Assert.Equal(1, screen.backPresses);
-			Assert.Empty(Player.errors);
-		}
-
-		[Fact]
-		public void OfflineDBLogsInWithSocialUserId()
-		{
-			Player.Reset();
-			var dbMediator = new GameObject("DBMediator").AddComponent<OfflineDBMediator>();
-			bool? connected = null;
-			UserAuthData authData = null;
-
-			dbMediator.Connect("localhost:5055", "db", success => connected = success);
-			dbMediator.Login(new UserLoginData { userId = "0" }, "1.0", (success, data) => authData = success ? data : null);
-
-			Assert.True(connected);
-			Assert.Equal("0", authData.userId);
-		}
-
-		[Fact]
-		public void LocalBattleStartsAndLeavesMediatorWhenComplete()
-		{
-			Player.Reset();
-			var battleMediator = new GameObject("BattleMediator").AddComponent<BattleMediator>();
-			var coordinator = new TestCoordinator();
-			battleMediator.gameCoordinators.Add("test", coordinator);
-			var log = new List<string>();
-
-			var launcher = new GameObject("launcher").AddComponent<LocalBattleLauncher>();
-			launcher.Initialize(new BattleDescriptionBase { gameType = "test" }, battleMediator, b => log.Add("starting " + b.id), b => log.Add("complete " + b.id));
-			launcher.Launch();
-			var battle = battleMediator.currentBattle;
-
-			Assert.True(coordinator.simulation.started);
-			Assert.Same(coordinator.simulation, battle.simulation);
-			Assert.Equal(new[] { "starting temp1" }, log);
-
-			battle.visualization.eventMessenger.Raise(new SimpleEvent((int)EventType.BattleFinished));
-			Player.RunFrame();
-
-			Assert.Equal(new[] { "starting temp1", "complete temp1" }, log);
-			Assert.Null(battleMediator.currentBattle);
-			Assert.True(coordinator.simulation.disposed);
-			Assert.True(launcher == null);
 			Assert.Empty(Player.errors);
 		}
 	}

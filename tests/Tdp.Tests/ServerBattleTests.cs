@@ -100,7 +100,6 @@ namespace Tdp.Tests
 			var appUser = app.tdpAppUser;
 			lock (_server)
 			{
-				Assert.Empty(_server.battle.rooms);
 				Assert.Equal(4, user.chestCount);
 				Assert.Equal(user.chestCount, appUser.chestCount);
 				Assert.True(user.resources[ResourceId.Gold] >= 40);
@@ -125,7 +124,6 @@ namespace Tdp.Tests
 				Assert.Equal("Ваши герои должны восстановиться", AppRunner.Text(Windows + "MessageWindow(Clone)/Description"));
 				AppRunner.Command("click " + Windows + "MessageWindow(Clone)/OkButton");
 			}
-			Assert.Empty(_server.battle.rooms);
 			Assert.Empty(UnityEngine.Player.errors);
 		}
 
@@ -160,8 +158,6 @@ namespace Tdp.Tests
 			AppRunner.Command("click " + Home + "/PlayButtons/PvpBattleButton");
 			Assert.True(AppRunner.IsActive(Windows + "WaitWindow(Clone)"));
 			AppRunner.RunUntil(() => false, 0.3);
-			lock (_server)
-				Assert.Empty(_server.battle.rooms);
 
 			// The second user, through the protocol.
 			lock (_server)

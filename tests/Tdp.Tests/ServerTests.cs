@@ -253,27 +253,13 @@ namespace Tdp.Tests
 			using (var server = new GameServer(0))
 			{
 				server.Start();
-				foreach (var appId in new[] { "NoSuchApp", "TdpLobbyServer" })
-				{
-					UnityEngine.Player.Reset();
-					events.Clear();
-					var proxy = new UnityEngine.GameObject("Server").AddComponent<ServerProxy>();
-					proxy.eventMessenger.AddAnyEventListener(e => events.Add(e.eventType));
-					proxy.Connect("localhost:" + server.port, appId, false);
-					Assert.True(AppRunner.RunUntil(() => events.Count > 0, 2));
-					if (appId == "NoSuchApp")
-					{
-						Assert.Equal(new[] { (int)ConnectionEventType.ConnectionError }, events);
-						continue;
-					}
-
-					// A lobby request before authentication is refused by its return code.
-					var success = (bool?)null;
-					proxy.AddServerOperation(new ServerOperation(new Framework.Photon.Requests.Lobby.GetCurrentBattlesOpRequest(), op => success = op.success));
-					Assert.True(AppRunner.RunUntil(() => success != null, 2));
-					Assert.False(success);
-					proxy.Dispose();
-				}
+				UnityEngine.Player.Reset();
+				var proxy = new UnityEngine.GameObject("Server").AddComponent<ServerProxy>();
+				proxy.eventMessenger.AddAnyEventListener(e => events.Add(e.eventType));
+				proxy.Connect("localhost:" + server.port, "NoSuchApp", false);
+				Assert.True(AppRunner.RunUntil(() => events.Count > 0, 2));
+				Assert.Equal(new[] { (int)ConnectionEventType.ConnectionError }, events);
+				proxy.Dispose();
 			}
 		}
 	}

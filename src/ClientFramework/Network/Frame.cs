@@ -58,8 +58,6 @@ namespace ClientFramework.Network
                 return false;
 
             var length = _bytes[0] | _bytes[1] << 8 | _bytes[2] << 16 | _bytes[3] << 24;
-            if (length < 0)
-                throw new FormatException("Bad frame length " + length);
             if (_bytes.Count < 5 + length)
                 return false;
 
