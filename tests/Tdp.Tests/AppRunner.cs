@@ -1,5 +1,10 @@
 using System;
+using System.Linq;
 using App;
+using Games.Tdp.Data;
+using Games.Tdp.Data.Static;
+using Games.Tdp.Data.Static.Actions;
+using Games.Tdp.Data.Static.Entities;
 using UnityEngine;
 using Xunit;
 
@@ -55,6 +60,20 @@ namespace Tdp.Tests
 		public static GameObject Find(string path)
 		{
 			return Host.Program.Resolve(path, false);
+		}
+
+		/// <summary>The user's deck is random: troop cards first, so the battle's hand always holds one to play.</summary>
+		public static void PutTroopCardsFirst(TdpApplication app)
+		{
+			var cards = app.tdpAppUser.cards;
+			app.tdpAppUser.battleDeck = cards.GetKeys().Select(cards.GetItem).OrderBy(c => IsTroopCard(app.staticGameData, c.cardTemplate.id) ? 0 : 1).Take(8).ToList();
+		}
+
+		/// <summary>A card that spawns units that walk (not a building, not a spell).</summary>
+		public static bool IsTroopCard(StaticGameData staticGameData, string cardId)
+		{
+			var spawn = staticGameData.cardTemplates[cardId].actionTemplate as SpawnActionTemplate;
+			return spawn != null && staticGameData.entityTemplates[spawn.entityTemplate] is UnitEntityTemplate unit && unit.unitType != UnitType.Building;
 		}
 
 		public static string Text(string path)

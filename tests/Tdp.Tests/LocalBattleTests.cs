@@ -6,7 +6,6 @@ using Framework.GameCore;
 using Framework.GameCore.Data;
 using Framework.GameCore.Data.Events;
 using Games.Tdp.Data;
-using Games.Tdp.Data.Static;
 using Games.Tdp.Data.Static.Actions;
 using Games.Tdp.Data.Static.Entities;
 using Games.Tdp.Sim;
@@ -49,9 +48,7 @@ namespace Tdp.Tests
 		public LocalBattleRun()
 		{
 			var app = AppRunner.StartToHome();
-			// The user's deck is random: troop cards first, so the hand always holds one to play.
-			var cards = app.tdpAppUser.cards;
-			app.tdpAppUser.battleDeck = cards.GetKeys().Select(cards.GetItem).OrderBy(c => IsTroopCard(app.staticGameData, c.cardTemplate.id) ? 0 : 1).Take(8).ToList();
+			AppRunner.PutTroopCardsFirst(app);
 			AppRunner.Command("click " + AppRunner.HomeScreenPath + "/PlayButtons/LocalBattleButton");
 			battleScreenShown = AppRunner.RunUntil(() => AppRunner.IsActive(GameScreen), 3);
 			var battle = app.battleMediator.currentBattle;
@@ -68,7 +65,7 @@ namespace Tdp.Tests
 
 			// Playing the cheapest unit card in the hand on the user's side of the board.
 			var player = vis.appPlayerController.player;
-			var slot = Enumerable.Range(0, 4).Where(i => IsTroopCard(vis.staticGameData, player.cardsInHand[i].id)).OrderBy(i => player.cardsInHand[i].manaCost).First();
+			var slot = Enumerable.Range(0, 4).Where(i => AppRunner.IsTroopCard(vis.staticGameData, player.cardsInHand[i].id)).OrderBy(i => player.cardsInHand[i].manaCost).First();
 			var card = player.cardsInHand[slot];
 			playedCard = card.id;
 			AppRunner.RunUntil(() => player.mana >= card.manaCost, 10);
@@ -141,12 +138,6 @@ namespace Tdp.Tests
 			AppRunner.Command("key Space");
 			homeAfterRestart = AppRunner.RunUntil(() => AppRunner.IsActive(AppRunner.HomeScreenPath) && AppRunner.Find("GameVis") == null, 3);
 			errors = UnityEngine.Player.errors.ToList();
-		}
-
-		private static bool IsTroopCard(StaticGameData staticGameData, string cardId)
-		{
-			var spawn = staticGameData.cardTemplates[cardId].actionTemplate as SpawnActionTemplate;
-			return spawn != null && staticGameData.entityTemplates[spawn.entityTemplate] is UnitEntityTemplate unit && unit.unitType != UnitType.Building;
 		}
 
 		/// <summary>The card markers: root objects with a marker primitive under them.</summary>

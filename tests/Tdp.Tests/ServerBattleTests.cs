@@ -49,11 +49,11 @@ namespace Tdp.Tests
 			return room.simulation.entityManager.units.Values.Where(u => u.playerId == playerId && u.template.unitType == UnitType.Hero).OrderBy(u => u.id).ToList();
 		}
 
-		/// <summary>Plays the cheapest card of the hand on the user's side of the board once there is mana for it.</summary>
+		/// <summary>Plays the cheapest troop card of the hand on the user's side of the board once there is mana for it.</summary>
 		private static void PlayCard(GameVisualization vis)
 		{
 			var player = vis.appPlayerController.player;
-			var slot = Enumerable.Range(0, 4).OrderBy(i => player.cardsInHand[i].manaCost).First();
+			var slot = Enumerable.Range(0, 4).Where(i => AppRunner.IsTroopCard(vis.staticGameData, player.cardsInHand[i].id)).OrderBy(i => player.cardsInHand[i].manaCost).First();
 			var cost = player.cardsInHand[slot].manaCost;
 			AppRunner.RunUntil(() => player.mana >= cost, 10);
 			AppRunner.Command("press " + GameScreen + "/Card" + (slot + 1));
@@ -68,6 +68,7 @@ namespace Tdp.Tests
 			var user = _server.db.GetUser("0");
 			user.chestCount = 5;
 			var app = AppRunner.StartToHome();
+			AppRunner.PutTroopCardsFirst(app);
 			AppRunner.Command("click " + Home + "/PlayButtons/PveBattleButton");
 			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(GameScreen), 3));
 			var room = Room();
@@ -155,6 +156,7 @@ namespace Tdp.Tests
 		{
 			_server.db.GetUser("0").chestCount = 5;
 			var app = AppRunner.StartToHome();
+			AppRunner.PutTroopCardsFirst(app);
 			AppRunner.Command("click " + Home + "/PlayButtons/PvpBattleButton");
 			Assert.True(AppRunner.IsActive(Windows + "WaitWindow(Clone)"));
 			AppRunner.RunUntil(() => false, 0.3);
@@ -164,7 +166,7 @@ namespace Tdp.Tests
 				_server.db.GetUser("bob");
 			var lobby = new ProtocolClient(_server.port, new AppSettings().lobbyServerAppId, "bob");
 			var battleServer = new ProtocolClient(_server.port, new AppSettings().battleServerAppId, "bob");
-			var bob = new PlayerDescription { userId = "bob", userName = "Bob", type = PlayerType.Player, mapId = "classic", cardDeck = new List<string> { "Footmans_0", "Archers_0", "Glooms_0", "Knight_0", "Gnolls_0", "Skeletons_0", "Fireball_0", "WatchTower_0" }, heroes = new List<string> { "Palladin_0", "Elf_0", "Mage_0" } };
+			var bob = new PlayerDescription { userId = "bob", userName = "Bob", type = PlayerType.Player, mapId = "classic", cardDeck = new List<string> { "Footmans_0", "Archers_0", "Glooms_0", "Knight_0", "Gnolls_0", "Skeletons_0", "Witch_0", "WatchTower_0" }, heroes = new List<string> { "Palladin_0", "Elf_0", "Mage_0" } };
 			Assert.Equal(0, lobby.Request(new FindBattleOpRequest { gameType = "tdp", playerDescription = bob }).returnCode);
 			var battles = lobby.WaitFor<BattlesInfoChangedEvent>(e => true).battles;
 			var room = Room();
