@@ -38,7 +38,7 @@ namespace Tdp.Tests
 		public bool debugViewFollows;
 		public List<(bool used, int markersLeft)> cancelledPlays = new List<(bool, int)>();
 		public int pausedTicks = -1, resumedTicks;
-		public string surrenderCaption, result, endReason;
+		public string surrenderCaption, result, endReason, dominationResult;
 		public int starsA = -1, starsB = -1, heroesA, heroesB;
 		public bool zoomedOut;
 		public bool homeAfterOk, battleRemoved, visGone, capsulesGone;
@@ -131,12 +131,15 @@ namespace Tdp.Tests
 			visGone = AppRunner.Find("GameVis") == null;
 			capsulesGone = UnityEngine.Player.roots.All(r => r.name != "Capsule");
 
-			// A second battle, ended by the restart key in the middle.
+			// A second battle: the AI's main hero falls, the battle ends by domination; then the restart key.
 			AppRunner.Command("click " + AppRunner.HomeScreenPath + "/PlayButtons/TestBattleButton");
-			secondBattleShown = AppRunner.RunUntil(() => AppRunner.IsActive(GameScreen), 3) && app.battleMediator.currentBattle != battle;
-			AppRunner.RunUntil(() => false, 0.5);
+			secondBattleShown = AppRunner.RunUntil(() => AppRunner.IsActive(GameScreen), 5) && app.battleMediator.currentBattle != battle;
+			var secondSim = (GameSimulation)app.battleMediator.currentBattle.simulation;
+			secondSim.entityManager.units.Values.First(u => u.playerId == 2 && u.template.unitType == UnitType.Hero).health.SetHealth(0);
+			if (AppRunner.RunUntil(() => AppRunner.IsActive(window), 5))
+				dominationResult = AppRunner.Text(window + "/Result") + " / " + AppRunner.Text(window + "/EndReason");
 			AppRunner.Command("key Space");
-			homeAfterRestart = AppRunner.RunUntil(() => AppRunner.IsActive(AppRunner.HomeScreenPath) && AppRunner.Find("GameVis") == null, 3);
+			homeAfterRestart = AppRunner.RunUntil(() => AppRunner.IsActive(AppRunner.HomeScreenPath) && AppRunner.Find("GameVis") == null, 5);
 			errors = UnityEngine.Player.errors.ToList();
 		}
 
@@ -211,6 +214,12 @@ namespace Tdp.Tests
 			Assert.True(_run.homeAfterOk);
 			Assert.True(_run.battleRemoved);
 			Assert.True(_run.visGone);
+		}
+
+		[Fact]
+		public void MainHeroLostEndsTheBattleByDominationInTheResultWindow()
+		{
+			Assert.Equal("You win! / End reason: Domination", _run.dominationResult);
 		}
 
 		[Fact]
