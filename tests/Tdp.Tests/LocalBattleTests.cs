@@ -107,7 +107,8 @@ namespace Tdp.Tests
 			tick = sim.time.tick;
 			AppRunner.RunUntil(() => false, 0.8);
 			resumedTicks = sim.time.tick - tick;
-			aiUnits = sim.entityManager.units.Values.Count(u => u.playerId == 2 && u.template.unitType != UnitType.Hero);
+			// The AI answers a card it can pay for at once, else plays when its mana is full.
+			AppRunner.RunUntil(() => (aiUnits = sim.entityManager.units.Values.Count(u => u.playerId == 2 && u.template.unitType != UnitType.Hero)) > 0, 12);
 
 			// Surrender, the result window and back home.
 			AppRunner.Command("key Escape");
