@@ -132,15 +132,21 @@ namespace Tdp.Tests
 			visGone = AppRunner.Find("GameVis") == null;
 			capsulesGone = UnityEngine.Player.roots.All(r => r.name != "Capsule");
 
-			// A second battle: the AI's main hero falls, the battle ends by domination; then the restart key.
+			// A second battle, ended by the restart key in the middle.
 			AppRunner.Command("click " + AppRunner.HomeScreenPath + "/PlayButtons/TestBattleButton");
 			secondBattleShown = AppRunner.RunUntil(() => AppRunner.IsActive(GameScreen), 5) && app.battleMediator.currentBattle != battle;
-			var secondSim = (GameSimulation)app.battleMediator.currentBattle.simulation;
-			secondSim.entityManager.units.Values.First(u => u.playerId == 2 && u.template.unitType == UnitType.Hero).health.SetHealth(0);
-			if (AppRunner.RunUntil(() => AppRunner.IsActive(window), 5))
-				dominationResult = AppRunner.Text(window + "/Result") + " / " + AppRunner.Text(window + "/EndReason");
+			AppRunner.RunUntil(() => false, 0.5);
 			AppRunner.Command("key Space");
 			homeAfterRestart = AppRunner.RunUntil(() => AppRunner.IsActive(AppRunner.HomeScreenPath) && AppRunner.Find("GameVis") == null, 5);
+
+			// A third battle: the AI's main hero falls, and the battle ends by domination.
+			app = TdpApplication.instance;
+			AppRunner.Command("click " + AppRunner.HomeScreenPath + "/PlayButtons/LocalBattleButton");
+			AppRunner.RunUntil(() => AppRunner.IsActive(GameScreen), 5);
+			var thirdSim = (GameSimulation)app.battleMediator.currentBattle.simulation;
+			thirdSim.entityManager.units.Values.First(u => u.playerId == 2 && u.template.unitType == UnitType.Hero).health.SetHealth(0);
+			if (AppRunner.RunUntil(() => AppRunner.IsActive(window), 5))
+				dominationResult = AppRunner.Text(window + "/Result") + " / " + AppRunner.Text(window + "/EndReason");
 			errors = UnityEngine.Player.errors.ToList();
 		}
 
