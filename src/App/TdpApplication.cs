@@ -295,7 +295,9 @@ namespace App
 			// A battle on the battle server goes on; only one run on this device is paused.
 			var gameSimulation = battleMediator.currentBattle.simulation as Games.Tdp.Sim.GameSimulation;
 			if (gameSimulation == null)
+			{
 				return;
+			}
 			gameSimulation.time.SetPause(pauseStatus);
 		}
 

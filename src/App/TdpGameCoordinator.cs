@@ -54,9 +54,7 @@ namespace App
 			// A simulation run on this device is also drawn by the debug view, on a child of the visualization.
 			if (simulation is GameSimulation localSimulation)
 			{
-				var debugView = new GameObject("DebugGameView");
-				debugView.transform.SetParent(obj.transform, false);
-				debugView.AddComponent<GameVis.TdpDebug.DebugGameView>().Initialize(localSimulation, gameVis);
+				ClientFramework.GameObjectUtils.CreateObject<GameVis.TdpDebug.DebugGameView>("DebugGameView", obj.transform).Initialize(localSimulation, gameVis);
 			}
 			return gameVis;
 		}

@@ -1,8 +1,4 @@
 // Namespaces the files import without taking a type from them.
-namespace ClientFramework.Network
-{
-}
-
 namespace ClientFramework.Pool
 {
 }

@@ -202,40 +202,28 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		/// <summary>Finds an active object by name, or by a path from a root object.</summary>
+		/// <summary>Finds an active object by name.</summary>
 		public static GameObject Find(string name)
 		{
-			int slash = name.IndexOf('/');
 			foreach (var root in Player.roots.ToArray())
 			{
-				if (!root.activeInHierarchy)
-					continue;
-				if (slash >= 0)
-				{
-					if (root._name == name.Substring(0, slash))
-					{
-						var t = root.transform.Find(name.Substring(slash + 1));
-						if (t != null && t.gameObject.activeInHierarchy)
-							return t.gameObject;
-					}
-					continue;
-				}
-				var found = FindActive(root.transform, name);
+				var found = FindActive(root.transform, t => t.gameObject._name == name);
 				if (found != null)
-					return found;
+					return found.gameObject;
 			}
 			return null;
 		}
 
-		private static GameObject FindActive(Transform t, string name)
+		/// <summary>The first object, depth first through active objects only, that matches.</summary>
+		internal static Transform FindActive(Transform t, Func<Transform, bool> match)
 		{
 			if (!t.gameObject._active)
 				return null;
-			if (t.gameObject._name == name)
-				return t.gameObject;
+			if (match(t))
+				return t;
 			foreach (var child in t._children)
 			{
-				var found = FindActive(child, name);
+				var found = FindActive(child, match);
 				if (found != null)
 					return found;
 			}
@@ -469,58 +457,37 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A running coroutine: steps after Update each frame; yields null, WaitForSeconds, Coroutine or IEnumerator.</summary>
+	/// <summary>A running coroutine: steps after Update each frame; yields null or WaitForSeconds.</summary>
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
-		private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
+		private readonly IEnumerator _routine;
 		private float _waitUntil;
-		private Coroutine _waitFor;
-		internal bool done;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
-			_stack.Push(routine);
+			_routine = routine;
 		}
 
 		/// <summary>Runs until the next yield; false once finished.</summary>
 		internal bool Step()
 		{
-			if ((_waitFor != null && !_waitFor.done) || Time.time < _waitUntil)
+			if (Time.time < _waitUntil)
 				return true;
-			_waitFor = null;
 			try
 			{
-				while (_stack.Count > 0)
+				if (_routine.MoveNext())
 				{
-					var top = _stack.Peek();
-					if (!top.MoveNext())
-					{
-						_stack.Pop();
-						continue;
-					}
-					switch (top.Current)
-					{
-						case IEnumerator nested:
-							_stack.Push(nested);
-							continue;
-						case WaitForSeconds wait:
-							_waitUntil = Time.time + wait.seconds;
-							return true;
-						case Coroutine other:
-							_waitFor = other;
-							return true;
-						default:
-							return true;
-					}
+					if (_routine.Current is WaitForSeconds wait)
+						_waitUntil = Time.time + wait.seconds;
+					return true;
 				}
 			}
 			catch (Exception e)
 			{
 				Player.Report(e);
 			}
-			done = true;
 			return false;
 		}
 	}

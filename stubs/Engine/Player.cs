@@ -59,7 +59,7 @@ namespace UnityEngine
 				if (b._started && b.isActiveAndEnabled)
 					Send(b, "Update");
 			foreach (var co in running)
-				if (coroutines.Contains(co) && !co.done && !co.Step())
+				if (coroutines.Contains(co) && !co.Step())
 					coroutines.Remove(co);
 			foreach (var b in list)
 				if (b._started && b.isActiveAndEnabled)

@@ -32,43 +32,28 @@ namespace Host
 			reader.Start();
 
 			// The start-up frames run before the first command.
-			double resumeAt = 1;
-			int framesLeft = 0;
-			var clock = System.Diagnostics.Stopwatch.StartNew();
+			UnityEngine.Player.Run(1);
 			while (!UnityEngine.Player.hasQuit)
 			{
-				UnityEngine.Player.Run(1.0 / UnityEngine.Player.FrameRate);
-				if (framesLeft > 0)
+				if (!_lines.TryTake(out var command))
 				{
-					framesLeft--;
+					UnityEngine.Player.RunFrame();
+					Thread.Sleep(1000 / UnityEngine.Player.FrameRate);
 					continue;
 				}
-				if (clock.Elapsed.TotalSeconds < resumeAt || !_lines.TryTake(out var command))
-					continue;
 				command = command.Trim();
 				if (command.Length == 0 || command.StartsWith("#"))
 					continue;
 				System.Console.WriteLine("> " + command);
-				var parts = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				try
 				{
-					switch (parts[0])
-					{
-						case "frames":
-							framesLeft = int.Parse(parts[1]);
-							break;
-						case "wait":
-							resumeAt = clock.Elapsed.TotalSeconds + double.Parse(parts[1], CultureInfo.InvariantCulture);
-							break;
-						default:
-							Execute(parts);
-							break;
-					}
+					Execute(command.Split(' ', StringSplitOptions.RemoveEmptyEntries));
 				}
 				catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
 				{
 					System.Console.WriteLine("bad command: " + command);
 				}
+				UnityEngine.Player.RunFrame();
 			}
 			return 0;
 		}
@@ -80,25 +65,32 @@ namespace Host
 			new GameObject("App Launcher").AddComponent<App.TdpAppLauncher>();
 		}
 
-		/// <summary>Carries out one command other than frames and wait.</summary>
+		/// <summary>Carries out one command.</summary>
 		public static void Execute(string[] parts)
 		{
 			switch (parts[0])
 			{
+				case "frames":
+					for (int i = int.Parse(parts[1]); i > 0; i--)
+						UnityEngine.Player.Run(1.0 / UnityEngine.Player.FrameRate);
+					break;
+				case "wait":
+					UnityEngine.Player.Run(double.Parse(parts[1], CultureInfo.InvariantCulture));
+					break;
 				case "screen":
 					var canvas = FindCanvas();
-					System.Console.Write(canvas == null ? "no canvas\n" : Describe(canvas.transform, 0, false));
+					System.Console.Write(canvas == null ? "no canvas\n" : Describe(canvas.transform, false));
 					break;
 				case "tree":
 					if (parts.Length > 1)
 					{
 						var t = Resolve(parts[1], false);
 						if (t != null)
-							System.Console.Write(Describe(t.transform, 0, true));
+							System.Console.Write(Describe(t.transform, true));
 					}
 					else
 						foreach (var root in UnityEngine.Player.roots.ToArray())
-							System.Console.Write(Describe(root.transform, 0, true));
+							System.Console.Write(Describe(root.transform, true));
 					break;
 				case "click":
 					var target = Resolve(parts[1], true);
@@ -178,57 +170,48 @@ namespace Host
 		{
 			foreach (var root in UnityEngine.Player.roots.ToArray())
 			{
-				var canvas = FindActive(root.transform, t => t.gameObject._components.OfType<Canvas>().Any());
+				var canvas = GameObject.FindActive(root.transform, t => t.gameObject._components.OfType<Canvas>().Any());
 				if (canvas != null)
 					return canvas.gameObject;
 			}
 			return null;
 		}
 
-		private static Transform FindActive(Transform t, Func<Transform, bool> match)
+		/// <summary>The active subtree, one object a line: name, text, button, image (with sprite and colour); with positions for tree.</summary>
+		private static string Describe(Transform root, bool withPositions)
 		{
-			if (!t.gameObject.activeSelf)
-				return null;
-			if (match(t))
-				return t;
-			for (int i = 0; i < t.childCount; i++)
-			{
-				var found = FindActive(t.GetChild(i), match);
-				if (found != null)
-					return found;
-			}
-			return null;
+			var result = new StringBuilder();
+			Describe(root, 0, withPositions, result);
+			return result.ToString();
 		}
 
-		/// <summary>The active subtree, one object a line: name, text, button, image (with sprite and colour); with positions for tree.</summary>
-		private static string Describe(Transform t, int depth, bool withPositions)
+		private static void Describe(Transform t, int depth, bool withPositions, StringBuilder result)
 		{
 			var go = t.gameObject;
 			if (!withPositions && !go.activeSelf)
-				return string.Empty;
-			var line = new StringBuilder(new string(' ', depth * 2)).Append(go.name);
+				return;
+			result.Append(' ', depth * 2).Append(go.name);
 			if (!go.activeSelf)
-				line.Append(" (inactive)");
+				result.Append(" (inactive)");
 			foreach (var c in go._components)
 			{
 				if (c is TMPro.TMP_Text text)
-					line.Append(" text=\"").Append(text.text.Replace("\n", "\\n")).Append('"');
+					result.Append(" text=\"").Append(text.text.Replace("\n", "\\n")).Append('"');
 				else if (c is Button)
-					line.Append(" [button]");
+					result.Append(" [button]");
 				else if (c is Image image)
-					line.Append(" image=").Append(image.sprite == null ? "none" : image.sprite.name).Append(" colour=").Append(Colour(image.color));
+					result.Append(" image=").Append(image.sprite == null ? "none" : image.sprite.name).Append(" colour=").Append(Colour(image.color));
 				else if (withPositions && !(c is Transform))
-					line.Append(" <").Append(c.GetType().Name).Append('>');
+					result.Append(" <").Append(c.GetType().Name).Append('>');
 			}
 			if (withPositions)
 			{
 				var p = t.position;
-				line.Append(" at (").Append(F(p.x)).Append(", ").Append(F(p.y)).Append(", ").Append(F(p.z)).Append(')');
+				result.Append(" at (").Append(F(p.x)).Append(", ").Append(F(p.y)).Append(", ").Append(F(p.z)).Append(')');
 			}
-			var result = new StringBuilder(line.Append('\n').ToString());
+			result.Append('\n');
 			for (int i = 0; i < t.childCount; i++)
-				result.Append(Describe(t.GetChild(i), depth + 1, withPositions));
-			return result.ToString();
+				Describe(t.GetChild(i), depth + 1, withPositions, result);
 		}
 
 		private static string Colour(Color c)

@@ -166,7 +166,7 @@ namespace Server
 			}
 			catch (Exception e)
 			{
-				System.Console.WriteLine(id + ": " + e.Message);
+				System.Console.WriteLine(id + ": " + e);
 			}
 		}
 

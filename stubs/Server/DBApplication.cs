@@ -247,8 +247,6 @@ namespace Server
 				case RewardType.Resource:
 					foreach (var pair in ((ResourceRewardData)reward).resources ?? new Dictionary<string, int>())
 					{
-						if (user.resources == null)
-							user.resources = new Dictionary<string, int>();
 						int amount;
 						user.resources.TryGetValue(pair.Key, out amount);
 						user.resources[pair.Key] = amount + pair.Value;

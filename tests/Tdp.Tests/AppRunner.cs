@@ -69,8 +69,15 @@ namespace Tdp.Tests
 			app.tdpAppUser.battleDeck = cards.GetKeys().Select(cards.GetItem).OrderBy(c => IsTroopCard(app.staticGameData, c.cardTemplate.id) ? 0 : 1).Take(8).ToList();
 		}
 
+		/// <summary>The hand slot (0-3) of the user's cheapest troop card.</summary>
+		public static int CheapestTroopSlot(GameVis.Tdp.GameVisualization vis)
+		{
+			var hand = vis.appPlayerController.player.cardsInHand;
+			return Enumerable.Range(0, 4).Where(i => IsTroopCard(vis.staticGameData, hand[i].id)).OrderBy(i => hand[i].manaCost).First();
+		}
+
 		/// <summary>A card that spawns units that walk (not a building, not a spell).</summary>
-		public static bool IsTroopCard(StaticGameData staticGameData, string cardId)
+		private static bool IsTroopCard(StaticGameData staticGameData, string cardId)
 		{
 			var spawn = staticGameData.cardTemplates[cardId].actionTemplate as SpawnActionTemplate;
 			return spawn != null && staticGameData.entityTemplates[spawn.entityTemplate] is UnitEntityTemplate unit && unit.unitType != UnitType.Building;

@@ -13,8 +13,8 @@ using Xunit;
 namespace Tdp.Tests
 {
 	/// <summary>
-	/// The client framework's behaviours on the engine stand-in: disposal, screens and windows
-	/// under a ClientApplication, the offline DB login, and a local battle's launch.
+	/// The client framework's behaviours on the engine stand-in: disposal, and screens and windows
+	/// under a ClientApplication.
 	/// </summary>
 	[Collection("Engine")]
 	public class ClientFrameworkSceneTests

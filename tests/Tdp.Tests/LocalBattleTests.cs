@@ -6,8 +6,6 @@ using Framework.GameCore;
 using Framework.GameCore.Data;
 using Framework.GameCore.Data.Events;
 using Games.Tdp.Data;
-using Games.Tdp.Data.Static.Actions;
-using Games.Tdp.Data.Static.Entities;
 using Games.Tdp.Sim;
 using Games.Tdp.Sim.Entities;
 using GameVis.Tdp;
@@ -65,7 +63,7 @@ namespace Tdp.Tests
 
 			// Playing the cheapest unit card in the hand on the user's side of the board.
 			var player = vis.appPlayerController.player;
-			var slot = Enumerable.Range(0, 4).Where(i => AppRunner.IsTroopCard(vis.staticGameData, player.cardsInHand[i].id)).OrderBy(i => player.cardsInHand[i].manaCost).First();
+			var slot = AppRunner.CheapestTroopSlot(vis);
 			var card = player.cardsInHand[slot];
 			playedCard = card.id;
 			AppRunner.RunUntil(() => player.mana >= card.manaCost, 10);

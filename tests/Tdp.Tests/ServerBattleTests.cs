@@ -5,14 +5,12 @@ using System.Net.Sockets;
 using System.Text;
 using App;
 using App.Data;
-using App.Data.Events;
 using ClientFramework.Battles;
 using ClientFramework.Network;
 using Framework.Common;
 using Framework.GameCore;
 using Framework.GameCore.Data;
 using Framework.Photon;
-using Framework.Photon.Data.Battle;
 using Framework.Photon.Data.Users;
 using Framework.Photon.Events.Lobby;
 using Framework.Photon.Requests;
@@ -53,7 +51,7 @@ namespace Tdp.Tests
 		private static void PlayCard(GameVisualization vis)
 		{
 			var player = vis.appPlayerController.player;
-			var slot = Enumerable.Range(0, 4).Where(i => AppRunner.IsTroopCard(vis.staticGameData, player.cardsInHand[i].id)).OrderBy(i => player.cardsInHand[i].manaCost).First();
+			var slot = AppRunner.CheapestTroopSlot(vis);
 			var cost = player.cardsInHand[slot].manaCost;
 			AppRunner.RunUntil(() => player.mana >= cost, 10);
 			AppRunner.Command("press " + GameScreen + "/Card" + (slot + 1));

@@ -54,9 +54,7 @@ namespace ClientFramework.DB
         /// </summary>
         protected virtual BasicServerProxy CreateServerProxy()
         {
-            var serverGameObject = new GameObject("Server");
-            serverGameObject.transform.SetParent(this.transform);
-            return serverGameObject.AddComponent<ServerProxy>();
+            return GameObjectUtils.CreateObject<ServerProxy>("Server", this.transform);
         }
 
         /// <summary>

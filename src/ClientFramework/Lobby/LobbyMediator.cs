@@ -42,9 +42,7 @@ namespace ClientFramework.Lobby
             this.lobbyInfoCollection = new LobbyInfoCollection();
             this.eventMessenger = new EventMessenger();
 
-            var serverGameObject = new GameObject("Server");
-            serverGameObject.transform.SetParent(this.transform);
-            _server = serverGameObject.AddComponent<ServerProxy>();
+            _server = GameObjectUtils.CreateObject<ServerProxy>("Server", this.transform);
             _server.eventMessenger.AddListener((int)ConnectionEventType.ConnectionAuthenticated, OnConnectionAuthenticated);
             _server.eventMessenger.AddListener((int)ConnectionEventType.ConnectionError, OnConnectionError);
             _server.eventMessenger.AddListener((int)LobbyEventType.BattlesInfoChanged, OnBattlesInfoChanged);

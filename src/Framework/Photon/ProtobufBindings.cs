@@ -14,7 +14,7 @@ namespace Framework.Photon
 {
 	/// <summary>
 	/// Registers the framework's own subtypes with protobuf-net's default model. It runs before the
-	/// game's and the app's bindings, whose tags start at 4001 and 5001; the framework uses 100-199.
+	/// app's and the game's bindings, whose tags start at 4001 and 5001; the framework uses 100-199.
 	/// </summary>
 	public static class ProtobufBindings
 	{

@@ -55,49 +55,28 @@ namespace Facebook.Unity
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
-			string error = null;
-			if (IsInitialized)
-			{
-				AccessToken.CurrentAccessToken = new AccessToken { UserId = StandInUser.id, TokenString = "token-" + StandInUser.id };
-			}
-			else
-			{
-				error = "FB is not initialized";
-			}
+			AccessToken.CurrentAccessToken = new AccessToken { UserId = StandInUser.id, TokenString = "token-" + StandInUser.id };
 			if (callback != null)
 			{
-				callback(new Result(error, error == null ? "{}" : null));
+				callback(new Result(null, "{}"));
 			}
 		}
 
+		/// <summary>Answers the "/me" query with the signed-in stand-in user.</summary>
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
-			Result result;
-			if (!IsLoggedIn)
+			var name = StandInUser.name;
+			var space = name.IndexOf(' ');
+			var me = new Dictionary<string, object>
 			{
-				result = new Result("Not logged in", null);
-			}
-			else if (query != "/me" && !query.StartsWith("/me?"))
-			{
-				result = new Result("Unsupported graph query: " + query, null);
-			}
-			else
-			{
-				var name = StandInUser.name;
-				var space = name.IndexOf(' ');
-				var me = new Dictionary<string, object>
-				{
-					{ "id", AccessToken.CurrentAccessToken.UserId },
-					{ "name", name },
-					{ "first_name", space < 0 ? name : name.Substring(0, space) },
-					{ "last_name", space < 0 ? string.Empty : name.Substring(space + 1) },
-					{ "picture", new { data = new { url = "https://profiles.example/" + AccessToken.CurrentAccessToken.UserId + ".jpg" } } },
-				};
-				result = new Result(null, JsonSerializer.Serialize(me));
-			}
+				{ "id", AccessToken.CurrentAccessToken.UserId },
+				{ "first_name", space < 0 ? name : name.Substring(0, space) },
+				{ "last_name", space < 0 ? string.Empty : name.Substring(space + 1) },
+				{ "picture", new { data = new { url = "https://profiles.example/" + AccessToken.CurrentAccessToken.UserId + ".jpg" } } },
+			};
 			if (callback != null)
 			{
-				callback(result);
+				callback(new Result(null, JsonSerializer.Serialize(me)));
 			}
 		}
 

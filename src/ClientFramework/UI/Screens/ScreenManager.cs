@@ -39,7 +39,7 @@ namespace ClientFramework.UI.Screens
         {
             this.eventMessenger.Raise(new SimpleEvent((int)ScreenEventType.ScreenChanging));
 
-            if (this.currentScreen != null && this.currentScreen != screen && !this.currentScreen.isDisposed)
+            if (this.currentScreen != null && this.currentScreen != screen)
             {
                 this.currentScreen.gameObject.SetActive(false);
             }

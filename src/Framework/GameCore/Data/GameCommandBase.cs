@@ -12,7 +12,7 @@ namespace Framework.GameCore.Data
 		/// <summary>
 		/// The operation code of every game command.
 		/// </summary>
-		public const byte GameCommandOpCode = 100;
+		private const byte GameCommandOpCode = 100;
 
 		[ProtoMember(1)] public int playerId;
 

@@ -12,12 +12,5 @@ namespace Framework.Photon.Requests
 		{
 			opCode = 10;
 		}
-
-		public override ProtoOperationRequest MakeClone()
-		{
-			var clone = new JoinRoomOpRequest();
-			CopyParametersTo(clone);
-			return clone;
-		}
 	}
 }

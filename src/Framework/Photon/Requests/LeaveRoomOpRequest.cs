@@ -12,12 +12,5 @@ namespace Framework.Photon.Requests
 		{
 			opCode = 11;
 		}
-
-		public override ProtoOperationRequest MakeClone()
-		{
-			var clone = new LeaveRoomOpRequest();
-			CopyParametersTo(clone);
-			return clone;
-		}
 	}
 }

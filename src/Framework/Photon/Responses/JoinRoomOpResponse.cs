@@ -12,12 +12,5 @@ namespace Framework.Photon.Responses
 		{
 			opCode = 10;
 		}
-
-		public override ProtoOperationResponse MakeClone()
-		{
-			var clone = new JoinRoomOpResponse();
-			CopyParametersTo(clone);
-			return clone;
-		}
 	}
 }

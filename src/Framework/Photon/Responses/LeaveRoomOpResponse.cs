@@ -12,12 +12,5 @@ namespace Framework.Photon.Responses
 		{
 			opCode = 11;
 		}
-
-		public override ProtoOperationResponse MakeClone()
-		{
-			var clone = new LeaveRoomOpResponse();
-			CopyParametersTo(clone);
-			return clone;
-		}
 	}
 }

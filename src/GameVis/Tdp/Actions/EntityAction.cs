@@ -97,6 +97,21 @@ namespace GameVis.Tdp.Actions
 		}
 
 		/// <summary>
+		/// Changes the health of each target the simulation found (none when it found none).
+		/// </summary>
+		protected void AddHealth(System.Collections.Generic.List<int> targets, int amount)
+		{
+			if (targets == null)
+			{
+				return;
+			}
+			foreach (int target in targets)
+			{
+				this.AddHealth(target, amount);
+			}
+		}
+
+		/// <summary>
 		/// A shot flying from the owner's view to the given point until the hit lands.
 		/// </summary>
 		protected void ShowProjectile(UnityEngine.Vector3 to)

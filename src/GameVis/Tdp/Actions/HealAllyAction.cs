@@ -11,14 +11,7 @@ namespace GameVis.Tdp.Actions
 		protected override void OnComplete()
 		{
 			HealAllyActionData healAllyActionData = (HealAllyActionData)this.data;
-			if (healAllyActionData.targets == null)
-			{
-				return;
-			}
-			foreach (int target in healAllyActionData.targets)
-			{
-				this.AddHealth(target, healAllyActionData.hitpoints);
-			}
+			this.AddHealth(healAllyActionData.targets, healAllyActionData.hitpoints);
 		}
 	}
 }

@@ -21,14 +21,7 @@ namespace GameVis.Tdp.Actions
 		protected override void OnComplete()
 		{
 			SplashHitActionData splashHitActionData = (SplashHitActionData)this.data;
-			if (splashHitActionData.targets == null)
-			{
-				return;
-			}
-			foreach (int target in splashHitActionData.targets)
-			{
-				this.AddHealth(target, -splashHitActionData.hitpoints);
-			}
+			this.AddHealth(splashHitActionData.targets, -splashHitActionData.hitpoints);
 		}
 	}
 }

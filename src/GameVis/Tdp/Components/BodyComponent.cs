@@ -72,8 +72,6 @@ namespace GameVis.Tdp.Components
 			}
 			this.Unregister();
 			this._board = null;
-			// The component sits on the entity's own GameObject, which the entity destroys.
-			this._dontDestroyOnDispose = true;
 			base.Dispose();
 		}
 	}

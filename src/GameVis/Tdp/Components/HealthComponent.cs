@@ -74,8 +74,6 @@ namespace GameVis.Tdp.Components
 				this._hud = null;
 			}
 			this._target = null;
-			// The component sits on the entity's own GameObject, which the entity destroys.
-			this._dontDestroyOnDispose = true;
 			base.Dispose();
 		}
 	}

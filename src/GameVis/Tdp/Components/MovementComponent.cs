@@ -46,17 +46,5 @@ namespace GameVis.Tdp.Components
 			this._hasTarget = distance > step;
 			this._view.SetPos(this._hasTarget ? this._view.transform.position + delta * (step / distance) : this._target);
 		}
-
-		public override void Dispose()
-		{
-			if (this.isDisposed)
-			{
-				return;
-			}
-			this._view = null;
-			// The component sits on the entity's own GameObject, which the entity destroys.
-			this._dontDestroyOnDispose = true;
-			base.Dispose();
-		}
 	}
 }

@@ -16,7 +16,7 @@ namespace Games.Tdp.Core
 		/// <summary>
 		/// How far FindUnitPlace and FindUnitPlaces look for free cells.
 		/// </summary>
-		public const int MaxSearchDistance = 32;
+		private const int MaxSearchDistance = 32;
 
 		// Offsets within MaxSearchDistance, nearest first.
 		private static readonly List<CellPoint> _offsets = Enumerable.Range(-MaxSearchDistance, 2 * MaxSearchDistance + 1)

@@ -12,12 +12,5 @@ namespace Framework.Photon.Requests.DB
 		{
 			opCode = 13;
 		}
-
-		public override ProtoOperationRequest MakeClone()
-		{
-			var clone = new GetUserDataOpRequest();
-			CopyParametersTo(clone);
-			return clone;
-		}
 	}
 }

@@ -16,20 +16,5 @@ namespace Framework.Photon.Requests.DB
 		{
 			opCode = 12;
 		}
-
-		public override ProtoOperationRequest MakeClone()
-		{
-			var clone = new LoginOpRequest();
-			CopyParametersTo(clone);
-			return clone;
-		}
-
-		protected override void CopyParametersTo(ProtoOperationRequest target)
-		{
-			base.CopyParametersTo(target);
-			var request = (LoginOpRequest)target;
-			request.loginData = loginData;
-			request.appVersion = appVersion;
-		}
 	}
 }

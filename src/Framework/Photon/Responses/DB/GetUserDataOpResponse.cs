@@ -15,19 +15,5 @@ namespace Framework.Photon.Responses.DB
 		{
 			opCode = 13;
 		}
-
-		public override ProtoOperationResponse MakeClone()
-		{
-			var clone = new GetUserDataOpResponse();
-			CopyParametersTo(clone);
-			return clone;
-		}
-
-		protected override void CopyParametersTo(ProtoOperationResponse target)
-		{
-			base.CopyParametersTo(target);
-			var response = (GetUserDataOpResponse)target;
-			response.userData = userData != null ? userData.MakeClone() : null;
-		}
 	}
 }

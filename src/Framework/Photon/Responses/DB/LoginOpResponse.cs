@@ -16,20 +16,5 @@ namespace Framework.Photon.Responses.DB
 		{
 			opCode = 12;
 		}
-
-		public override ProtoOperationResponse MakeClone()
-		{
-			var clone = new LoginOpResponse();
-			CopyParametersTo(clone);
-			return clone;
-		}
-
-		protected override void CopyParametersTo(ProtoOperationResponse target)
-		{
-			base.CopyParametersTo(target);
-			var response = (LoginOpResponse)target;
-			response.timeStamp = timeStamp;
-			response.authData = authData != null ? authData.MakeClone() : null;
-		}
 	}
 }
