@@ -93,23 +93,30 @@ namespace Server
 						return Done(false);
 					var cardTemplate = _staticAppData.cards[card.templateId];
 					return Done(Upgrade(ref card.level, ref card.expPoints, cardTemplate.maxLevel, level => cardTemplate.cardLevels[level].expRequired));
-				case UpgradeHeroOpRequest _:
-				case RecoveryHeroOpRequest _:
+				case UpgradeHeroOpRequest upgradeHero:
 					AppHeroData hero;
-					var upgradeHero = request as UpgradeHeroOpRequest;
-					if (!user.heroes.TryGetValue((upgradeHero != null ? upgradeHero.heroId : ((RecoveryHeroOpRequest)request).heroId) ?? "", out hero))
+					if (!user.heroes.TryGetValue(upgradeHero.heroId ?? "", out hero))
 						return Done(false);
 					var heroTemplate = _staticAppData.heroes[hero.templateId];
-					if (upgradeHero != null && !Upgrade(ref hero.level, ref hero.expPoints, heroTemplate.maxLevel, level => heroTemplate.heroLevels[level].expRequired))
+					if (!Upgrade(ref hero.level, ref hero.expPoints, heroTemplate.maxLevel, level => heroTemplate.heroLevels[level].expRequired))
 						return Done(false);
 					// An upgraded hero's recovery ends as well.
+					hero.recoveryTime = 0;
+					return Done(true);
+				case RecoveryHeroOpRequest recoveryHero:
+					if (!user.heroes.TryGetValue(recoveryHero.heroId ?? "", out hero))
+						return Done(false);
 					hero.recoveryTime = 0;
 					return Done(true);
 				case ChargeChestsOpRequest _:
 					ChargeChests(user);
 					return Done(true);
 				case OpenChestOpRequest _:
-					return OpenChest(user);
+					RewardData chestReward;
+					bool isGoldChest;
+					if (!OpenChest(user, out chestReward, out isGoldChest))
+						return Done(false);
+					return new OpenChestOpResponse() { reward = chestReward, isGoldChest = isGoldChest };
 				case AddRewardOpRequest addReward:
 					if (addReward.reward == null)
 						return Done(false);
@@ -149,18 +156,19 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Opens the next chest: the reward is added to the user.
+		/// Opens the next chest: its reward is added to the user; false when no chest is left.
 		/// </summary>
-		private ProtoOperationResponse OpenChest(TdpAppUserData user)
+		private bool OpenChest(TdpAppUserData user, out RewardData reward, out bool isGoldChest)
 		{
+			reward = null;
+			isGoldChest = user.chestCount == 1;
 			if (user.chestCount <= 0)
-				return Done(false);
+				return false;
 
-			var isGoldChest = user.chestCount == 1;
-			var reward = MakeChestReward(isGoldChest);
+			reward = MakeChestReward(isGoldChest);
 			AddReward(user, reward);
 			user.chestCount--;
-			return new OpenChestOpResponse() { reward = reward, isGoldChest = isGoldChest };
+			return true;
 		}
 
 		/// <summary>
@@ -222,12 +230,8 @@ namespace Server
 					hero.recoveryTime = DateTime.Now.AddSeconds(_staticAppData.heroes[hero.templateId].heroLevels[hero.level].recoveryTime).Ticks;
 				}
 
-				if (won && user.chestCount > 0)
+				if (won && OpenChest(user, out reward.chestReward, out reward.isGoldChest))
 				{
-					reward.isGoldChest = user.chestCount == 1;
-					reward.chestReward = MakeChestReward(reward.isGoldChest);
-					AddReward(user, reward.chestReward);
-					user.chestCount--;
 					if (user.chestChargeTime <= 0)
 						user.chestChargeTime = DateTime.Now.Ticks;
 				}
