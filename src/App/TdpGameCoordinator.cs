@@ -41,6 +41,9 @@ namespace App
 			// The rules' map id must be a key of the loaded maps, or the lookup throws.
 			var mapData = TdpApplication.instance.maps[rules.mapId];
 			var sim = new GameSimulation(battleId, TdpApplication.instance.staticGameData, mapData);
+			// A simulation run on this device is also drawn by the debug view, from its first units
+			// (castles and heroes) on; the view goes when the simulation is disposed.
+			ClientFramework.GameObjectUtils.CreateObject<GameVis.TdpDebug.DebugGameView>("DebugGameView", null).Initialize(sim, null);
 			sim.Initialize(battleDescription);
 			return sim;
 		}
@@ -51,11 +54,6 @@ namespace App
 			var gameVis = obj.AddComponent<GameVisualization>();
 
 			gameVis.Initialize(simulation, TdpApplication.instance.staticGameData, TdpApplication.instance.staticGameViewData, battleDescription);
-			// A simulation run on this device is also drawn by the debug view, on a child of the visualization.
-			if (simulation is GameSimulation localSimulation)
-			{
-				ClientFramework.GameObjectUtils.CreateObject<GameVis.TdpDebug.DebugGameView>("DebugGameView", obj.transform).Initialize(localSimulation, gameVis);
-			}
 			return gameVis;
 		}
 

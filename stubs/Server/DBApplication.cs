@@ -75,7 +75,7 @@ namespace Server
 			// As TdpAppUser.Update: with no chests left, they are charged once their time is up.
 			var user = GetUser(connection.userId);
 			if (user.chestCount <= 0 && user.chestChargeTime <= DateTime.Now.Ticks)
-				ChargeChests(user);
+				OfflineDBProxy.ChargeChests(user);
 
 			switch (request)
 			{
@@ -109,18 +109,18 @@ namespace Server
 					hero.recoveryTime = 0;
 					return Done(true);
 				case ChargeChestsOpRequest _:
-					ChargeChests(user);
+					OfflineDBProxy.ChargeChests(user);
 					return Done(true);
 				case OpenChestOpRequest _:
 					RewardData chestReward;
 					bool isGoldChest;
-					if (!OpenChest(user, out chestReward, out isGoldChest))
+					if (!OfflineDBProxy.OpenChest(_staticAppData, user, out chestReward, out isGoldChest))
 						return Done(false);
 					return new OpenChestOpResponse() { reward = chestReward, isGoldChest = isGoldChest };
 				case AddRewardOpRequest addReward:
 					if (addReward.reward == null)
 						return Done(false);
-					AddReward(user, addReward.reward);
+					OfflineDBProxy.AddReward(user, addReward.reward);
 					return new AddRewardOpResponse() { reward = addReward.reward };
 			}
 
@@ -130,15 +130,6 @@ namespace Server
 		private static ProtoOperationResponse Done(bool success)
 		{
 			return new ProtoOperationResponse() { returnCode = success ? (short)0 : NotAllowed };
-		}
-
-		/// <summary>
-		/// As TdpAppUser.ChargeChests: all chests, the next charge an hour on.
-		/// </summary>
-		private static void ChargeChests(TdpAppUserData user)
-		{
-			user.chestCount = AppMagicNumbers.maxСhests;
-			user.chestChargeTime = DateTime.Now.AddSeconds(AppMagicNumbers.chestRechargeTime).Ticks;
 		}
 
 		/// <summary>
@@ -153,42 +144,6 @@ namespace Server
 			expPoints -= expRequired(level + 1);
 			level++;
 			return true;
-		}
-
-		/// <summary>
-		/// Opens the next chest: its reward is added to the user; false when no chest is left.
-		/// </summary>
-		private bool OpenChest(TdpAppUserData user, out RewardData reward, out bool isGoldChest)
-		{
-			reward = null;
-			isGoldChest = user.chestCount == 1;
-			if (user.chestCount <= 0)
-				return false;
-
-			reward = MakeChestReward(isGoldChest);
-			AddReward(user, reward);
-			user.chestCount--;
-			return true;
-		}
-
-		/// <summary>
-		/// A chest's content: gold, card experience and, from the last (gold) chest, gems too.
-		/// </summary>
-		private RewardData MakeChestReward(bool isGoldChest)
-		{
-			var random = RandomUtils.SharedRandom;
-			var resources = new Dictionary<string, int>() { { ResourceId.Gold, isGoldChest ? random.Next(100, 201) : random.Next(10, 51) } };
-			if (isGoldChest)
-				resources.Add(ResourceId.Gems, random.Next(5, 11));
-			var cardId = _staticAppData.cards.Keys.ToList().RandomListElement();
-			return new CompositeRewardData()
-			{
-				rewards = new List<RewardData>()
-				{
-					new ResourceRewardData() { resources = resources },
-					new CardRewardData() { cards = new Dictionary<string, int>() { { cardId, isGoldChest ? 50 : random.Next(5, 21) } } }
-				}
-			};
 		}
 
 		/// <summary>
@@ -216,7 +171,7 @@ namespace Server
 					heroesExp = new Dictionary<string, int>(),
 					deadHeroes = new List<string>(),
 				};
-				AddReward(user, new ResourceRewardData() { resources = reward.resources });
+				OfflineDBProxy.AddReward(user, new ResourceRewardData() { resources = reward.resources });
 
 				var heroStates = result.heroStates[pair.Key];
 				for (var i = 0; i < user.battleHeroes.Count && i < heroStates.Count; i++)
@@ -230,46 +185,13 @@ namespace Server
 					hero.recoveryTime = DateTime.Now.AddSeconds(_staticAppData.heroes[hero.templateId].heroLevels[hero.level].recoveryTime).Ticks;
 				}
 
-				if (won && OpenChest(user, out reward.chestReward, out reward.isGoldChest))
+				if (won && OfflineDBProxy.OpenChest(_staticAppData, user, out reward.chestReward, out reward.isGoldChest))
 				{
 					if (user.chestChargeTime <= 0)
 						user.chestChargeTime = DateTime.Now.Ticks;
 				}
 
 				SendEvent(pair.Value, reward);
-			}
-		}
-
-		/// <summary>
-		/// As TdpAppUser.AddReward: resources are added, cards become experience (a card not owned
-		/// yet comes at level 0).
-		/// </summary>
-		private static void AddReward(TdpAppUserData user, RewardData reward)
-		{
-			switch (reward.type)
-			{
-				case RewardType.Resource:
-					foreach (var pair in ((ResourceRewardData)reward).resources ?? new Dictionary<string, int>())
-					{
-						int amount;
-						user.resources.TryGetValue(pair.Key, out amount);
-						user.resources[pair.Key] = amount + pair.Value;
-					}
-					break;
-				case RewardType.Card:
-					foreach (var pair in ((CardRewardData)reward).cards ?? new Dictionary<string, int>())
-					{
-						AppCardData card;
-						if (user.cards.TryGetValue(pair.Key, out card))
-							card.expPoints += pair.Value;
-						else
-							user.cards.Add(pair.Key, new AppCardData() { templateId = pair.Key, level = 0, expPoints = pair.Value });
-					}
-					break;
-				case RewardType.Composite:
-					foreach (var child in ((CompositeRewardData)reward).rewards ?? new List<RewardData>())
-						AddReward(user, child);
-					break;
 			}
 		}
 	}

@@ -168,6 +168,41 @@ namespace Tdp.Tests
 		}
 
 		[Fact]
+		public void OfflineChestsAreChargedOnTheHomeScreenAndInTheResultWindowOfAWin()
+		{
+			var app = AppRunner.StartToHome();
+			app.tdpAppUser.chestCount = 0;
+			app.tdpAppUser.chestChargeTime = new DateTime(app.dbMediator.serverTime).AddHours(1).Ticks;
+			Player.RunFrame();
+			AppRunner.Command("click " + Home + "/Chests/ChargeButton");
+			Assert.True(AppRunner.RunUntil(() => AppRunner.Find(Windows + "/WaitWindow(Clone)") == null, 2));
+			Assert.Equal(5, app.tdpAppUser.chestCount);
+			Assert.Equal("App/Images/GoldChest", AppRunner.Find(Home + "/Chests/Chests/4").GetComponent<Image>().sprite.name);
+
+			// A local battle won with no chests left: the result window charges and opens one.
+			app.tdpAppUser.chestCount = 0;
+			var gold = app.tdpAppUser.resources.GetValue(App.Data.ResourceId.Gold);
+			AppRunner.Command("click " + Home + "/PlayButtons/LocalBattleButton");
+			Assert.True(AppRunner.RunUntil(() => app.battleMediator.currentBattle != null, 2));
+			var simulation = app.battleMediator.currentBattle.simulation;
+			var vis = (GameVis.Tdp.GameVisualization)app.battleMediator.currentBattle.visualization;
+			simulation.AddGameCommand(new Games.Tdp.Data.Commands.SurrenderGameCommand { playerId = 3 - vis.appPlayerController.player.id, roomId = simulation.battleId }, null);
+			const string window = Windows + "/BattleResultWindow(Clone)";
+			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(window + "/Chest/ChargeButton"), 3));
+			AppRunner.Command("click " + window + "/Chest/ChargeButton");
+			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(window + "/OkButton"), 8));
+			Assert.True(AppRunner.Find(window + "/Rewards").transform.childCount > 0);
+			Assert.True(app.tdpAppUser.resources.GetValue(App.Data.ResourceId.Gold) > gold);
+
+			AppRunner.Command("click " + window + "/OkButton");
+			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(Home), 2));
+			Assert.Equal(4, app.tdpAppUser.chestCount);
+			Assert.True(AppRunner.IsActive(Home + "/Chests/Chests/3"));
+			Assert.False(AppRunner.IsActive(Home + "/Chests/ChargeButton"));
+			Assert.Empty(Player.errors);
+		}
+
+		[Fact]
 		public void BackKeyAsksToExitAfterTheWindowTakesItAndYesQuits()
 		{
 			AppRunner.StartToHome();

@@ -82,8 +82,8 @@ namespace Tdp.Tests
 			spawnedUnits = spawned.Count;
 			AppRunner.RunUntil(() => false, 2.5);
 			movedUnits = spawned.Count(p => p.Key.isDisposed || p.Key.body.pos != p.Value);
-			var debugView = AppRunner.Find("GameVis/DebugGameView").GetComponent<DebugGameView>();
-			debugViewFollows = debugView._unitViews.Count > 0 && debugView._unitViews.All(p => p.Value.transform.position.Equals(debugView.PointToVector3(p.Key.body.pos)));
+			var debugView = AppRunner.Find("DebugGameView").GetComponent<DebugGameView>();
+			debugViewFollows = sim.entityManager.units.Values.Where(u => !u.isDisposed).All(debugView._unitViews.ContainsKey) && debugView._unitViews.All(p => p.Value.transform.position.Equals(debugView.PointToVector3(p.Key.body.pos)));
 
 			// Released off the board, then on the river's void cell.
 			foreach (var z in new[] { "20", "-0.5" })
@@ -128,7 +128,7 @@ namespace Tdp.Tests
 			homeAfterOk = AppRunner.RunUntil(() => AppRunner.IsActive(AppRunner.HomeScreenPath), 2);
 			battleRemoved = app.battleMediator.currentBattle == null && AppRunner.Find("App/BattleMediator/" + battle.id) == null;
 			visGone = AppRunner.Find("GameVis") == null;
-			capsulesGone = UnityEngine.Player.roots.All(r => r.name != "Capsule");
+			capsulesGone = UnityEngine.Player.roots.All(r => r.name != "Capsule" && r.name != "DebugGameView");
 
 			// A second battle, ended by the restart key in the middle.
 			AppRunner.Command("click " + AppRunner.HomeScreenPath + "/PlayButtons/TestBattleButton");

@@ -136,6 +136,7 @@ namespace Tdp.Tests
 			Assert.Equal(4, user.chestCount);
 			Assert.True(app.tdpAppUser.resources.GetValue(ResourceId.Gold) > 0);
 			Assert.Equal(user.resources[ResourceId.Gold], app.tdpAppUser.resources.GetValue(ResourceId.Gold));
+			Assert.Equal(4, app.tdpAppUser.chestCount);
 			Assert.Empty(UnityEngine.Player.errors);
 		}
 

@@ -9,6 +9,7 @@ using Framework.Photon.Responses.DB;
 using App.Data;
 using App.Data.Requests;
 using App.Data.Responses;
+using App.Data.Rewards;
 using App.Data.Static;
 using ClientFramework.App;
 using ClientFramework.Server;
@@ -32,7 +33,7 @@ namespace App.DB
 		
 		protected override void SendProtoOperationRequest(ProtoOperationRequest protoOpRequest)
 		{
-			// Only opcodes 12, 13 and 51-55 are handled; any other opcode throws
+			// Only opcodes 12, 13 and 51-57 are handled; any other opcode throws
 			// NotSupportedException.
 			switch(protoOpRequest.opCode)
 			{
@@ -57,6 +58,12 @@ namespace App.DB
 				break;
 				case 55:
 				HandleRecoveryHeroRequest(protoOpRequest);
+				break;
+				case 56:
+				HandleChargeChestsRequest(protoOpRequest);
+				break;
+				case 57:
+				HandleOpenChestRequest(protoOpRequest);
 				break;
 
 				default: throw new NotSupportedException();
@@ -238,6 +245,120 @@ namespace App.DB
 			};
 
 			ProcessProtoOperationResponse(response);
+		}
+
+		/// <summary>
+		/// Charges the chests of the cached data, as the stand-in DB server does.
+		/// </summary>
+		private void HandleChargeChestsRequest(ProtoOperationRequest protoOpRequest)
+		{
+			ChargeChests(_appUserData);
+			ProtoOperationResponse response = new ProtoOperationResponse()
+			{
+				opCode = protoOpRequest.opCode,
+				roomId = protoOpRequest.roomId,
+				requestId = protoOpRequest.requestId
+			};
+
+			ProcessProtoOperationResponse(response);
+		}
+
+		/// <summary>
+		/// Opens the next chest of the cached data; with no chest left the answer is not a success.
+		/// </summary>
+		private void HandleOpenChestRequest(ProtoOperationRequest protoOpRequest)
+		{
+			OpenChestOpResponse response = new OpenChestOpResponse()
+			{
+				opCode = protoOpRequest.opCode,
+				roomId = protoOpRequest.roomId,
+				requestId = protoOpRequest.requestId
+			};
+			if(!OpenChest(TdpApplication.instance.staticAppData, _appUserData, out response.reward, out response.isGoldChest))
+			{
+				response.returnCode = 1;
+			}
+
+			ProcessProtoOperationResponse(response);
+		}
+
+		/// <summary>
+		/// As TdpAppUser.ChargeChests: all chests, the next charge an hour on. The stand-in DB
+		/// server charges its users' chests here too.
+		/// </summary>
+		public static void ChargeChests(TdpAppUserData user)
+		{
+			user.chestCount = AppMagicNumbers.maxСhests;
+			user.chestChargeTime = DateTime.Now.AddSeconds(AppMagicNumbers.chestRechargeTime).Ticks;
+		}
+
+		/// <summary>
+		/// Opens the next chest: its reward is added to the user; false when no chest is left.
+		/// </summary>
+		public static bool OpenChest(StaticAppData staticAppData, TdpAppUserData user, out RewardData reward, out bool isGoldChest)
+		{
+			reward = null;
+			isGoldChest = user.chestCount == 1;
+			if(user.chestCount <= 0)
+				return false;
+
+			reward = MakeChestReward(staticAppData, isGoldChest);
+			AddReward(user, reward);
+			user.chestCount--;
+			return true;
+		}
+
+		/// <summary>
+		/// A chest's content: gold, card experience and, from the last (gold) chest, gems too.
+		/// </summary>
+		private static RewardData MakeChestReward(StaticAppData staticAppData, bool isGoldChest)
+		{
+			Random random = RandomUtils.SharedRandom;
+			Dictionary<string, int> resources = new Dictionary<string, int>() { { ResourceId.Gold, isGoldChest ? random.Next(100, 201) : random.Next(10, 51) } };
+			if(isGoldChest)
+				resources.Add(ResourceId.Gems, random.Next(5, 11));
+			string cardId = staticAppData.cards.Keys.ToList().RandomListElement();
+			return new CompositeRewardData()
+			{
+				rewards = new List<RewardData>()
+				{
+					new ResourceRewardData() { resources = resources },
+					new CardRewardData() { cards = new Dictionary<string, int>() { { cardId, isGoldChest ? 50 : random.Next(5, 21) } } }
+				}
+			};
+		}
+
+		/// <summary>
+		/// As TdpAppUser.AddReward: resources are added, cards become experience (a card not owned
+		/// yet comes at level 0).
+		/// </summary>
+		public static void AddReward(TdpAppUserData user, RewardData reward)
+		{
+			switch(reward.type)
+			{
+				case RewardType.Resource:
+				foreach(KeyValuePair<string, int> pair in ((ResourceRewardData)reward).resources ?? new Dictionary<string, int>())
+				{
+					int amount;
+					user.resources.TryGetValue(pair.Key, out amount);
+					user.resources[pair.Key] = amount + pair.Value;
+				}
+				break;
+				case RewardType.Card:
+				foreach(KeyValuePair<string, int> pair in ((CardRewardData)reward).cards ?? new Dictionary<string, int>())
+				{
+					AppCardData card;
+					if(user.cards.TryGetValue(pair.Key, out card))
+						card.expPoints += pair.Value;
+					else
+						user.cards.Add(pair.Key, new AppCardData() { templateId = pair.Key, level = 0, expPoints = pair.Value });
+				}
+				break;
+				case RewardType.Composite:
+				foreach(RewardData child in ((CompositeRewardData)reward).rewards ?? new List<RewardData>())
+					AddReward(user, child);
+				break;
+			}
 		}
 	}
 }

@@ -313,11 +313,15 @@ namespace GameVis.Tdp.UI
                     return;
                 }
 
+                // As on the home screen, the user's chests are charged once the server reports
+                // success; the opened chest is then taken off them, as a battle reward's chest is.
+                App.TdpApplication.instance.tdpAppUser.ChargeChests();
                 // The reward is added to the user before it is displayed, and it is always shown
                 // as a win.
                 App.TdpApplication.instance.dbMediator.OpenChest((reward, isGoldChest) =>
                 {
                     App.TdpApplication.instance.tdpAppUser.AddReward(reward);
+                    App.TdpApplication.instance.tdpAppUser.chestCount--;
                     InitChestReward(reward, isGoldChest, true);
                 });
             });
