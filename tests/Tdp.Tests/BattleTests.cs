@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Framework.Common;
 using Framework.GameCore;
 using Framework.GameCore.Data;
@@ -200,6 +201,25 @@ namespace Tdp.Tests
 				sim.Update();
 				Thread.Sleep(10);
 			}
+		}
+
+		[Fact]
+		public void AiWithNoFreeCellInItsHalfPlaysNoCard()
+		{
+			var sim = BattleRunner.CreateBattle("test01");
+			var useCards = new List<UseCardEvent>();
+			sim.eventMessenger.AddListener(new UseCardEvent().eventType, e => useCards.Add((UseCardEvent)e));
+			sim.Start();
+			// Player 2's half, the rows above the border row, has no ground left.
+			foreach (var cell in sim.mapData.cells.Where(c => c.z > Math.Ceiling(sim.mapData.length * 0.5f) - 1))
+			{
+				cell.type = CellType.Void;
+			}
+			sim.players[2].SetMana(10);
+
+			Assert.True(Task.Run(() => RunUntil(sim, () => false, 3)).Wait(TimeSpan.FromSeconds(5)));
+			Assert.DoesNotContain(useCards, e => e.playerId == 2);
+			sim.Dispose();
 		}
 
 		[Fact]

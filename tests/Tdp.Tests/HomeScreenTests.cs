@@ -24,6 +24,16 @@ namespace Tdp.Tests
 			return AppRunner.Find(path).GetComponent<Image>().color;
 		}
 
+		/// <summary>The value shown beside a parameter's name in the info window's first column.</summary>
+		private static string Parameter(string name)
+		{
+			var row = InfoWindow + "/Params/1/ParamView(Clone)#";
+			for (var i = 0; AppRunner.Find(row + i) != null; i++)
+				if (AppRunner.Text(row + i + "/Name") == name)
+					return AppRunner.Text(row + i + "/Value");
+			return null;
+		}
+
 		[Fact]
 		public void MapSelectSwitchesBoardAndCameraAndIsKeptForBattles()
 		{
@@ -94,6 +104,7 @@ namespace Tdp.Tests
 		public void CardInfoUpgradesWhatCanBePaidAndOffersNoUpgradeOtherwise()
 		{
 			var app = AppRunner.StartToHome();
+			AppRunner.PutTroopCardsFirst(app);
 			var card = app.tdpAppUser.battleDeck[0];
 			var level = card.level;
 			var required = card.template.cardLevels[level + 1].expRequired;
@@ -104,6 +115,8 @@ namespace Tdp.Tests
 			AppRunner.Command("click " + Home + "/Cards/Deck");
 			AppRunner.Command("click " + Deck + "/Deck/AppCard(Clone)#0");
 			Assert.Equal("Mana cost", AppRunner.Text(InfoWindow + "/Params/1/ParamView(Clone)#0/Name"));
+			var unit = (Games.Tdp.Data.Static.Entities.UnitEntityTemplate)app.staticGameData.entityTemplates[((Games.Tdp.Data.Static.Actions.SpawnActionTemplate)card.cardTemplate.actionTemplate).entityTemplate];
+			Assert.Equal(unit.hitRange.ToString(), Parameter("Hit range"));
 			AppRunner.Command("click " + InfoWindow + "/Info/Buttons/UpgradeButton");
 			AppRunner.Command("click " + Windows + "/YesNoWindow(Clone)/YesButton");
 			AppRunner.RunUntil(() => AppRunner.Find(Windows + "/WaitWindow(Clone)") == null, 2);
@@ -144,6 +157,7 @@ namespace Tdp.Tests
 			Assert.Equal(0, hero.expPoints);
 			Assert.Equal("Hitpoints", AppRunner.Text(InfoWindow + "/Params/1/ParamView(Clone)#0/Name"));
 			Assert.Equal(hero.unitTemplate.hitpoints.ToString(), AppRunner.Text(InfoWindow + "/Params/1/ParamView(Clone)#0/Value"));
+			Assert.Equal(hero.unitTemplate.hitRange.ToString(), Parameter("Hit range"));
 			Assert.Empty(Player.errors);
 		}
 
@@ -152,8 +166,11 @@ namespace Tdp.Tests
 		{
 			var app = AppRunner.StartToHome();
 			app.tdpAppUser.chestCount = 0;
-			app.tdpAppUser.chestChargeTime = new DateTime(app.dbMediator.serverTime).AddSeconds(2.5).Ticks;
+			app.tdpAppUser.chestChargeTime = new DateTime(app.dbMediator.serverTime).AddMinutes(65.5).Ticks;
+			Player.RunFrame();
+			Assert.Equal("1:05", AppRunner.Text(Home + "/Chests/ChargeTime"));
 
+			app.tdpAppUser.chestChargeTime = new DateTime(app.dbMediator.serverTime).AddSeconds(2.5).Ticks;
 			Player.RunFrame();
 			Assert.False(AppRunner.IsActive(Home + "/Chests/Chests"));
 			Assert.Equal(GameVis.Tdp.VisUtils.FormatTime(2), AppRunner.Text(Home + "/Chests/ChargeTime"));
@@ -190,6 +207,8 @@ namespace Tdp.Tests
 			const string window = Windows + "/BattleResultWindow(Clone)";
 			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(window + "/Chest/ChargeButton"), 3));
 			AppRunner.Command("click " + window + "/Chest/ChargeButton");
+			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(window + "/Chest"), 1));
+			Assert.False(AppRunner.IsActive(window + "/Chest/ChargeButton"));
 			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(window + "/OkButton"), 8));
 			Assert.True(AppRunner.Find(window + "/Rewards").transform.childCount > 0);
 			Assert.True(app.tdpAppUser.resources.GetValue(App.Data.ResourceId.Gold) > gold);

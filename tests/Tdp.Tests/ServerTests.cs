@@ -99,6 +99,40 @@ namespace Tdp.Tests
 		}
 
 		[Fact]
+		public void UpgradesTheServerRefusesLeaveTheCardAndTheHeroAsTheyWere()
+		{
+			var app = AppRunner.StartToHome();
+			// The client shows enough experience for the next level, the server holds none.
+			var card = app.tdpAppUser.battleDeck[0];
+			var cardLevel = card.level;
+			card.expPoints = card.template.cardLevels[card.level + 1].expRequired;
+			_server.db.GetUser("0").cards[card.id].expPoints = 0;
+			var hero = app.tdpAppUser.battleHeroes[0];
+			var heroLevel = hero.level;
+			hero.expPoints = hero.template.heroLevels[hero.level + 1].expRequired;
+			_server.db.GetUser("0").heroes[hero.id].expPoints = 0;
+
+			AppRunner.Command("click " + AppRunner.HomeScreenPath + "/Cards/Deck");
+			AppRunner.Command("click " + Screens + "CardDeckSetupScreen(Clone)/Deck/AppCard(Clone)#0");
+			AppRunner.Command("click " + Windows + "CardInfoWindow(Clone)/Info/Buttons/UpgradeButton");
+			AppRunner.Command("click " + Windows + "YesNoWindow(Clone)/YesButton");
+			Assert.True(AppRunner.RunUntil(() => !AppRunner.IsActive(Windows + "WaitWindow(Clone)"), 2));
+			AppRunner.Command("click " + Windows + "CardInfoWindow(Clone)/BackButton");
+			AppRunner.Command("click " + Screens + "CardDeckSetupScreen(Clone)/BackButton");
+			AppRunner.Command("click " + AppRunner.HomeScreenPath + "/Cards/Heroes");
+			AppRunner.Command("click " + Screens + "HeroesSetupScreen(Clone)/Heroes/AppCard(Clone)#0");
+			AppRunner.Command("click " + Windows + "CardInfoWindow(Clone)/Info/Buttons/UpgradeButton");
+			AppRunner.Command("click " + Windows + "YesNoWindow(Clone)/YesButton");
+			Assert.True(AppRunner.RunUntil(() => !AppRunner.IsActive(Windows + "WaitWindow(Clone)"), 2));
+
+			Assert.Equal(cardLevel, card.level);
+			Assert.Equal(cardLevel, _server.db.GetUser("0").cards[card.id].level);
+			Assert.Equal(heroLevel, hero.level);
+			Assert.Equal(heroLevel, _server.db.GetUser("0").heroes[hero.id].level);
+			Assert.Empty(UnityEngine.Player.errors);
+		}
+
+		[Fact]
 		public void ChargeChestsOnTheHomeScreenBringsTheChestsBack()
 		{
 			var user = UserWithoutChests();
@@ -114,29 +148,48 @@ namespace Tdp.Tests
 			Assert.False(AppRunner.IsActive(AppRunner.HomeScreenPath + "/Chests/ChargeButton"));
 		}
 
+		/// <summary>A local battle that the AI gives up, up to the result window's charge button.</summary>
+		private static void WinALocalBattle(TdpApplication app)
+		{
+			AppRunner.Command("click " + AppRunner.HomeScreenPath + "/PlayButtons/LocalBattleButton");
+			Assert.True(AppRunner.RunUntil(() => app.battleMediator.currentBattle != null, 2));
+			var simulation = app.battleMediator.currentBattle.simulation;
+			var vis = (GameVis.Tdp.GameVisualization)app.battleMediator.currentBattle.visualization;
+			var aiPlayerId = vis.appPlayerController.player.id == 1 ? 2 : 1;
+			simulation.AddGameCommand(new SurrenderGameCommand { playerId = aiPlayerId, roomId = simulation.battleId }, null);
+			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(ResultWindow + "/Chest/ChargeButton"), 3));
+		}
+
 		[Fact]
 		public void ResultWindowOfAWonBattleChargesAndOpensAChest()
 		{
 			var user = UserWithoutChests();
 			var app = AppRunner.StartToHome();
-			AppRunner.Command("click " + AppRunner.HomeScreenPath + "/PlayButtons/LocalBattleButton");
-			Assert.True(AppRunner.RunUntil(() => app.battleMediator.currentBattle != null, 2));
+			WinALocalBattle(app);
 
-			// The AI gives up.
-			var simulation = app.battleMediator.currentBattle.simulation;
-			var vis = (GameVis.Tdp.GameVisualization)app.battleMediator.currentBattle.visualization;
-			var aiPlayerId = vis.appPlayerController.player.id == 1 ? 2 : 1;
-			simulation.AddGameCommand(new SurrenderGameCommand { playerId = aiPlayerId, roomId = simulation.battleId }, null);
-			const string window = Windows + "BattleResultWindow(Clone)";
-			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(window + "/Chest/ChargeButton"), 3));
-
-			AppRunner.Command("click " + window + "/Chest/ChargeButton");
-			Assert.True(AppRunner.RunUntil(() => AppRunner.Find(window + "/Rewards").transform.childCount > 0, 4));
+			AppRunner.Command("click " + ResultWindow + "/Chest/ChargeButton");
+			Assert.True(AppRunner.RunUntil(() => AppRunner.Find(ResultWindow + "/Rewards").transform.childCount > 0, 4));
 
 			Assert.Equal(4, user.chestCount);
 			Assert.True(app.tdpAppUser.resources.GetValue(ResourceId.Gold) > 0);
 			Assert.Equal(user.resources[ResourceId.Gold], app.tdpAppUser.resources.GetValue(ResourceId.Gold));
 			Assert.Equal(4, app.tdpAppUser.chestCount);
+			Assert.Empty(UnityEngine.Player.errors);
+		}
+
+		[Fact]
+		public void ResultWindowClosedBeforeTheServerAnswersStillOpensTheChest()
+		{
+			var user = UserWithoutChests();
+			var app = AppRunner.StartToHome();
+			WinALocalBattle(app);
+
+			Host.Program.Execute(new[] { "click", ResultWindow + "/Chest/ChargeButton" });
+			Host.Program.Execute(new[] { "click", ResultWindow + "/OkButton" });
+
+			Assert.True(AppRunner.RunUntil(() => app.tdpAppUser.chestCount == 4, 2));
+			Assert.Equal(4, user.chestCount);
+			Assert.True(AppRunner.IsActive(AppRunner.HomeScreenPath));
 			Assert.Empty(UnityEngine.Player.errors);
 		}
 

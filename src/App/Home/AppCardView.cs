@@ -62,7 +62,11 @@ namespace App.Home
 				return;
 			}
 
-			if(_cardView != null && _cardView.template != appCard.cardTemplate) _cardView.Dispose();
+			if(_cardView != null && _cardView.template != appCard.cardTemplate)
+			{
+				_cardView.Dispose();
+				_cardView = null;
+			}
 
 			if(_cardView == null) _cardView = CardView.Create(appCard.cardTemplate, _cardViewContainer);
 

@@ -62,10 +62,16 @@ namespace App.Home
 			{
 				_expText.text = string.Empty;
 				_upgradeSign.gameObject.SetActive(false);
+				// No hero is left to poll for a cooldown.
+				_lastCooldown = 0;
 				return;
 			}
 
-			if(_heroView != null && _heroView.template != appHero.unitTemplate) _heroView.Dispose();
+			if(_heroView != null && _heroView.template != appHero.unitTemplate)
+			{
+				_heroView.Dispose();
+				_heroView = null;
+			}
 
 			if(_heroView == null) _heroView = HeroCardView.Create(appHero.unitTemplate, _cardViewContainer);
 
@@ -86,9 +92,9 @@ namespace App.Home
 
 			_lastCooldown = appHero.recoveryCooldown;
 
-			// A zero cooldown leaves the cooldown image as it was. Update only refreshes while the
-			// cooldown is positive.
-			if(_lastCooldown > 0) SetCooldown(_lastCooldown);
+			// A zero cooldown hides the cooldown image. Update only refreshes while the cooldown is
+			// positive.
+			SetCooldown(_lastCooldown);
 		}
 
 		public void SetCooldown(float cooldown)

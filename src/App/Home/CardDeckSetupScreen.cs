@@ -104,18 +104,18 @@ namespace App.Home
                 return;
             }
 
-            // The local deck is replaced before the save result arrives. If the save fails, the
-            // client keeps the new deck while the server may still hold the old one.
-            tdpAppUser.battleDeck = new List<AppCard>(_battleDeckCards);
-
             ModalWindow waitWindow = ClientApplication.instance.ShowWaitWindow("Saving deck...", string.Empty, null);
-            // The menu is opened whatever the result. A failed save is only logged.
+            // The menu is opened whatever the result. The local deck is replaced only once the
+            // save succeeds; a failed save is logged and the user keeps the saved deck.
             TdpApplication.instance.dbMediator.SaveBattleDeck(
-                tdpAppUser.battleDeck.Select(c => c.id).ToList(),
+                _battleDeckCards.Select(c => c.id).ToList(),
                 (success) => {
                     waitWindow.Dispose();
                     if (!success) {
                         Debug.LogWarning("Saving deck failed");
+                    }
+                    else {
+                        tdpAppUser.battleDeck = new List<AppCard>(_battleDeckCards);
                     }
                     TdpApplication.instance.stateMachine.SetState((int)AppState.Home, null);
                 });

@@ -134,8 +134,7 @@ namespace App.Home {
                 AddParameter("DPS", ((float)unitEntityTemplate.hit.hitpoints / unitEntityTemplate.hitCooldown * 10).ToString("F"));
                 AddParameter("Hit power", unitEntityTemplate.hit.hitpoints.ToString());
                 AddParameter("Hit type", unitEntityTemplate.hit.hitType.ToString());
-                // The "Hit range" label shows hitCooldown.
-                AddParameter("Hit range", unitEntityTemplate.hitCooldown.ToString());
+                AddParameter("Hit range", unitEntityTemplate.hitRange.ToString());
                 if (unitEntityTemplate.hit.hitType == HitType.Splash) {
                     AddParameter("Hit area", unitEntityTemplate.hit.areaSize.ToString());
                 }
@@ -189,10 +188,9 @@ namespace App.Home {
                     waitWindow.Dispose();
                     if (!success) {
                         Debug.LogWarning("Upgrade card " + cardId + " failed"); 
+                        return;
                     }
 
-                    // The local card is upgraded even when the server reports failure, so the
-                    // client can run ahead of the server.
                     _appCard.UpgradeCard();
 
                     if (_onUpgradeCallback != null) {

@@ -110,8 +110,7 @@ namespace App.Home {
                 AddParameter("DPS", ((float)unitEntityTemplate.hit.hitpoints / unitEntityTemplate.hitCooldown * 10).ToString("F"));
                 AddParameter("Hit power", unitEntityTemplate.hit.hitpoints.ToString());
                 AddParameter("Hit type", unitEntityTemplate.hit.hitType.ToString());
-                // The "Hit range" label shows hitCooldown.
-                AddParameter("Hit range", unitEntityTemplate.hitCooldown.ToString());
+                AddParameter("Hit range", unitEntityTemplate.hitRange.ToString());
                 if (unitEntityTemplate.hit.hitType == HitType.Splash) {
                     AddParameter("Hit area", unitEntityTemplate.hit.areaSize.ToString());
                 }
@@ -148,9 +147,9 @@ namespace App.Home {
                     waitWindow.Dispose();
                     if (!success) {
                         Debug.LogWarning("Upgrade hero " + heroId + " failed"); 
+                        return;
                     }
 
-                    // The local hero is upgraded even when the server reports failure.
                     _appHero.UpgradeHero();
 
                     if (_onUpgradeCallback != null) {

@@ -110,14 +110,16 @@ namespace App.Home {
 				return;
 			}
 			
-			// The user's lineup is updated before the save result is known, and the home state is
-			// entered even when saving fails.
-			user.battleHeroes = new List<AppHero>(_battleHeroes);
+			// The user's lineup is updated once the save succeeds, and the home state is entered
+			// even when saving fails.
 			var waitWindow = ClientApplication.instance.ShowWaitWindow("Saving deck...", string.Empty);
-			TdpApplication.instance.dbMediator.SaveBattleHeroes(user.battleHeroes.Select(c => c.id).ToList(), success => {
+			TdpApplication.instance.dbMediator.SaveBattleHeroes(_battleHeroes.Select(c => c.id).ToList(), success => {
 				waitWindow.Dispose();
 				if (!success) {
 					Debug.LogWarning("Saving heroes failed");
+				}
+				else {
+					user.battleHeroes = new List<AppHero>(_battleHeroes);
 				}
 				TdpApplication.instance.stateMachine.SetState((int)AppState.Home);
 			});

@@ -205,10 +205,11 @@ namespace App.Users
             this.heroes = null;
             this.cards = null;
 
-            // Called on the lists with no null check, so Dispose expects InitUserData to have run
-            // first.
-            this.battleHeroes.Clear();
-            this.battleDeck.Clear();
+            // The lists are null until InitUserData has run.
+            if (this.battleHeroes != null)
+                this.battleHeroes.Clear();
+            if (this.battleDeck != null)
+                this.battleDeck.Clear();
 
             base.Dispose();
         }

@@ -232,6 +232,12 @@ namespace ClientFramework.App
                 this.canvasController = null;
             }
 
+            if (this.appUser != null)
+            {
+                this.appUser.Dispose();
+                this.appUser = null;
+            }
+
             this._actions.Clear();
             base.Dispose();
             // The instance is cleared last so the disposal steps above can still reach it.

@@ -54,9 +54,9 @@ namespace GameVis.Tdp
 				return "0";
 			}
 			else if(totalDays > 0)
-				result = string.Format("{0}:{1}", totalDays, totalHoures);
+				result = string.Format("{0}:{1}", totalDays, totalHoures.ToString("00"));
 			else if(totalHoures > 0)
-				result = string.Format("{0}:{1}", totalHoures, totalMinites);
+				result = string.Format("{0}:{1}", totalHoures, totalMinites.ToString("00"));
 			else if(totalMinites > 0)
 				result = string.Format("{0}:{1}", totalMinites.ToString("00"), totalSecond.ToString("00"));
 			else

@@ -18,11 +18,7 @@ namespace Games.Tdp
                     [ProtoBuf.ProtoMember(1)]
                     public string id;
                     
-                    /// <summary>
-                    /// id and level share protobuf tag 1 here; changing either tag alters the wire
-                    /// format.
-                    /// </summary>
-                    [ProtoBuf.ProtoMember(1)]
+                    [ProtoBuf.ProtoMember(4)]
                     public int level;
                     
                     [ProtoBuf.ProtoMember(2)]

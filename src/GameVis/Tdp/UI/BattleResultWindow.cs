@@ -243,8 +243,13 @@ namespace GameVis.Tdp.UI
             }
             else
             {
-                // Init Chest
+                // Init Chest. After a charge the chest is shown again as a reward, without its
+                // countdown and charge button.
+                _chestGO.SetActive(true);
+                _chestsChargeTimeText.gameObject.SetActive(false);
+                _chargeChestButton.gameObject.SetActive(false);
                 var image = _chestGO.GetComponent<Image>();
+                image.color = Color.white;
                 image.sprite = SpriteCache.Instance.GetSprite(isGoldChest ? "App/Images/GoldChest" : "App/Images/SilverChest");
                 iTween.PunchScale(_chestGO, Vector3.one * 0.25f, 1.5f);
                 // The chest punch lasts 1.5 s and the chest hides at 2 s, the same moment the
@@ -322,6 +327,11 @@ namespace GameVis.Tdp.UI
                 {
                     App.TdpApplication.instance.tdpAppUser.AddReward(reward);
                     App.TdpApplication.instance.tdpAppUser.chestCount--;
+                    // A window closed while the server answered shows nothing.
+                    if (isDisposed)
+                    {
+                        return;
+                    }
                     InitChestReward(reward, isGoldChest, true);
                 });
             });

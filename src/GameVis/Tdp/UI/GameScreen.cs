@@ -127,6 +127,12 @@ namespace GameVis.Tdp.UI
                 manaPanel = null;
             }
 
+            if (nextCard != null)
+            {
+                nextCard.Dispose();
+                nextCard = null;
+            }
+
             timerText = null;
             trafficText = null;
             doubleManaGO = null;

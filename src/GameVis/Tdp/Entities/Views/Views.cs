@@ -94,6 +94,11 @@ namespace GameVis.Tdp.Entities.Views
 		}
 		private GameObject TakeViewGO(string prefabId)
 		{
+			// A destroyed pool container took the pooled models with it, so the pools start again.
+			if (UnitView._poolContainer == null)
+			{
+				UnitView.viewsPools.Clear();
+			}
 			if (!UnitView.viewsPools.ContainsKey(prefabId))
 			{
 				UnitView.viewsPools[prefabId] = UnitView.CreatePool(prefabId);

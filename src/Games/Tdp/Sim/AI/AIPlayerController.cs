@@ -77,7 +77,7 @@ namespace Games.Tdp.Sim.AI
                 return;
             
             CellPoint pos = null;
-            while (pos == null)
+            for (var tries = 0; pos == null && tries < 10; tries++)
             {
                 // Border row between halves: with length 10, ceil(5) - 1 = 4.
                 int limit = (int)(System.Math.Ceiling(_gameSimulation.mapData.length * 0.5f) - 1);
@@ -89,12 +89,12 @@ namespace Games.Tdp.Sim.AI
                     pos = new CellPoint(RandomUtils.SharedRandom.Next(_gameSimulation.mapData.width), limit + RandomUtils.SharedRandom.Next(_gameSimulation.mapData.length - 1 - limit));
                 
                 // Searches near the random cell within distance 3; on null the loop picks a new
-                // random cell, so this can loop for a long time if no cell is free.
+                // random cell, ten times at most, and with no free cell no card is played.
                 pos = PathUtils.FindFreeCell(pos, IsCellBlocked, 3);
             }    
 
             if (pos == null)
-                throw new System.Exception();
+                return;
             var cmd = new UseCardGameCommand() {playerId = playerId, cardTemplate = card.id, pos = pos};
             cmd.roomId = _gameSimulation.battleId;
             _gameSimulation.AddGameCommand(cmd, null);

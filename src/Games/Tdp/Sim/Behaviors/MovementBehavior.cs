@@ -101,6 +101,9 @@ namespace Games.Tdp.Sim.Behaviors
 
             if (_path == null) {
                 GoTo(target.point);
+                if (normalizedTargetPoint == null) {
+                    return this.state;
+                }
                 if (normalizedTargetPoint == unit.body.pos) {
                     this.state = TaskState.Complete;
                     return this.state;
@@ -142,9 +145,10 @@ namespace Games.Tdp.Sim.Behaviors
             CellPoint moveTarget = _path.GetNode(_currentPathNode);
 
             // The next node was free when planned. A body there now would break the rule of one
-            // body per cell, so this fails loudly.
+            // body per cell, so the path is planned again.
             if (IsCellBlocked(moveTarget.x, moveTarget.z)) {
-                throw new Exception();
+                _path = null;
+                return this.state;
             }
 
             unit.movement.DoMove(moveTarget);

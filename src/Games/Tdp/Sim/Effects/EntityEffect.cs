@@ -17,7 +17,7 @@ namespace Games.Tdp.Sim.Effects
 		public EntityEffect(EffectTemplate effectTemplate,Entity entity)
 		{
 			template = effectTemplate;
-			id = entity.GetNextActionId();
+			id = entity.GetNextEffectId();
 			this.entity = entity;
 
 			state = TaskState.Running;
