@@ -62,6 +62,16 @@ namespace Tdp.Tests
 			return Host.Program.Resolve(path, false);
 		}
 
+		/// <summary>Starts a local battle from the home screen and has the AI give it up.</summary>
+		public static void WinALocalBattle(TdpApplication app)
+		{
+			Command("click " + HomeScreenPath + "/PlayButtons/LocalBattleButton");
+			Assert.True(RunUntil(() => app.battleMediator.currentBattle != null, 2));
+			var simulation = app.battleMediator.currentBattle.simulation;
+			var vis = (GameVis.Tdp.GameVisualization)app.battleMediator.currentBattle.visualization;
+			simulation.AddGameCommand(new Games.Tdp.Data.Commands.SurrenderGameCommand { playerId = 3 - vis.appPlayerController.player.id, roomId = simulation.battleId }, null);
+		}
+
 		/// <summary>The user's deck is random: troop cards first, so the battle's hand always holds one to play.</summary>
 		public static void PutTroopCardsFirst(TdpApplication app)
 		{

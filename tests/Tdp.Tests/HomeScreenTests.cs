@@ -199,11 +199,7 @@ namespace Tdp.Tests
 			// A local battle won with no chests left: the result window charges and opens one.
 			app.tdpAppUser.chestCount = 0;
 			var gold = app.tdpAppUser.resources.GetValue(App.Data.ResourceId.Gold);
-			AppRunner.Command("click " + Home + "/PlayButtons/LocalBattleButton");
-			Assert.True(AppRunner.RunUntil(() => app.battleMediator.currentBattle != null, 2));
-			var simulation = app.battleMediator.currentBattle.simulation;
-			var vis = (GameVis.Tdp.GameVisualization)app.battleMediator.currentBattle.visualization;
-			simulation.AddGameCommand(new Games.Tdp.Data.Commands.SurrenderGameCommand { playerId = 3 - vis.appPlayerController.player.id, roomId = simulation.battleId }, null);
+			AppRunner.WinALocalBattle(app);
 			const string window = Windows + "/BattleResultWindow(Clone)";
 			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(window + "/Chest/ChargeButton"), 3));
 			AppRunner.Command("click " + window + "/Chest/ChargeButton");

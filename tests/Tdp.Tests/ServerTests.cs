@@ -10,7 +10,6 @@ using ClientFramework.Network;
 using ClientFramework.Server;
 using Framework.Common;
 using Framework.Photon;
-using Games.Tdp.Data.Commands;
 using Server;
 using Xunit;
 
@@ -148,24 +147,13 @@ namespace Tdp.Tests
 			Assert.False(AppRunner.IsActive(AppRunner.HomeScreenPath + "/Chests/ChargeButton"));
 		}
 
-		/// <summary>A local battle that the AI gives up, up to the result window's charge button.</summary>
-		private static void WinALocalBattle(TdpApplication app)
-		{
-			AppRunner.Command("click " + AppRunner.HomeScreenPath + "/PlayButtons/LocalBattleButton");
-			Assert.True(AppRunner.RunUntil(() => app.battleMediator.currentBattle != null, 2));
-			var simulation = app.battleMediator.currentBattle.simulation;
-			var vis = (GameVis.Tdp.GameVisualization)app.battleMediator.currentBattle.visualization;
-			var aiPlayerId = vis.appPlayerController.player.id == 1 ? 2 : 1;
-			simulation.AddGameCommand(new SurrenderGameCommand { playerId = aiPlayerId, roomId = simulation.battleId }, null);
-			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(ResultWindow + "/Chest/ChargeButton"), 3));
-		}
-
 		[Fact]
 		public void ResultWindowOfAWonBattleChargesAndOpensAChest()
 		{
 			var user = UserWithoutChests();
 			var app = AppRunner.StartToHome();
-			WinALocalBattle(app);
+			AppRunner.WinALocalBattle(app);
+			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(ResultWindow + "/Chest/ChargeButton"), 3));
 
 			AppRunner.Command("click " + ResultWindow + "/Chest/ChargeButton");
 			Assert.True(AppRunner.RunUntil(() => AppRunner.Find(ResultWindow + "/Rewards").transform.childCount > 0, 4));
@@ -182,7 +170,8 @@ namespace Tdp.Tests
 		{
 			var user = UserWithoutChests();
 			var app = AppRunner.StartToHome();
-			WinALocalBattle(app);
+			AppRunner.WinALocalBattle(app);
+			Assert.True(AppRunner.RunUntil(() => AppRunner.IsActive(ResultWindow + "/Chest/ChargeButton"), 3));
 
 			Host.Program.Execute(new[] { "click", ResultWindow + "/Chest/ChargeButton" });
 			Host.Program.Execute(new[] { "click", ResultWindow + "/OkButton" });
