@@ -20,7 +20,7 @@ namespace ClientFramework.UI
         /// </summary>
         public static T Create<T>(string prefabPath, Transform parent = null, bool initialize = false, bool active = true) where T : UIElement
         {
-            var gameObject = (GameObject)Instantiate(PrefabCache.Instance.GetPrefab(prefabPath));
+            var gameObject = Instantiate(PrefabCache.Instance.GetPrefab(prefabPath));
             gameObject.transform.SetParent(parent != null ? parent : AppUI.instance.GetLayer((int)UILayer.Default), false);
 
             var element = gameObject.GetComponent<T>();
