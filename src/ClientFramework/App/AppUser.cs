@@ -65,12 +65,11 @@ namespace ClientFramework.App
 
         public virtual AppUserData GetUserData()
         {
-            var userData = new AppUserData()
+            return new AppUserData()
             {
                 id = this.userId,
                 resources = this.resources.GetAllValues()
             };
-            return userData;
         }
 
         public virtual UserAuthData GetAuthData()
