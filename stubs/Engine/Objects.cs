@@ -49,9 +49,9 @@ namespace UnityEngine
 			var go = new GameObject(parent == null ? src._name + "(Clone)" : src._name);
 			go.placeholder = src.placeholder || src.isPrefab;
 			go._active = src._active;
-			go.transform._lp = src.transform._lp;
-			go.transform._lr = src.transform._lr;
-			go.transform._ls = src.transform._ls;
+			go.transform._localPosition = src.transform._localPosition;
+			go.transform._localRotation = src.transform._localRotation;
+			go.transform._localScale = src.transform._localScale;
 			if (parent != null)
 				go.transform.SetParent(parent, false);
 			foreach (var child in src.transform._children.ToArray())
@@ -78,8 +78,8 @@ namespace UnityEngine
 
 		public static bool operator ==(Object a, Object b)
 		{
-			bool an = ReferenceEquals(a, null) || a._destroyed, bn = ReferenceEquals(b, null) || b._destroyed;
-			return an || bn ? an && bn : ReferenceEquals(a, b);
+			bool aIsNull = ReferenceEquals(a, null) || a._destroyed, bIsNull = ReferenceEquals(b, null) || b._destroyed;
+			return aIsNull || bIsNull ? aIsNull && bIsNull : ReferenceEquals(a, b);
 		}
 
 		public static bool operator !=(Object a, Object b)
@@ -321,53 +321,53 @@ namespace UnityEngine
 	{
 		internal Transform _parent;
 		internal readonly List<Transform> _children = new List<Transform>();
-		internal Vector3 _lp;
-		internal Quaternion _lr = Quaternion.identity;
-		internal Vector3 _ls = Vector3.one;
+		internal Vector3 _localPosition;
+		internal Quaternion _localRotation = Quaternion.identity;
+		internal Vector3 _localScale = Vector3.one;
 
 		public Vector3 localPosition
 		{
-			get { return _lp; }
-			set { _lp = value; }
+			get { return _localPosition; }
+			set { _localPosition = value; }
 		}
 
 		public Quaternion localRotation
 		{
-			get { return _lr; }
-			set { _lr = value; }
+			get { return _localRotation; }
+			set { _localRotation = value; }
 		}
 
 		public Vector3 localScale
 		{
-			get { return _ls; }
-			set { _ls = value; }
+			get { return _localScale; }
+			set { _localScale = value; }
 		}
 
 		internal Vector3 lossyScale
 		{
-			get { return _parent == null ? _ls : Vector3.Scale(_parent.lossyScale, _ls); }
+			get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
 		}
 
 		public Vector3 position
 		{
-			get { return _parent == null ? _lp : _parent.position + _parent.rotation * Vector3.Scale(_parent.lossyScale, _lp); }
+			get { return _parent == null ? _localPosition : _parent.position + _parent.rotation * Vector3.Scale(_parent.lossyScale, _localPosition); }
 			set
 			{
 				if (_parent == null)
 				{
-					_lp = value;
+					_localPosition = value;
 					return;
 				}
 				var local = Quaternion.Inverse(_parent.rotation) * (value - _parent.position);
 				var s = _parent.lossyScale;
-				_lp = new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
+				_localPosition = new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
 			}
 		}
 
 		public Quaternion rotation
 		{
-			get { return _parent == null ? _lr : _parent.rotation * _lr; }
-			set { _lr = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+			get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
+			set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
 		}
 
 		public Transform parent
