@@ -293,7 +293,7 @@ namespace UnityEngine
 
 		public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
 		{
-			return cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
+			return cam == null ? worldPoint : cam.WorldToScreenPoint(worldPoint);
 		}
 	}
 
