@@ -84,9 +84,9 @@ namespace Host
 				case "tree":
 					if (parts.Length > 1)
 					{
-						var t = Resolve(parts[1], false);
-						if (t != null)
-							System.Console.Write(Describe(t.transform, true));
+						var root = Resolve(parts[1], false);
+						if (root != null)
+							System.Console.Write(Describe(root.transform, true));
 					}
 					else
 						foreach (var root in UnityEngine.Player.roots.ToArray())
