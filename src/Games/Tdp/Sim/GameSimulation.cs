@@ -424,7 +424,7 @@ namespace Games.Tdp.Sim
 			if (isDisposed) return;
 			isDisposed = true;
 
-			eventMessenger.Raise(new SimpleEvent(8));
+			eventMessenger.Raise(new SimpleEvent((int)Event.Disposing));
 			state = GameState.Disposed;
 			
 			_gameCommands.Clear();

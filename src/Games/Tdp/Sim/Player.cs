@@ -57,8 +57,8 @@ namespace Games.Tdp.Sim
 				cardsInHand.Add(card);
 			}
 
-			simulation.eventMessenger.AddListener(101, OnEntityEvent);
-			simulation.eventMessenger.AddListener(102, OnEntityEvent);
+			simulation.eventMessenger.AddListener((int)GameSimulation.Event.EntityCreated, OnEntityEvent);
+			simulation.eventMessenger.AddListener((int)GameSimulation.Event.EntityDisposing, OnEntityEvent);
 		}
 
 		public int lastManaChargeTime
@@ -181,7 +181,7 @@ namespace Games.Tdp.Sim
 				return;
 			}
 
-			if (e.eventType != 101 && e.eventType != 102)
+			if (e.eventType != (int)GameSimulation.Event.EntityCreated && e.eventType != (int)GameSimulation.Event.EntityDisposing)
 			{
 				return;
 			}
@@ -191,7 +191,7 @@ namespace Games.Tdp.Sim
 			{
 				return;
 			}
-			if (e.eventType == 101)
+			if (e.eventType == (int)GameSimulation.Event.EntityCreated)
 			{
 				if (entityEvent.entity.entityType == EntityType.Player)
 				{
@@ -202,7 +202,7 @@ namespace Games.Tdp.Sim
 					_playerHeroes.Add(entityEvent.entity);
 				}
 			}
-			else if (e.eventType == 102)
+			else if (e.eventType == (int)GameSimulation.Event.EntityDisposing)
 			{
 				if (entityEvent.entity.entityType == EntityType.Player)
 				{
@@ -227,8 +227,8 @@ namespace Games.Tdp.Sim
 
 			if (simulation != null)
 			{
-				simulation.eventMessenger.RemoveListener(101, OnEntityEvent);
-				simulation.eventMessenger.RemoveListener(102, OnEntityEvent);
+				simulation.eventMessenger.RemoveListener((int)GameSimulation.Event.EntityCreated, OnEntityEvent);
+				simulation.eventMessenger.RemoveListener((int)GameSimulation.Event.EntityDisposing, OnEntityEvent);
 				simulation = null;
 			}
 			

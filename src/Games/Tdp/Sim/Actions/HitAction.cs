@@ -59,7 +59,7 @@ namespace Games.Tdp.Sim.Actions
             
             if (!_targetEntity.isDisposed)
             {
-                var targetHealth = _targetEntity.GetComponent<HealthComponent>(3);
+                var targetHealth = _targetEntity.GetComponent<HealthComponent>(ComponentType.Health);
                 if (targetHealth.hitpoints > 0)
                 {
                     targetHealth.SetHealth(targetHealth.hitpoints - _hitpoints);

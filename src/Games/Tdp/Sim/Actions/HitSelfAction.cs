@@ -44,7 +44,7 @@ namespace Games.Tdp.Sim.Actions
             if (state != TaskState.Running)
                 return;
             
-            var health = entity.GetComponent<HealthComponent>(3);
+            var health = entity.GetComponent<HealthComponent>(ComponentType.Health);
             // An entity already at zero takes no further damage, so _lastHit is set only once.
             if (health.hitpoints > 0)
             {

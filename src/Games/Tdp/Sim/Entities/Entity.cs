@@ -69,7 +69,7 @@ namespace Games.Tdp.Sim.Entities
 			}
 
 			id = simulation.entityManager.RegisterEntity(this);
-			eventMessenger.Raise(new EntityEvent(101, this));
+			eventMessenger.Raise(new EntityEvent((int)GameSimulation.Event.EntityCreated, this));
 		}
 
 		public virtual bool TryToDie()
@@ -315,7 +315,7 @@ namespace Games.Tdp.Sim.Entities
 			// manager's listener is detached before the messenger is disposed.
 			if (id != 0)
 			{
-				eventMessenger.Raise(new EntityEvent(102, this));
+				eventMessenger.Raise(new EntityEvent((int)GameSimulation.Event.EntityDisposing, this));
 				simulation.entityManager.UnregisterEntity(this);
 				simulation = null;
 			}
