@@ -275,12 +275,12 @@ namespace Games.Tdp.Sim
 				}
 			}
 
-			if (time.tick >= 1800)
+			if (time.tick >= MagicNumbers.battleMatchTicks)
 			{
 				if (!time.overtime)
 				{
-					var player2HeroesCount = 3 - players[2].GetHeroesCount();
-					var player1HeroesCount = 3 - players[1].GetHeroesCount();
+					var player2HeroesCount = MagicNumbers.battleHeroesCount - players[2].GetHeroesCount();
+					var player1HeroesCount = MagicNumbers.battleHeroesCount - players[1].GetHeroesCount();
 					if (player2HeroesCount != player1HeroesCount)
 					{
 						battleResult = new BattleResult
@@ -297,8 +297,8 @@ namespace Games.Tdp.Sim
 				}
 				else if (time.tick >= 2400)
 				{
-					var player2HeroesCount = 3 - players[2].GetHeroesCount();
-					var player1HeroesCount = 3 - players[1].GetHeroesCount();
+					var player2HeroesCount = MagicNumbers.battleHeroesCount - players[2].GetHeroesCount();
+					var player1HeroesCount = MagicNumbers.battleHeroesCount - players[1].GetHeroesCount();
 					
 					battleResult = new BattleResult
 					{
@@ -320,8 +320,8 @@ namespace Games.Tdp.Sim
 			state = GameState.Finished;
 			var result = (BattleResult) battleResult;
 			result.scores = new Dictionary<int, int>();
-			result.scores.Add(1, 3 - players[2].GetHeroesCount());
-			result.scores.Add(2, 3 - players[1].GetHeroesCount());
+			result.scores.Add(1, MagicNumbers.battleHeroesCount - players[2].GetHeroesCount());
+			result.scores.Add(2, MagicNumbers.battleHeroesCount - players[1].GetHeroesCount());
 			result.userIds = new Dictionary<int, string>();
 			result.userIds.Add(1, players[1].userId);
 			result.userIds.Add(2, players[2].userId);

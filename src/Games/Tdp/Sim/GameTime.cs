@@ -1,4 +1,5 @@
 using System;
+using Games.Tdp.Data;
 
 namespace Games.Tdp.Sim
 {
@@ -17,7 +18,7 @@ namespace Games.Tdp.Sim
 		public void Start()
 		{
 			startTime = DateTime.Now;
-			_nextTickTime = startTime.AddSeconds(0.1f);
+			_nextTickTime = startTime.AddSeconds(MagicNumbers.tickDuration);
 		}
 
 		public void SetPause(bool pause)
@@ -45,7 +46,7 @@ namespace Games.Tdp.Sim
 			if (_nextTickTime <= DateTime.Now)
 			{
 				tick++;
-				_nextTickTime = _nextTickTime.AddSeconds(0.1f);
+				_nextTickTime = _nextTickTime.AddSeconds(MagicNumbers.tickDuration);
 				return true;
 			}
 			return false;

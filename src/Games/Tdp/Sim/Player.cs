@@ -119,8 +119,8 @@ namespace Games.Tdp.Sim
 
 		public void ProcessTick()
 		{
-			var nextChargeDelta = simulation.time.tick < 900 ? 30 : 15; 
-			if (mana < 10 && _lastManaChargeTime + nextChargeDelta <= simulation.time.tick)
+			var nextChargeDelta = simulation.time.tick < MagicNumbers.doubleManaTicks ? MagicNumbers.manaChargeTicks : 15; 
+			if (mana < MagicNumbers.maxMana && _lastManaChargeTime + nextChargeDelta <= simulation.time.tick)
 			{
 				mana++;
 				_lastManaChargeTime = simulation.time.tick;
@@ -148,7 +148,7 @@ namespace Games.Tdp.Sim
 					break;
 				}
 			}
-			if (cardIndex < 0 || cardIndex >= 4)
+			if (cardIndex < 0 || cardIndex >= MagicNumbers.cardsInHand)
 			{
 				throw new Exception(string.Format("player{0} UseCard {1} {2} {3}", id, cardIndex, cardTemplateId, string.Join(",", cardsInHand.Select(c => c.id).ToArray())));
 			}
@@ -211,7 +211,7 @@ namespace Games.Tdp.Sim
 				else if (entityEvent.entity.entityType == EntityType.Unit && ((UnitEntity) entityEvent.entity).template.unitType == UnitType.Hero)
 				{
 					_playerHeroes[_playerHeroes.IndexOf(entityEvent.entity)] = null;
-					if (simulation.time.tick >= 1800)
+					if (simulation.time.tick >= MagicNumbers.battleMatchTicks)
 					{
 						_overtimeDeath = true;
 					}

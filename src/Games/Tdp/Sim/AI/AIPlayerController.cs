@@ -43,7 +43,7 @@ namespace Games.Tdp.Sim.AI
             }
 
             var player = _gameSimulation.players[playerId];
-            if (player.mana == 10)
+            if (player.mana == MagicNumbers.maxMana)
                 SendUseCardGameCommand();
         }
         
@@ -72,7 +72,7 @@ namespace Games.Tdp.Sim.AI
         private void SendUseCardGameCommand()
         {
             var player = _gameSimulation.players[playerId];
-            var card = _gameSimulation.players[playerId].cardsInHand[RandomUtils.SharedRandom.Next(4)];
+            var card = _gameSimulation.players[playerId].cardsInHand[RandomUtils.SharedRandom.Next(MagicNumbers.cardsInHand)];
             if (player.mana < card.manaCost)
                 return;
             

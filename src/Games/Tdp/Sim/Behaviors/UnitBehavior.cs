@@ -137,10 +137,10 @@ namespace Games.Tdp.Sim.Behaviors
             if (unit.playerId == 1) {
                 // Once the unit is within reach of the first checkpoint in z, it keeps targeting
                 // that one.
-                if ((points[0].z - (3 + r)) <= p.z) {
-                    return new CheckpointTarget(points[0].MakeClone(), 3);
+                if ((points[0].z - (MagicNumbers.checkpointRadius + r)) <= p.z) {
+                    return new CheckpointTarget(points[0].MakeClone(), MagicNumbers.checkpointRadius);
                 }
-                points = points.Where(c => c.z - (3 + r) > p.z).ToList();
+                points = points.Where(c => c.z - (MagicNumbers.checkpointRadius + r) > p.z).ToList();
                 // This assumes at least one checkpoint is still ahead after filtering. An empty
                 // list would throw here.
                 var closestCheckpoint = points[0];
@@ -152,13 +152,13 @@ namespace Games.Tdp.Sim.Behaviors
                         minDistance = d;
                     }
                 }
-                return new CheckpointTarget(closestCheckpoint.MakeClone(), 3);
+                return new CheckpointTarget(closestCheckpoint.MakeClone(), MagicNumbers.checkpointRadius);
             }
             else {
-                if ((points[0].z + (3 + r)) >= p.z) {
-                    return new CheckpointTarget(points[0].MakeClone(), 3);
+                if ((points[0].z + (MagicNumbers.checkpointRadius + r)) >= p.z) {
+                    return new CheckpointTarget(points[0].MakeClone(), MagicNumbers.checkpointRadius);
                 }
-                points = points.Where(c => c.z + (3 + r) < p.z).ToList();
+                points = points.Where(c => c.z + (MagicNumbers.checkpointRadius + r) < p.z).ToList();
                 var closestCheckpoint = points[0];
                 var minDistance = PathUtils.GetDistance(p, closestCheckpoint);
                 foreach (var point in points) {
@@ -168,7 +168,7 @@ namespace Games.Tdp.Sim.Behaviors
                         minDistance = d;
                     }
                 }
-                return new CheckpointTarget(closestCheckpoint.MakeClone(), 3);
+                return new CheckpointTarget(closestCheckpoint.MakeClone(), MagicNumbers.checkpointRadius);
             }
         }
 
