@@ -279,13 +279,13 @@ namespace Games.Tdp.Sim
 			{
 				if (!time.overtime)
 				{
-					var player2HeroesCount = MagicNumbers.battleHeroesCount - players[2].GetHeroesCount();
-					var player1HeroesCount = MagicNumbers.battleHeroesCount - players[1].GetHeroesCount();
-					if (player2HeroesCount != player1HeroesCount)
+					var player1Score = MagicNumbers.battleHeroesCount - players[2].GetHeroesCount();
+					var player2Score = MagicNumbers.battleHeroesCount - players[1].GetHeroesCount();
+					if (player1Score != player2Score)
 					{
 						battleResult = new BattleResult
 						{
-							winnerPlayerId = player2HeroesCount > player1HeroesCount ? 1 : player2HeroesCount < player1HeroesCount ? 2 : 0,
+							winnerPlayerId = player1Score > player2Score ? 1 : player1Score < player2Score ? 2 : 0,
 							reason = BattleResult.EndReason.Domination,  
 						};
 						Finish();
@@ -297,12 +297,12 @@ namespace Games.Tdp.Sim
 				}
 				else if (time.tick >= 2400)
 				{
-					var player2HeroesCount = MagicNumbers.battleHeroesCount - players[2].GetHeroesCount();
-					var player1HeroesCount = MagicNumbers.battleHeroesCount - players[1].GetHeroesCount();
+					var player1Score = MagicNumbers.battleHeroesCount - players[2].GetHeroesCount();
+					var player2Score = MagicNumbers.battleHeroesCount - players[1].GetHeroesCount();
 					
 					battleResult = new BattleResult
 					{
-						winnerPlayerId = player2HeroesCount > player1HeroesCount ? 1 : player2HeroesCount < player1HeroesCount ? 2 : 0,
+						winnerPlayerId = player1Score > player2Score ? 1 : player1Score < player2Score ? 2 : 0,
 						reason = BattleResult.EndReason.Timeout,
 					};
 					Finish();
@@ -394,12 +394,12 @@ namespace Games.Tdp.Sim
 					break;
 				case EntityActionType.Hit:
 				{
-					var spawnActionTemplate = (HitActionTemplate) actionTemplate;
-					if (spawnActionTemplate.hitType != HitType.Splash)
+					var hitTemplate = (HitActionTemplate) actionTemplate;
+					if (hitTemplate.hitType != HitType.Splash)
 					{
 						throw new Exception();
 					}
-					entity.AddAction(new SplashHitAction(entity, point, spawnActionTemplate.areaSize, spawnActionTemplate.hitpoints, spawnActionTemplate.duration));
+					entity.AddAction(new SplashHitAction(entity, point, hitTemplate.areaSize, hitTemplate.hitpoints, hitTemplate.duration));
 					break;
 				}
 				case EntityActionType.HitSelf:

@@ -30,19 +30,19 @@ namespace Games.Tdp.Sim.Actions
             }
             if (_entityTemplate.type == Data.EntityType.Unit) {
                 UnitEntityTemplate unitTemplate = (UnitEntityTemplate)_entityTemplate;
-                UnitEntity u = new UnitEntity(unitTemplate, _pos, entity.playerId, entity.simulation);
-                u.Initialize();
+                UnitEntity unit = new UnitEntity(unitTemplate, _pos, entity.playerId, entity.simulation);
+                unit.Initialize();
                 // Positions are revalidated right after the new entity is initialized, since it
                 // may occupy cells already held by others.
                 entity.simulation.entityManager.ValidateUnitPositions();
-                _newEntity = u;
+                _newEntity = unit;
             }
             else if (_entityTemplate.type == Data.EntityType.Area) {
                 AreaEntityTemplate areaTemplate = (AreaEntityTemplate)_entityTemplate;
-                AreaEntity a = new AreaEntity(areaTemplate, _pos, entity.playerId, entity.simulation);
-                a.Initialize();
+                AreaEntity area = new AreaEntity(areaTemplate, _pos, entity.playerId, entity.simulation);
+                area.Initialize();
                 entity.simulation.entityManager.ValidateUnitPositions();
-                _newEntity = a;
+                _newEntity = area;
             }
             else {
                 // Only Unit and Area templates can be spawned.

@@ -70,11 +70,11 @@ namespace Games.Tdp.Sim.Actions
             // overlapping splashes.
             _targetEntities = entity.simulation.entityManager.units.Values.Where(e => !e.isDisposed && e.playerId != entity.playerId && e.health.hitpoints > 0 && !(EntityUtils.GetDistance(e, _targetPoint) > radius)).ToList();
             _ids = _targetEntities.Select(e => e.id).ToList();
-            foreach (UnitEntity u in _targetEntities) {
-                u.health.SetHealth(u.health.hitpoints - _hitpoints);
+            foreach (UnitEntity target in _targetEntities) {
+                target.health.SetHealth(target.health.hitpoints - _hitpoints);
                 // The flag is true when this hit brought the unit to 0 or below, one flag per
                 // target in target order.
-                _lastHits.Add(u.health.hitpoints <= 0);
+                _lastHits.Add(target.health.hitpoints <= 0);
             }
             base.Complete();
         }

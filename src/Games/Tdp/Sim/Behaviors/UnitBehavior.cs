@@ -105,19 +105,19 @@ namespace Games.Tdp.Sim.Behaviors
             // Ground hitters ignore flying units, while other hit types consider every enemy unit.
             // Either way the closest one within sight range wins.
             if (unit.template.hit.hitType == HitType.Ground) {
-                UnitEntity g = entityManager.units.Values.Where(
+                UnitEntity enemy = entityManager.units.Values.Where(
                     e => !e.isDisposed && e.playerId != entity.playerId && e.template.unitType != UnitType.Flying && !(EntityUtils.GetDistance(entity, e) > unit.template.sightRange)
                 ).OrderBy(e => EntityUtils.GetDistance(entity, e)).FirstOrDefault();
-                if (g != null) {
-                    return new UnitTarget(g, unit.template.hitRange);
+                if (enemy != null) {
+                    return new UnitTarget(enemy, unit.template.hitRange);
                 }
             }
             else {
-                UnitEntity a = entityManager.units.Values.Where(
+                UnitEntity enemy = entityManager.units.Values.Where(
                     e => !e.isDisposed && e.playerId != entity.playerId && !(EntityUtils.GetDistance(entity, e) > unit.template.sightRange)
                 ).OrderBy(e => EntityUtils.GetDistance(entity, e)).FirstOrDefault();
-                if (a != null) {
-                    return new UnitTarget(a, unit.template.hitRange);
+                if (enemy != null) {
+                    return new UnitTarget(enemy, unit.template.hitRange);
                 }
             }
 
@@ -129,43 +129,43 @@ namespace Games.Tdp.Sim.Behaviors
             // With no enemy in sight, the unit heads for a lane checkpoint ahead of it. Player 1
             // advances toward lower z, and the other player toward higher z.
             var points = unit.simulation.board.checkpoints[unit.playerId];
-            CellPoint p = unit.body.pos;
+            CellPoint unitPos = unit.body.pos;
             // Half the body extent, in cells. For example, size 1 gives 1.0 and size 2 gives 1.5,
             // added to the 3-cell checkpoint radius.
-            float r = (unit.body.size + 1) * 0.5f;
+            float halfSize = (unit.body.size + 1) * 0.5f;
 
             if (unit.playerId == 1) {
                 // Once the unit is within reach of the first checkpoint in z, it keeps targeting
                 // that one.
-                if ((points[0].z - (MagicNumbers.checkpointRadius + r)) <= p.z) {
+                if ((points[0].z - (MagicNumbers.checkpointRadius + halfSize)) <= unitPos.z) {
                     return new CheckpointTarget(points[0].MakeClone(), MagicNumbers.checkpointRadius);
                 }
-                points = points.Where(c => c.z - (MagicNumbers.checkpointRadius + r) > p.z).ToList();
+                points = points.Where(c => c.z - (MagicNumbers.checkpointRadius + halfSize) > unitPos.z).ToList();
                 // This assumes at least one checkpoint is still ahead after filtering. An empty
                 // list would throw here.
                 var closestCheckpoint = points[0];
-                var minDistance = PathUtils.GetDistance(p, closestCheckpoint);
+                var minDistance = PathUtils.GetDistance(unitPos, closestCheckpoint);
                 foreach (var point in points) {
-                    var d = PathUtils.GetDistance(p, point);
-                    if (closestCheckpoint == null || (minDistance > d)) {
+                    var distance = PathUtils.GetDistance(unitPos, point);
+                    if (closestCheckpoint == null || (minDistance > distance)) {
                         closestCheckpoint = point;
-                        minDistance = d;
+                        minDistance = distance;
                     }
                 }
                 return new CheckpointTarget(closestCheckpoint.MakeClone(), MagicNumbers.checkpointRadius);
             }
             else {
-                if ((points[0].z + (MagicNumbers.checkpointRadius + r)) >= p.z) {
+                if ((points[0].z + (MagicNumbers.checkpointRadius + halfSize)) >= unitPos.z) {
                     return new CheckpointTarget(points[0].MakeClone(), MagicNumbers.checkpointRadius);
                 }
-                points = points.Where(c => c.z + (MagicNumbers.checkpointRadius + r) < p.z).ToList();
+                points = points.Where(c => c.z + (MagicNumbers.checkpointRadius + halfSize) < unitPos.z).ToList();
                 var closestCheckpoint = points[0];
-                var minDistance = PathUtils.GetDistance(p, closestCheckpoint);
+                var minDistance = PathUtils.GetDistance(unitPos, closestCheckpoint);
                 foreach (var point in points) {
-                    var d = PathUtils.GetDistance(p, point);
-                    if (closestCheckpoint == null || (minDistance > d)) {
+                    var distance = PathUtils.GetDistance(unitPos, point);
+                    if (closestCheckpoint == null || (minDistance > distance)) {
                         closestCheckpoint = point;
-                        minDistance = d;
+                        minDistance = distance;
                     }
                 }
                 return new CheckpointTarget(closestCheckpoint.MakeClone(), MagicNumbers.checkpointRadius);

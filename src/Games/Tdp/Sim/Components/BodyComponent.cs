@@ -75,13 +75,13 @@ namespace Games.Tdp.Sim.Components
 
 			UnregisterBoardPoints();
 
-			// These are the lowest corner of the square, not its center. Example: pos (5,5), size
-			// 3 starts at (4,4) and covers up to (6,6).
-			int centerX = pos.x - (size - 1) / 2;
-			int centerZ = pos.z - (size - 1) / 2;
-			for (int bodyZ = centerZ; bodyZ < centerZ + size; bodyZ++)
+			// The square starts at its lowest corner. Example: pos (5,5), size 3 starts at (4,4)
+			// and covers up to (6,6).
+			int cornerX = pos.x - (size - 1) / 2;
+			int cornerZ = pos.z - (size - 1) / 2;
+			for (int bodyZ = cornerZ; bodyZ < cornerZ + size; bodyZ++)
 			{
-				for (int bodyX = centerX; bodyX < centerX + size; bodyX++)
+				for (int bodyX = cornerX; bodyX < cornerX + size; bodyX++)
 				{
 					CellPoint point = new CellPoint(bodyX, bodyZ);
 					BoardCell cell = entity.simulation.board.GetCell(point);
