@@ -42,8 +42,8 @@ namespace Games.Tdp
                     foreach (var entityTemplate in entityTemplates)
                         clone.entityTemplates.Add(entityTemplate.Key, entityTemplate.Value.MakeClone());
                     
-                    foreach (var heroTemplate in cardTemplates)
-                        clone.cardTemplates.Add(heroTemplate.Key, heroTemplate.Value.MakeClone());
+                    foreach (var cardTemplate in cardTemplates)
+                        clone.cardTemplates.Add(cardTemplate.Key, cardTemplate.Value.MakeClone());
                     
                     return clone;
                 }

@@ -40,9 +40,9 @@ namespace Games.Tdp.Data
 			if (heroes != null)
 			{
 				clone.heroes = new List<string>();
-				foreach (var card in heroes)
+				foreach (var hero in heroes)
 				{
-					clone.heroes.Add(card);
+					clone.heroes.Add(hero);
 				}
 			}
 			return clone;

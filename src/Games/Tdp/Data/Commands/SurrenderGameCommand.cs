@@ -28,9 +28,9 @@ namespace Games.Tdp.Data.Commands
 			return clone;
 		}
 
-		protected override void CopyParametersTo(ProtoOperationRequest targetEvent)
+		protected override void CopyParametersTo(ProtoOperationRequest target)
 		{
-			base.CopyParametersTo(targetEvent);
+			base.CopyParametersTo(target);
 		}
 	}
 }

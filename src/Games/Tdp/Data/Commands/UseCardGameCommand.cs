@@ -30,10 +30,10 @@ namespace Games.Tdp.Data.Commands
 			return clone;
 		}
 
-		protected override void CopyParametersTo(ProtoOperationRequest targetEvent)
+		protected override void CopyParametersTo(ProtoOperationRequest target)
 		{
-			base.CopyParametersTo(targetEvent);
-			var cloned = (UseCardGameCommand)targetEvent;
+			base.CopyParametersTo(target);
+			var cloned = (UseCardGameCommand)target;
 			cloned.cardTemplate = cardTemplate;
 			// The cell is cloned so that the command copy does not share position state with the
 			// original.

@@ -13,7 +13,7 @@ namespace Games.Tdp.Sim.Actions
     /// early if the next cell becomes blocked.
     /// </summary>
     public class MoveAction : EntityAction {
-        public CellPoint _toPos { get; private set; }
+        public CellPoint toPos { get; private set; }
         private List<CellPoint> _steps = new List<CellPoint>();
         private int _currentStep = 0;
 
@@ -22,7 +22,7 @@ namespace Games.Tdp.Sim.Actions
 
         //----------------------------------------------------------------------
         public MoveAction(Entity entity, CellPoint toPos, bool urgent = false) : base (Data.EntityActionType.Move, entity, 0) {
-            _toPos = toPos;
+            this.toPos = toPos;
 
             _entityBody = entity.GetComponent<BodyComponent>(Data.ComponentType.Body);
             _entityMovement = entity.GetComponent<MovementComponent>(Data.ComponentType.Movement);
@@ -30,11 +30,11 @@ namespace Games.Tdp.Sim.Actions
             if (urgent) {
                 // An urgent move jumps straight to the destination: two steps and zero duration,
                 // so no intermediate cells are visited.
-                _steps = new List<CellPoint>() { _entityBody.pos.MakeClone(), _toPos.MakeClone() };
+                _steps = new List<CellPoint>() { _entityBody.pos.MakeClone(), this.toPos.MakeClone() };
                 this.duration = 0;
             }
             else {
-                _steps = PathUtils.RasterizeLine(_entityBody.pos, _toPos, entity.simulation.board.IsCellBlocked);
+                _steps = PathUtils.RasterizeLine(_entityBody.pos, this.toPos, entity.simulation.board.IsCellBlocked);
                 // The first rasterized cell is the current position, so it costs no time. For
                 // example, 5 cells with stepDuration 4 gives 16 ticks.
                 int stepCount = _steps.Count - 1;
@@ -51,7 +51,7 @@ namespace Games.Tdp.Sim.Actions
                 state = this.state,
                 startTick = this.startTick,
                 duration = this.duration,
-                toPos = this._toPos.MakeClone()
+                toPos = this.toPos.MakeClone()
             };
             return data;
         }
@@ -101,7 +101,7 @@ namespace Games.Tdp.Sim.Actions
             // The duration is cut to the time actually spent, and the destination becomes the cell
             // reached, so reported data matches where the entity stopped.
             this.duration = this.entity.simulation.time.tick - this.startTick;
-            _toPos = _entityBody.pos.MakeClone();
+            toPos = _entityBody.pos.MakeClone();
             Complete();
         }
 

@@ -117,9 +117,9 @@ namespace Games.Tdp.Sim.Entities
 		{
 			// Components tick first, so cooldowns have dropped before effects and actions run this
 			// tick.
-			foreach (EntityComponent value in _components.Values)
+			foreach (EntityComponent component in _components.Values)
 			{
-				value.ProcessTick();
+				component.ProcessTick();
 			}
 
 			ProcessEffects();
@@ -305,9 +305,9 @@ namespace Games.Tdp.Sim.Entities
 			}
 			_effects.Clear();
 			
-			foreach (EntityComponent value in _components.Values)
+			foreach (EntityComponent component in _components.Values)
 			{
-				value.Dispose();
+				component.Dispose();
 			}
 			_components.Clear();
 			
