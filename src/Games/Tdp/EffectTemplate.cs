@@ -48,12 +48,11 @@ namespace Games.Tdp
                 /// </summary>
                 protected virtual void CopyParametersTo(EffectTemplate target)
                 {
-                    var targetTyped = (EffectTemplate)target;
-                    targetTyped.actionTemplate = actionTemplate != null ? actionTemplate.MakeClone() : null;
-                    targetTyped.actionCooldown = actionCooldown;
-                    targetTyped.startActionCooldown = startActionCooldown;
-                    targetTyped.lifetime = lifetime;
-                    targetTyped.applyLimit = applyLimit;
+                    target.actionTemplate = actionTemplate != null ? actionTemplate.MakeClone() : null;
+                    target.actionCooldown = actionCooldown;
+                    target.startActionCooldown = startActionCooldown;
+                    target.lifetime = lifetime;
+                    target.applyLimit = applyLimit;
                 }
             }
         }

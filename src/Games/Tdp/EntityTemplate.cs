@@ -39,11 +39,10 @@ namespace Games.Tdp
                     /// </summary>
                     protected virtual void CopyParametersTo(EntityTemplate target)
                     {
-                        var targetTyped = (EntityTemplate)target;
-                        targetTyped.id = id;
-                        targetTyped.level = level;
-                        targetTyped.viewDataId = viewDataId;
-                        targetTyped.type = type;
+                        target.id = id;
+                        target.level = level;
+                        target.viewDataId = viewDataId;
+                        target.type = type;
                     }
                 }
             }

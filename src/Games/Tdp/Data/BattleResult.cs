@@ -64,8 +64,7 @@ namespace Games.Tdp.Data
 				{
 					// A null list stored under a key would make this constructor throw
 					// ArgumentNullException.
-					var dst = new List<bool>(pair.Value);
-					clone.heroStates.Add(pair.Key, dst);
+					clone.heroStates.Add(pair.Key, new List<bool>(pair.Value));
 				}
 			}
 			return clone;

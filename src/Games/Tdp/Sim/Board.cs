@@ -98,8 +98,7 @@ namespace Games.Tdp.Sim
 
             // The given body is ignored, so its cells count as free unless another body shares
             // them.
-            var other = cell.bodies.FirstOrDefault(b => b != exceptBody);
-            return other != null;
+            return cell.bodies.FirstOrDefault(b => b != exceptBody) != null;
         }
 
         //----------------------------------------------------------------------

@@ -34,25 +34,24 @@ namespace Games.Tdp.Data.Entities
 
 		protected virtual void CopyParametersTo(EntityData target)
 		{
-			var cloned = target;
-			cloned.entityType = entityType;
-			cloned.id = id;
-			cloned.playerId = playerId;
+			target.entityType = entityType;
+			target.id = id;
+			target.playerId = playerId;
 			// A null action or effect list is copied as null, not as an empty value.
 			if (currentAction != null)
 			{
 				// The action is cloned through its virtual MakeClone, so the copy keeps the
 				// action's concrete subtype.
-				cloned.currentAction = currentAction.MakeClone();
+				target.currentAction = currentAction.MakeClone();
 			}
 			if (effects != null)
 			{
-				cloned.effects = new List<EffectData>();
+				target.effects = new List<EffectData>();
 				foreach (var effect in effects)
 				{
 					// Each effect is cloned one by one, so removing an effect from the copy leaves
 					// the original untouched.
-					cloned.effects.Add(effect.MakeClone());
+					target.effects.Add(effect.MakeClone());
 				}
 			}
 		}

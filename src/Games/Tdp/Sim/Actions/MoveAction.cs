@@ -44,7 +44,7 @@ namespace Games.Tdp.Sim.Actions
 
         //----------------------------------------------------------------------
         public override ActionData GetData() {
-            MoveActionData data = new MoveActionData() {
+            return new MoveActionData() {
                 id = this.id,
                 type = this.type,
                 entityId = this.entity.id,
@@ -53,7 +53,6 @@ namespace Games.Tdp.Sim.Actions
                 duration = this.duration,
                 toPos = this.toPos.MakeClone()
             };
-            return data;
         }
 
         //----------------------------------------------------------------------

@@ -54,7 +54,7 @@ namespace Games.Tdp.Sim.Actions
 
         //----------------------------------------------------------------------
         public override ActionData GetData() {
-            SpawnActionData data = new SpawnActionData() {
+            return new SpawnActionData() {
                 id = this.id,
                 type = this.type,
                 entityId = this.entity.id,
@@ -63,7 +63,6 @@ namespace Games.Tdp.Sim.Actions
                 duration = this.duration,
                 newEntity = _newEntity != null ? _newEntity.GetData() : null
             };
-            return data;
         }
     }
 }

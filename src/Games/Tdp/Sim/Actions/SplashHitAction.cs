@@ -37,7 +37,7 @@ namespace Games.Tdp.Sim.Actions
             if (this.isDisposed) {
                 throw new Exception();
             }
-            SplashHitActionData data = new SplashHitActionData() {
+            return new SplashHitActionData() {
                 id = this.id,
                 type = this.type,
                 entityId = this.entity.id,
@@ -50,7 +50,6 @@ namespace Games.Tdp.Sim.Actions
                 lastHits = new List<bool>(_lastHits),
                 hitpoints = _hitpoints
             };
-            return data;
         }
 
         //----------------------------------------------------------------------

@@ -159,7 +159,7 @@ namespace Games.Tdp.Sim.Behaviors
         //----------------------------------------------------------------------
         public void Interrupt() {
             if (entity.currentAction as MoveAction != null) {
-                ((MoveAction)entity.currentAction).Interrupt();
+                entity.currentAction.Interrupt();
             }
             this.state = TaskState.Complete;
         }

@@ -46,13 +46,11 @@ namespace Games.Tdp.Sim.Effects
 
 	    public EffectData GetData()
 	    {	         
-		    EffectData effectData = new EffectData()
+		    return new EffectData()
 		    {
 				id = id,
 			    entityId = entity.id,
 		    };
-
-		    return effectData;
 	    }
 
 		public void ProcessTick()

@@ -41,7 +41,7 @@ namespace Games.Tdp.Sim.Entities
 
 		public override EntityData GetData()
 		{
-			EntityData entityData = new AreaEntityData()
+			return new AreaEntityData()
 			{
 				id = id,
 
@@ -54,8 +54,6 @@ namespace Games.Tdp.Sim.Entities
 
 				currentAction = (currentAction != null) ? currentAction.GetData() : null,
 			};
-
-			return entityData;
 		}
 
 		public override bool TryToDie()

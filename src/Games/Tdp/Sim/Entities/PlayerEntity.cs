@@ -17,7 +17,7 @@ namespace Games.Tdp.Sim.Entities
 
 		public override EntityData GetData()
 		{
-			EntityData entityData = new EntityData()
+			return new EntityData()
 			{
 				id = id,
 				entityType = entityType,
@@ -25,8 +25,6 @@ namespace Games.Tdp.Sim.Entities
 
 				currentAction = (currentAction != null) ? currentAction.GetData() : null,
 			};
-
-			return entityData;
 		}
 
 		public override void Dispose()
