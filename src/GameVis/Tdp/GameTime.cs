@@ -55,10 +55,10 @@ namespace GameVis.Tdp
 			}
 			// For example, 2.35 s after a sync at tick 100 gives simTick 123 and a target of 113.
 			this.simTick = (int)Math.Floor((DateTime.Now - this._syncTime).TotalSeconds * 10.0) + this._simSyncTick;
-			int num = Math.Max(-1, this.simTick - 10);
+			int targetTick = Math.Max(-1, this.simTick - 10);
 			// The tick advances by at most one per frame, so after lagging it catches up over
 			// several frames and fires onTick once per tick. It never moves backward.
-			if (this.tick >= num)
+			if (this.tick >= targetTick)
 			{
 				return;
 			}
