@@ -31,10 +31,10 @@ namespace GameVis.Tdp.UI
 			_healthBar = rectTransform.Find("Health/Bar").GetComponent<Image>();
 			// The health text child is optional; when it is absent, SetHealth skips the number and
 			// only the bar changes.
-			Transform huneTextTransform = rectTransform.Find("HealthText");
-			if(huneTextTransform != null)
+			Transform healthTextTransform = rectTransform.Find("HealthText");
+			if(healthTextTransform != null)
 			{
-				_healthText = huneTextTransform.GetComponent<TextMeshProUGUI>();
+				_healthText = healthTextTransform.GetComponent<TextMeshProUGUI>();
 			}
 
 			_levelBack = rectTransform.Find("Level").GetComponent<Image>();
@@ -81,7 +81,7 @@ namespace GameVis.Tdp.UI
 			
 			// With a max health of zero or less the bar stays full and never divides by zero; 30
 			// of 120 fills a quarter.
-			_healthBar.fillAmount = _maxHealth > 0 ? (float)health / (float)_maxHealth : 1;
+			_healthBar.fillAmount = _maxHealth > 0 ? (float)health / _maxHealth : 1;
 			
 			// With hiding on, the bar shows only when health is below max, so a unit at full
 			// health shows no bar.
