@@ -10,8 +10,8 @@ namespace GameVis.Tdp.UI
 	{
 		public GameScreen gameScreen {get; private set;}
 
-		private Image _progessBar;
-		private Image _progessBarFloat;
+		private Image _progressBar;
+		private Image _progressBarFloat;
 		private TextMeshProUGUI _valueText;
 
 		/// <summary>
@@ -29,8 +29,8 @@ namespace GameVis.Tdp.UI
 			if(!base.Initialize())
 				return false;
 
-			_progessBar = rectTransform.Find("Bar").GetComponent<Image>();
-			_progessBarFloat = rectTransform.Find("FloatBar").GetComponent<Image>();
+			_progressBar = rectTransform.Find("Bar").GetComponent<Image>();
+			_progressBarFloat = rectTransform.Find("FloatBar").GetComponent<Image>();
 			_valueText = rectTransform.Find("Text").GetComponent<TextMeshProUGUI>();
 
 			return true;
@@ -43,18 +43,18 @@ namespace GameVis.Tdp.UI
 				return;
 			_valueText.text = player.mana.ToString();
 			// Fill is mana over 10, so a full bar means 10 mana; 5 mana fills half the bar.
-			_progessBar.fillAmount = player.mana / 10f;
+			_progressBar.fillAmount = player.mana / 10f;
 			// The float bar shows predicted mana on the same scale of 10, drawn alongside the
 			// current mana.
-			_progessBarFloat.fillAmount = player.predictedMana / 10f;
+			_progressBarFloat.fillAmount = player.predictedMana / 10f;
 		}
 
 		public override void Dispose()
 		{
 			if(isDisposed)
 				return;
-			_progessBar = null;
-			_progessBarFloat = null;
+			_progressBar = null;
+			_progressBarFloat = null;
 			_valueText = null;
 			gameScreen = null;
 			base.Dispose();
