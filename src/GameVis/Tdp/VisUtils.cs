@@ -41,9 +41,9 @@ namespace GameVis.Tdp
 		{
 			TimeSpan span = TimeSpan.FromSeconds(totalSeconds);
 			int totalDays = (int)Math.Floor(span.TotalDays);
-			int totalHoures = (int)Math.Floor((double)span.Hours);
-			int totalMinites = (int)Math.Floor((double)span.Minutes);
-			int totalSecond = (int)Math.Floor((double)span.Seconds);
+			int hours = (int)Math.Floor((double)span.Hours);
+			int minutes = (int)Math.Floor((double)span.Minutes);
+			int seconds = (int)Math.Floor((double)span.Seconds);
   			string result = string.Empty;
 
 			// Zero is returned as "0"; other values show days:hours, hours:minutes, mm:ss, or
@@ -54,13 +54,13 @@ namespace GameVis.Tdp
 				return "0";
 			}
 			else if(totalDays > 0)
-				result = string.Format("{0}:{1}", totalDays, totalHoures.ToString("00"));
-			else if(totalHoures > 0)
-				result = string.Format("{0}:{1}", totalHoures, totalMinites.ToString("00"));
-			else if(totalMinites > 0)
-				result = string.Format("{0}:{1}", totalMinites.ToString("00"), totalSecond.ToString("00"));
+				result = string.Format("{0}:{1}", totalDays, hours.ToString("00"));
+			else if(hours > 0)
+				result = string.Format("{0}:{1}", hours, minutes.ToString("00"));
+			else if(minutes > 0)
+				result = string.Format("{0}:{1}", minutes.ToString("00"), seconds.ToString("00"));
 			else
-				result = "00:" + totalSecond.ToString("00");
+				result = "00:" + seconds.ToString("00");
 			
 			return result;
 		}
