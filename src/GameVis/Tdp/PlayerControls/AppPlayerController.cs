@@ -275,8 +275,8 @@ namespace GameVis.Tdp.PlayerControls
                     go.transform.localScale = new Vector3(size, 1, size);
                 }
 
-                var muralMaterial = go.GetComponent<MeshRenderer>();
-                muralMaterial.material = markerMaterial;
+                var markerRenderer = go.GetComponent<MeshRenderer>();
+                markerRenderer.material = markerMaterial;
 
                 go.transform.SetParent(markerGo.transform, false);
 
@@ -406,8 +406,8 @@ namespace GameVis.Tdp.PlayerControls
                 var rect = _gameVisualization.mapData.territories[prefix + (i + 1)];
 
                 var territory = GameObject.CreatePrimitive(PrimitiveType.Cube);
-                var material = territory.GetComponent<MeshRenderer>();
-                material.material = enemyTerritoryMaterial;
+                var territoryRenderer = territory.GetComponent<MeshRenderer>();
+                territoryRenderer.material = enemyTerritoryMaterial;
                 territory.transform.localScale = new Vector3(rect.size.x, 1.5f, rect.size.z);
                 // Cells are centred on whole coordinates, so the rect centre is pos - 0.5 + size /
                 // 2. For example, pos 2 and size 4 give a centre at 3.5.
