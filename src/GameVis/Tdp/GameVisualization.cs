@@ -121,9 +121,9 @@ namespace GameVis.Tdp
             // the time object goes away.
             this.time.onTick += OnTick;
 
-            GameObject appPlayerController = new GameObject("AppPlayerController");
-            appPlayerController.transform.SetParent(this.transform, false);
-            this.appPlayerController = appPlayerController.AddComponent<AppPlayerController>();
+            GameObject appPlayerControllerGO = new GameObject("AppPlayerController");
+            appPlayerControllerGO.transform.SetParent(this.transform, false);
+            this.appPlayerController = appPlayerControllerGO.AddComponent<AppPlayerController>();
 
             this.state = GameState.WaitStart;
 
@@ -208,9 +208,9 @@ namespace GameVis.Tdp
             // Ticks run at 10 per second and the match lasts 1800 ticks. At tick 1500 the timer
             // shows (1800-1500)*0.1 = 30 s. Past tick 1800 the value is negative, and adding 60
             // turns it into an overtime countdown: tick 1900 gives -10+60 = 50 s.
-            float time = (1800 - this.time.tick) * 0.1f;
-            if (time < 0) time += 60;
-            this.gameScreen.timerText.text = VisUtils.FormatTime((int)Mathf.Ceil(time));
+            float timerSeconds = (1800 - this.time.tick) * 0.1f;
+            if (timerSeconds < 0) timerSeconds += 60;
+            this.gameScreen.timerText.text = VisUtils.FormatTime((int)Mathf.Ceil(timerSeconds));
 
             // The double mana banner shows after tick 900 and the overtime banner after tick 1800.
             // These thresholds are fixed here and are not read from rules.
@@ -345,7 +345,7 @@ namespace GameVis.Tdp
               {
                   // The window callback can fire after this object is disposed; the guard stops
                   // the finish event being raised on a torn-down visualization.
-                  if (!isDisposed) eventMessenger.Raise((GameEventBase)gameEvent);
+                  if (!isDisposed) eventMessenger.Raise(gameEvent);
               });
         }
 
