@@ -17,7 +17,7 @@ namespace GameVis.Tdp.Components
 
 		public int health { get; private set; }
 
-		public void Init(Transform target, int health, int maxHealth, int level, UnitViewData viewData, bool canSeeHealth)
+		public void Init(Transform target, int health, int maxHealth, int level, UnitViewData viewData, bool isEnemy)
 		{
 			if (!this.Initialize())
 			{
@@ -36,8 +36,8 @@ namespace GameVis.Tdp.Components
 				this._hud = UIElement.Create<UnitHud>("Game/UI/UnitHud", null, true, true);
 			}
 			this._hud.target = target;
-			this._hud.SetIsEnemy(canSeeHealth);
-			this._hud.HideFullHealth(!canSeeHealth);
+			this._hud.SetIsEnemy(isEnemy);
+			this._hud.HideFullHealth(!isEnemy);
 			this._hud.SetLevel(level);
 			this._hud.SetSizeAndHeight(viewData.healthBarSize, viewData.healthBarHeight);
 			this._hud.SetMaxHealth(maxHealth);

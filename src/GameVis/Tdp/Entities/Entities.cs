@@ -304,10 +304,10 @@ namespace GameVis.Tdp.Entities
 			{
 				this.movement = base.gameObject.AddComponent<GameVis.Tdp.Components.MovementComponent>();
 			}
-			// Health is shown only for units owned by a player other than the local player.
-			bool canSeeHealth = this.gameVisualization.appPlayerController.player.id != entityData.playerId;
+			// A unit owned by a player other than the local player is an enemy: its health always shows.
+			bool isEnemy = this.gameVisualization.appPlayerController.player.id != entityData.playerId;
 			this.body.Init(unitEntityData.pos, this, this.template.size, this.template.unitType == Games.Tdp.Data.UnitType.Hero || this.template.unitType == Games.Tdp.Data.UnitType.Building);
-			this.health.Init(this.view.transform, unitEntityData.health, this.template.hitpoints, this.template.level, this.viewData, canSeeHealth);
+			this.health.Init(this.view.transform, unitEntityData.health, this.template.hitpoints, this.template.level, this.viewData, isEnemy);
 			if (this.template.moveStepDuration > 0)
 			{
 				// Speed is 10 divided by the step duration. For example, a duration of 5 gives 2.
