@@ -88,45 +88,45 @@ namespace GameVis.Tdp.Entities
 			}
 			if (actionData.type == Games.Tdp.Data.EntityActionType.Move)
 			{
-				GameObject gameObject2 = new GameObject(actionData.id + " MoveAction");
-				gameObject2.transform.SetParent(base.transform, false);
-				GameVis.Tdp.Actions.MoveAction moveAction = gameObject2.AddComponent<GameVis.Tdp.Actions.MoveAction>();
+				GameObject gameObject = new GameObject(actionData.id + " MoveAction");
+				gameObject.transform.SetParent(base.transform, false);
+				GameVis.Tdp.Actions.MoveAction moveAction = gameObject.AddComponent<GameVis.Tdp.Actions.MoveAction>();
 				moveAction.Initialize(actionData, this);
 				this._actions.Add(moveAction);
 				return;
 			}
 			if (actionData.type == Games.Tdp.Data.EntityActionType.Hit)
 			{
-				GameObject gameObject3 = new GameObject(actionData.id + " HitAction");
-				gameObject3.transform.SetParent(base.transform, false);
-				GameVis.Tdp.Actions.HitAction hitAction = gameObject3.AddComponent<GameVis.Tdp.Actions.HitAction>();
+				GameObject gameObject = new GameObject(actionData.id + " HitAction");
+				gameObject.transform.SetParent(base.transform, false);
+				GameVis.Tdp.Actions.HitAction hitAction = gameObject.AddComponent<GameVis.Tdp.Actions.HitAction>();
 				hitAction.Initialize(actionData, this);
 				this._actions.Add(hitAction);
 				return;
 			}
 			if (actionData.type == Games.Tdp.Data.EntityActionType.SplashHit)
 			{
-				GameObject gameObject4 = new GameObject(actionData.id + " SplashHitAction");
-				gameObject4.transform.SetParent(base.transform, false);
-				GameVis.Tdp.Actions.SplashHitAction splashHitAction = gameObject4.AddComponent<GameVis.Tdp.Actions.SplashHitAction>();
+				GameObject gameObject = new GameObject(actionData.id + " SplashHitAction");
+				gameObject.transform.SetParent(base.transform, false);
+				GameVis.Tdp.Actions.SplashHitAction splashHitAction = gameObject.AddComponent<GameVis.Tdp.Actions.SplashHitAction>();
 				splashHitAction.Initialize(actionData, this);
 				this._actions.Add(splashHitAction);
 				return;
 			}
 			if (actionData.type == Games.Tdp.Data.EntityActionType.HitSelf)
 			{
-				GameObject gameObject5 = new GameObject(actionData.id + " HitSelfAction");
-				gameObject5.transform.SetParent(base.transform, false);
-				GameVis.Tdp.Actions.HitSelfAction hitSelfAction = gameObject5.AddComponent<GameVis.Tdp.Actions.HitSelfAction>();
+				GameObject gameObject = new GameObject(actionData.id + " HitSelfAction");
+				gameObject.transform.SetParent(base.transform, false);
+				GameVis.Tdp.Actions.HitSelfAction hitSelfAction = gameObject.AddComponent<GameVis.Tdp.Actions.HitSelfAction>();
 				hitSelfAction.Initialize(actionData, this);
 				this._actions.Add(hitSelfAction);
 				return;
 			}
 			if (actionData.type == Games.Tdp.Data.EntityActionType.HealAlly)
 			{
-				GameObject gameObject6 = new GameObject(actionData.id + " HealAllyAction");
-				gameObject6.transform.SetParent(base.transform, false);
-				GameVis.Tdp.Actions.HealAllyAction healAllyAction = gameObject6.AddComponent<GameVis.Tdp.Actions.HealAllyAction>();
+				GameObject gameObject = new GameObject(actionData.id + " HealAllyAction");
+				gameObject.transform.SetParent(base.transform, false);
+				GameVis.Tdp.Actions.HealAllyAction healAllyAction = gameObject.AddComponent<GameVis.Tdp.Actions.HealAllyAction>();
 				healAllyAction.Initialize(actionData, this);
 				this._actions.Add(healAllyAction);
 				return;
@@ -354,8 +354,8 @@ namespace GameVis.Tdp.Entities
 			// effect size is S for size 1 or less, M for 2 or 3, and L for anything larger.
 			if (this.template.unitType == Games.Tdp.Data.UnitType.Building || this.template.unitType == Games.Tdp.Data.UnitType.Hero)
 			{
-				string str = (this.body.size <= 1) ? "S" : ((this.body.size <= 3) ? "M" : "L");
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ClientFramework.App.PrefabCache.Instance.GetPrefab("Game/Effects/DustSplat" + str), position, Quaternion.identity);
+				string dustSize = (this.body.size <= 1) ? "S" : ((this.body.size <= 3) ? "M" : "L");
+				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ClientFramework.App.PrefabCache.Instance.GetPrefab("Game/Effects/DustSplat" + dustSize), position, Quaternion.identity);
 				// The effect is parented to the shared container, so it outlives the disposed unit
 				// view.
 				gameObject.transform.SetParent(this.gameVisualization.entityViewContainer);
@@ -363,11 +363,11 @@ namespace GameVis.Tdp.Entities
 				delayedDestroy.time = 1f;
 				return;
 			}
-			string str2 = (this.body.size <= 1) ? "S" : ((this.body.size <= 3) ? "M" : "L");
-			GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(ClientFramework.App.PrefabCache.Instance.GetPrefab("Game/Effects/BloodSplat" + str2), position, Quaternion.identity);
-			gameObject2.transform.SetParent(this.gameVisualization.entityViewContainer);
-			DelayedDestroy delayedDestroy2 = gameObject2.AddComponent<DelayedDestroy>();
-			delayedDestroy2.time = 0.5f;
+			string bloodSize = (this.body.size <= 1) ? "S" : ((this.body.size <= 3) ? "M" : "L");
+			GameObject bloodSplat = (GameObject)UnityEngine.Object.Instantiate(ClientFramework.App.PrefabCache.Instance.GetPrefab("Game/Effects/BloodSplat" + bloodSize), position, Quaternion.identity);
+			bloodSplat.transform.SetParent(this.gameVisualization.entityViewContainer);
+			DelayedDestroy bloodSplatDestroy = bloodSplat.AddComponent<DelayedDestroy>();
+			bloodSplatDestroy.time = 0.5f;
 		}
 		/// <summary>
 		/// Components are released before base.Dispose, while the view they reference still exists.
