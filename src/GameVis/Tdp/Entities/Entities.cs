@@ -183,16 +183,12 @@ namespace GameVis.Tdp.Entities
 		/// </summary>
 		protected override void Update()
 		{
-			List<GameVis.Tdp.Actions.EntityAction> list = (from entityAction in this._actions
+			List<GameVis.Tdp.Actions.EntityAction> disposedActions = (from entityAction in this._actions
 			where entityAction.isDisposed
 			select entityAction).ToList<GameVis.Tdp.Actions.EntityAction>();
-			using (List<GameVis.Tdp.Actions.EntityAction>.Enumerator enumerator = list.GetEnumerator())
+			foreach (GameVis.Tdp.Actions.EntityAction item in disposedActions)
 			{
-				while (enumerator.MoveNext())
-				{
-					GameVis.Tdp.Actions.EntityAction item = enumerator.Current;
-					this._actions.Remove(item);
-				}
+				this._actions.Remove(item);
 			}
 			base.Update();
 		}
@@ -209,13 +205,9 @@ namespace GameVis.Tdp.Entities
 			{
 				return;
 			}
-			using (List<GameVis.Tdp.Actions.EntityAction>.Enumerator enumerator = this._actions.GetEnumerator())
+			foreach (GameVis.Tdp.Actions.EntityAction action in this._actions)
 			{
-				while (enumerator.MoveNext())
-				{
-					GameVis.Tdp.Actions.EntityAction current = enumerator.Current;
-					current.Dispose();
-				}
+				action.Dispose();
 			}
 			this._actions.Clear();
 			if (this.view != null)
@@ -246,10 +238,10 @@ namespace GameVis.Tdp.Entities
 			// Any player id other than 1 is placed at the far end of the map, length - 5.
 			if (entityData.playerId != 1)
 			{
-				gameObject.transform.position = this.gameVisualization.PointToVector3(new Framework.GameCore.Data.CellPoint((int)Math.Ceiling((double)(this.gameVisualization.mapData.width * 0.5f)) - 1, this.gameVisualization.mapData.length - 1 - 4));
+				gameObject.transform.position = this.gameVisualization.PointToVector3(new Framework.GameCore.Data.CellPoint((int)Math.Ceiling(this.gameVisualization.mapData.width * 0.5f) - 1, this.gameVisualization.mapData.length - 1 - 4));
 				return;
 			}
-			gameObject.transform.position = this.gameVisualization.PointToVector3(new Framework.GameCore.Data.CellPoint((int)Math.Ceiling((double)(this.gameVisualization.mapData.width * 0.5f)) - 1, 4));
+			gameObject.transform.position = this.gameVisualization.PointToVector3(new Framework.GameCore.Data.CellPoint((int)Math.Ceiling(this.gameVisualization.mapData.width * 0.5f) - 1, 4));
 		}
 	}
 	public class UnitEntity : Entity
@@ -311,7 +303,7 @@ namespace GameVis.Tdp.Entities
 			if (this.template.moveStepDuration > 0)
 			{
 				// Speed is 10 divided by the step duration. For example, a duration of 5 gives 2.
-				this.movement.Init(this.view.gameObject, 10f / (float)this.template.moveStepDuration, this.template.unitType == Games.Tdp.Data.UnitType.Flying);
+				this.movement.Init(this.view.gameObject, 10f / this.template.moveStepDuration, this.template.unitType == Games.Tdp.Data.UnitType.Flying);
 			}
 			return true;
 		}
