@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ObjectPool = Framework.Common.ObjectPool<UnityEngine.GameObject>;
@@ -74,7 +73,7 @@ namespace GameVis.Tdp.Entities.Views
 		}
 		private static ObjectPool CreatePool(string prefab)
 		{
-			return new ObjectPool(() => UnitView.Pool_CreateViewGO(prefab), new Action<GameObject>(UnitView.Pool_ReleaseViewGO));
+			return new ObjectPool(() => UnitView.Pool_CreateViewGO(prefab), UnitView.Pool_ReleaseViewGO);
 		}
 		private static GameObject Pool_CreateViewGO(string prefab)
 		{
@@ -138,13 +137,13 @@ namespace GameVis.Tdp.Entities.Views
 				this._castleGO.transform.SetParent(base.transform.parent, false);
 				this._castleGO.transform.position = base.transform.position;
 				this._castleGO.transform.localScale = Vector3.one;
-				this._castleGO.transform.localRotation = Quaternion.Euler(0f, (float)((playerId == 1) ? -90 : 90), 0f);
-				base.transform.localRotation = Quaternion.Euler(0f, (float)((playerId == 1) ? 0 : 180), 0f);
+				this._castleGO.transform.localRotation = Quaternion.Euler(0f, (playerId == 1) ? -90 : 90, 0f);
+				base.transform.localRotation = Quaternion.Euler(0f, (playerId == 1) ? 0 : 180, 0f);
 				return;
 			}
 			if (unitTemplate.unitType == Games.Tdp.Data.UnitType.Building)
 			{
-				base.transform.localRotation = Quaternion.Euler(0f, (float)((playerId == 1) ? -90 : 90), 0f);
+				base.transform.localRotation = Quaternion.Euler(0f, (playerId == 1) ? -90 : 90, 0f);
 			}
 		}
 		public void SetPos(Vector3 pos)
