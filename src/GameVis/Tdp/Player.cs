@@ -22,7 +22,7 @@ namespace GameVis.Tdp
         /// Interpolates between whole charges for smooth display and is capped at 10. Example: mana
         /// 4, last charge at tick 100, simTick 115, before tick 900 → 4 + 15/30 = 4.5.
         /// </summary>
-        public float predictedMana { get { float m = mana + (float)(gameVisualization.time.simTick - _lastManaChargeTime) / (float)manaChargeTicks; return Mathf.Min(10, m); } }
+        public float predictedMana { get { float m = mana + (float)(gameVisualization.time.simTick - _lastManaChargeTime) / manaChargeTicks; return Mathf.Min(10, m); } }
         public int lastManaChargeTime { get { return _lastManaChargeTime; } }
 
         /// <summary>
