@@ -143,14 +143,14 @@ namespace GameVis.Tdp.UI
             // description used for the opponent.
             foreach (var appHero in appUser.battleHeroes)
             {
-                var heroCardView = App.Home.AppHeroView.Create(appHero, _playerAHeroesContainer);
-                _playerAHeroes.Add(heroCardView);
+                var heroView = App.Home.AppHeroView.Create(appHero, _playerAHeroesContainer);
+                _playerAHeroes.Add(heroView);
 
                 // Experience equals the star score, e.g. 2 stars shows "+2xp"; with 0 stars no
                 // label is shown.
                 if (scoreA > 0)
                 {
-                    var goPlusExp = UIElement.Create<UIElement>("Game/UI/TextEffects/ExpInc", heroCardView.rectTransform, true, true);
+                    var goPlusExp = UIElement.Create<UIElement>("Game/UI/TextEffects/ExpInc", heroView.rectTransform, true, true);
                     goPlusExp.GetComponent<TextMeshProUGUI>().text = "+" + scoreA + "xp";
                 }
             }
@@ -291,7 +291,7 @@ namespace GameVis.Tdp.UI
             }
         }
 
-        System.Collections.IEnumerator AddReward(RewardData chestReward, float delay)
+        System.Collections.IEnumerator AddReward(RewardData reward, float delay)
         {
             yield return new WaitForSeconds(delay);
             // A disposed window must not create views that Dispose can no longer release.
@@ -300,7 +300,7 @@ namespace GameVis.Tdp.UI
                 yield break;
             }
 
-            var rewardView = RewardView.Create(chestReward, _chestRewardContainer);
+            var rewardView = RewardView.Create(reward, _chestRewardContainer);
             _chestRewardViews.Add(rewardView);
             iTween.ScaleFrom(rewardView.gameObject, Vector3.zero, 0.5f);
         }
@@ -346,9 +346,9 @@ namespace GameVis.Tdp.UI
 
             _playerANameText = null;
             _playerAstars.Clear();
-            foreach (var heroCardView in _playerAHeroes)
+            foreach (var heroView in _playerAHeroes)
             {
-                heroCardView.Dispose();
+                heroView.Dispose();
             }
             _playerAHeroes.Clear();
             _playerAHeroesContainer = null;
