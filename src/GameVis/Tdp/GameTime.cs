@@ -3,6 +3,7 @@ using GameVis.Tdp.Entities.Views;
 using System;
 using UnityEngine;
 using ClientFramework;
+using Games.Tdp.Data;
 namespace GameVis.Tdp
 {
 	public class GameTime : PumpBehaviour
@@ -36,7 +37,7 @@ namespace GameVis.Tdp
 			this.simTick = this._simSyncTick;
 			if (changeVisTick)
 			{
-				this.tick = Math.Max(-1, simTick - 10);
+				this.tick = Math.Max(-1, simTick - MagicNumbers.visLagTicks);
 			}
 		}
 		protected override void Update()
@@ -54,8 +55,8 @@ namespace GameVis.Tdp
 				return;
 			}
 			// For example, 2.35 s after a sync at tick 100 gives simTick 123 and a target of 113.
-			this.simTick = (int)Math.Floor((DateTime.Now - this._syncTime).TotalSeconds * 10.0) + this._simSyncTick;
-			int targetTick = Math.Max(-1, this.simTick - 10);
+			this.simTick = (int)Math.Floor((DateTime.Now - this._syncTime).TotalSeconds * MagicNumbers.ticksPerSecond) + this._simSyncTick;
+			int targetTick = Math.Max(-1, this.simTick - MagicNumbers.visLagTicks);
 			// The tick advances by at most one per frame, so after lagging it catches up over
 			// several frames and fires onTick once per tick. It never moves backward.
 			if (this.tick >= targetTick)

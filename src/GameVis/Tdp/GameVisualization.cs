@@ -208,14 +208,14 @@ namespace GameVis.Tdp
             // Ticks run at 10 per second and the match lasts 1800 ticks. At tick 1500 the timer
             // shows (1800-1500)*0.1 = 30 s. Past tick 1800 the value is negative, and adding 60
             // turns it into an overtime countdown: tick 1900 gives -10+60 = 50 s.
-            float timerSeconds = (1800 - this.time.tick) * 0.1f;
+            float timerSeconds = (MagicNumbers.battleMatchTicks - this.time.tick) * MagicNumbers.tickDuration;
             if (timerSeconds < 0) timerSeconds += 60;
             this.gameScreen.timerText.text = VisUtils.FormatTime((int)Mathf.Ceil(timerSeconds));
 
             // The double mana banner shows after tick 900 and the overtime banner after tick 1800.
             // These thresholds are fixed here and are not read from rules.
-            this.gameScreen.doubleManaGO.SetActive(this.time.tick > 900);
-            this.gameScreen.overtimeGO.SetActive(this.time.tick > 1800);
+            this.gameScreen.doubleManaGO.SetActive(this.time.tick > MagicNumbers.doubleManaTicks);
+            this.gameScreen.overtimeGO.SetActive(this.time.tick > MagicNumbers.battleMatchTicks);
 
             // This label divides by 1000, while the log in Dispose divides by 1024.
             this.gameScreen.trafficText.text = ((float)trafficAmount / 1000).ToString("F") + " Kb";

@@ -22,14 +22,14 @@ namespace GameVis.Tdp
         /// Interpolates between whole charges for smooth display and is capped at 10. Example: mana
         /// 4, last charge at tick 100, simTick 115, before tick 900 → 4 + 15/30 = 4.5.
         /// </summary>
-        public float predictedMana { get { float m = mana + (float)(gameVisualization.time.simTick - _lastManaChargeTime) / manaChargeTicks; return Mathf.Min(10, m); } }
+        public float predictedMana { get { float m = mana + (float)(gameVisualization.time.simTick - _lastManaChargeTime) / manaChargeTicks; return Mathf.Min(MagicNumbers.maxMana, m); } }
         public int lastManaChargeTime { get { return _lastManaChargeTime; } }
 
         /// <summary>
         /// Charge speed doubles at tick 900. One mana takes 30 ticks (3 s) before that point and 15
         /// ticks after it.
         /// </summary>
-        public int manaChargeTicks { get { return gameVisualization.time.simTick < 900 ? 30 : 15; } } // 1 for 3 seconds
+        public int manaChargeTicks { get { return gameVisualization.time.simTick < MagicNumbers.doubleManaTicks ? MagicNumbers.manaChargeTicks : 15; } } // 1 for 3 seconds
 
         public GameVisualization gameVisualization { get; private set; }
 
@@ -88,7 +88,7 @@ namespace GameVis.Tdp
         {
             // Adds at most one mana per frame and restarts the interval from the current tick. The
             // count stops at 10.
-            if (mana < 10 && _lastManaChargeTime + manaChargeTicks <= gameVisualization.time.simTick)
+            if (mana < MagicNumbers.maxMana && _lastManaChargeTime + manaChargeTicks <= gameVisualization.time.simTick)
             {
                 mana++;
                 _lastManaChargeTime = gameVisualization.time.simTick;

@@ -1,5 +1,6 @@
 using ClientFramework;
 using Framework.Common.Tasks;
+using Games.Tdp.Data;
 using Games.Tdp.Data.Actions;
 using GameVis.Tdp.Entities;
 
@@ -124,7 +125,7 @@ namespace GameVis.Tdp.Actions
 			gameObject.name = this.id + " Projectile";
 			gameObject.transform.SetParent(this.owner.gameVisualization.entityViewContainer, false);
 			UnityEngine.Vector3 up = UnityEngine.Vector3.up * 0.5f;
-			gameObject.AddComponent<Projectile>().Initialize(this.owner.view.transform.position + up, to + up, (this.data.duration - 1) * 0.1f, 1f, 0.3f, 0.3f);
+			gameObject.AddComponent<Projectile>().Initialize(this.owner.view.transform.position + up, to + up, (this.data.duration - 1) * MagicNumbers.tickDuration, 1f, 0.3f, 0.3f);
 		}
 
 		public override void Dispose()
