@@ -257,7 +257,7 @@ namespace GameVis.Tdp
             // The local player is matched by user id. If no player matches, player 1 is used, so a
             // scene with no signed-in participant still has a controller.
             Player appPlayer = players.Values.FirstOrDefault(p => p.userId == ClientApplication.instance.appUser.userId);
-            if (appPlayer == null) appPlayer = players[1]; // Player controller for Demo Scene
+            if (appPlayer == null) appPlayer = players[MagicNumbers.leftPlayerId]; // Player controller for Demo Scene
             appPlayerController.Initialize(appPlayer, this);
 
             // Every entity is created before any is initialized, so Initialize can resolve
@@ -277,10 +277,10 @@ namespace GameVis.Tdp
 
             // The camera starts at the local side's observe point and glides over 2 seconds to its
             // play position. The map must define all four named points or the lookup throws.
-            RealPositionData observePoint = appPlayerController.player.id == 1
+            RealPositionData observePoint = appPlayerController.player.id == MagicNumbers.leftPlayerId
                 ? mapData.cameraPoints["Player1Observe"]
                 : mapData.cameraPoints["Player2Observe"];
-            RealPositionData targetPoint = appPlayerController.player.id == 1
+            RealPositionData targetPoint = appPlayerController.player.id == MagicNumbers.leftPlayerId
                 ? mapData.cameraPoints["Player1"]
                 : mapData.cameraPoints["Player2"];
 
@@ -318,7 +318,7 @@ namespace GameVis.Tdp
         {
             yield return new WaitForSeconds(delay);
             var cameraTransform = TdpApplication.instance.cameraController.transform;
-            RealPositionData observePoint = appPlayerController.player.id == 1
+            RealPositionData observePoint = appPlayerController.player.id == MagicNumbers.leftPlayerId
                 ? mapData.cameraPoints["Player1Observe"]
                 : mapData.cameraPoints["Player2Observe"];
             iTween.MoveTo(cameraTransform.gameObject, new Vector3(observePoint.x, observePoint.y, observePoint.z), 5);
@@ -485,7 +485,7 @@ namespace GameVis.Tdp
         /// </summary>
         private void InitTextEffects()
         {
-            Player player = players[1];
+            Player player = players[MagicNumbers.leftPlayerId];
 
             UIElement playerA = UIElement.Create<UIElement>("Game/UI/TextEffects/PlayerA");
             var nameText = playerA.rectTransform.Find("Name").GetComponent<TextMeshProUGUI>();
@@ -502,7 +502,7 @@ namespace GameVis.Tdp
             DelayedDestroy delayedDestroy = playerA.gameObject.AddComponent<DelayedDestroy>();
             delayedDestroy.time = 3.5f;
 
-            player = players[2];
+            player = players[MagicNumbers.rightPlayerId];
 
             UIElement playerB = UIElement.Create<UIElement>("Game/UI/TextEffects/PlayerB");
             nameText = playerB.rectTransform.Find("Name").GetComponent<TextMeshProUGUI>();

@@ -236,7 +236,7 @@ namespace GameVis.Tdp.Entities
 			GameVis.Tdp.Entities.Views.EntityView entityView = gameObject.AddComponent<GameVis.Tdp.Entities.Views.EntityView>();
 			this.view = entityView;
 			// Any player id other than 1 is placed at the far end of the map, length - 5.
-			if (entityData.playerId != 1)
+			if (entityData.playerId != Games.Tdp.Data.MagicNumbers.leftPlayerId)
 			{
 				gameObject.transform.position = this.gameVisualization.PointToVector3(new Framework.GameCore.Data.CellPoint((int)Math.Ceiling(this.gameVisualization.mapData.width * 0.5f) - 1, this.gameVisualization.mapData.length - 1 - 4));
 				return;

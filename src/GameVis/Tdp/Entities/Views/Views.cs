@@ -137,13 +137,13 @@ namespace GameVis.Tdp.Entities.Views
 				this._castleGO.transform.SetParent(base.transform.parent, false);
 				this._castleGO.transform.position = base.transform.position;
 				this._castleGO.transform.localScale = Vector3.one;
-				this._castleGO.transform.localRotation = Quaternion.Euler(0f, (playerId == 1) ? -90 : 90, 0f);
-				base.transform.localRotation = Quaternion.Euler(0f, (playerId == 1) ? 0 : 180, 0f);
+				this._castleGO.transform.localRotation = Quaternion.Euler(0f, (playerId == Games.Tdp.Data.MagicNumbers.leftPlayerId) ? -90 : 90, 0f);
+				base.transform.localRotation = Quaternion.Euler(0f, (playerId == Games.Tdp.Data.MagicNumbers.leftPlayerId) ? 0 : 180, 0f);
 				return;
 			}
 			if (unitTemplate.unitType == Games.Tdp.Data.UnitType.Building)
 			{
-				base.transform.localRotation = Quaternion.Euler(0f, (playerId == 1) ? -90 : 90, 0f);
+				base.transform.localRotation = Quaternion.Euler(0f, (playerId == Games.Tdp.Data.MagicNumbers.leftPlayerId) ? -90 : 90, 0f);
 			}
 		}
 		public void SetPos(Vector3 pos)
