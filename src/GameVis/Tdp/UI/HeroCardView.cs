@@ -13,7 +13,8 @@ using TMPro;
 namespace GameVis.Tdp.UI
 {
     /// <summary>
-    /// Read-only hero card used for the opponent's line-up on the result screen.
+    /// Read-only hero card (icon, name, level) of a hero template; app hero views, the battle
+    /// intro and the result screen's opponent line-up show it.
     /// </summary>
     public class HeroCardView: UIElement
     {
