@@ -288,7 +288,7 @@ namespace App.DB
 		/// </summary>
 		public static void ChargeChests(TdpAppUserData user)
 		{
-			user.chestCount = AppMagicNumbers.maxСhests;
+			user.chestCount = AppMagicNumbers.maxChests;
 			user.chestChargeTime = DateTime.Now.AddSeconds(AppMagicNumbers.chestRechargeTime).Ticks;
 		}
 

@@ -45,10 +45,10 @@ namespace App.Users
         {
             _selectedMap = PlayerPrefs.GetString("SelectedMap", "test01");
 
-            this.heroes = new ItemCollection<string, AppHero>("Heroes");
+            this.heroes = new ItemCollection<string, AppHero>(UserRepositoryId.Heroes);
             this.repository.AddItem(this.heroes);
 
-            this.cards = new ItemCollection<string, AppCard>("Cards");
+            this.cards = new ItemCollection<string, AppCard>(UserRepositoryId.Cards);
             this.repository.AddItem(this.cards);
         }
 
@@ -126,10 +126,10 @@ namespace App.Users
 
         public void ChargeChests()
         {
-            this.chestCount = 5;
+            this.chestCount = AppMagicNumbers.maxChests;
             // The next refill is one hour from now in server time, stored as DateTime ticks so it
             // compares directly with serverTime.
-            this.chestChargeTime = new System.DateTime(TdpApplication.instance.dbMediator.serverTime).AddSeconds(3600).Ticks;
+            this.chestChargeTime = new System.DateTime(TdpApplication.instance.dbMediator.serverTime).AddSeconds(AppMagicNumbers.chestRechargeTime).Ticks;
         }
 
         public void AddReward(RewardData reward)
