@@ -44,25 +44,25 @@ namespace App.DB
 				HandleGetUserDataRequest(protoOpRequest);
 				break;
 
-				case 51:
+				case (byte)AppOpCode.SaveBattleDeck:
 				HandleSaveBattleDeckRequest(protoOpRequest);
 				break;
-				case 52:
+				case (byte)AppOpCode.SaveBattleHeroes:
 				HandleSaveBattleHeroesRequest(protoOpRequest);
 				break;
-				case 53:
+				case (byte)AppOpCode.UpgradeCard:
 				HandleUpgradeCardRequest(protoOpRequest);
 				break;
-				case 54:
+				case (byte)AppOpCode.UpgradeHero:
 				HandleUpgradeHeroRequest(protoOpRequest);
 				break;
-				case 55:
+				case (byte)AppOpCode.RecoveryHero:
 				HandleRecoveryHeroRequest(protoOpRequest);
 				break;
-				case 56:
+				case (byte)AppOpCode.ChargeChests:
 				HandleChargeChestsRequest(protoOpRequest);
 				break;
-				case 57:
+				case (byte)AppOpCode.OpenChest:
 				HandleOpenChestRequest(protoOpRequest);
 				break;
 

@@ -31,7 +31,7 @@ namespace App.DB
 			if(!base.Initialize()) return false;
 
 			// Battle rewards arrive as server event 1001 rather than as a response to a request.
-			_server.eventMessenger.AddListener(1001, OnBattleReward);
+			_server.eventMessenger.AddListener((int)AppEventCode.BattleReward, OnBattleReward);
 
 			return true;
 		}

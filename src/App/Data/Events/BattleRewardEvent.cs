@@ -35,7 +35,7 @@ namespace App.Data.Events
 		/// </summary>
 		public BattleRewardEvent()
 		{
-			eventType = 1001;
+			eventType = (int)AppEventCode.BattleReward;
 		}
 
 		public override Framework.Photon.ProtoEvent MakeClone()

@@ -16,7 +16,7 @@ namespace App.Data.Requests
 		/// </summary>
 		public AddRewardOpRequest()
 		{
-			opCode = 60;
+			opCode = (byte)AppOpCode.AddReward;
 		}
 
 		public override Framework.Photon.ProtoOperationRequest MakeClone()

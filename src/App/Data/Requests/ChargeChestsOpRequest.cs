@@ -13,7 +13,7 @@ namespace App.Data.Requests
 		/// </summary>
 		public ChargeChestsOpRequest()
 		{
-			opCode = 56;
+			opCode = (byte)AppOpCode.ChargeChests;
 		}
 
 		public override Framework.Photon.ProtoOperationRequest MakeClone()

@@ -13,7 +13,7 @@ namespace App.Data.Requests
 		/// </summary>
 		public OpenChestOpRequest()
 		{
-			opCode = 57;
+			opCode = (byte)AppOpCode.OpenChest;
 		}
 
 		public override Framework.Photon.ProtoOperationRequest MakeClone()

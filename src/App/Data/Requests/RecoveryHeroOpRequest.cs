@@ -15,7 +15,7 @@ namespace App.Data.Requests
 		/// </summary>
 		public RecoveryHeroOpRequest()
 		{
-			opCode = 55;
+			opCode = (byte)AppOpCode.RecoveryHero;
 		}
 
 		public override Framework.Photon.ProtoOperationRequest MakeClone()

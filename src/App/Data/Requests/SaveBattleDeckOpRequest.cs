@@ -16,7 +16,7 @@ namespace App.Data.Requests
 		/// </summary>
 		public SaveBattleDeckOpRequest()
 		{
-			opCode = 51;
+			opCode = (byte)AppOpCode.SaveBattleDeck;
 		}
 		
 		public override Framework.Photon.ProtoOperationRequest MakeClone()

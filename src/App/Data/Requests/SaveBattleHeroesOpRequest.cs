@@ -16,7 +16,7 @@ namespace App.Data.Requests
 		/// </summary>
 		public SaveBattleHeroesOpRequest()
 		{
-			opCode = 52;
+			opCode = (byte)AppOpCode.SaveBattleHeroes;
 		}
 
 		public override Framework.Photon.ProtoOperationRequest MakeClone()

@@ -15,7 +15,7 @@ namespace App.Data.Requests
 		/// </summary>
 		public UpgradeCardOpRequest()
 		{
-			opCode = 53;
+			opCode = (byte)AppOpCode.UpgradeCard;
 		}
 
 		public override Framework.Photon.ProtoOperationRequest MakeClone()

@@ -15,7 +15,7 @@ namespace App.Data.Requests
 		/// </summary>
 		public UpgradeHeroOpRequest()
 		{
-			opCode = 54;
+			opCode = (byte)AppOpCode.UpgradeHero;
 		}
 
 		public override Framework.Photon.ProtoOperationRequest MakeClone()

@@ -17,7 +17,7 @@ namespace App.Data.Responses
 		/// </summary>
 		public AddRewardOpResponse()
 		{
-			opCode = 60;
+			opCode = (byte)AppOpCode.AddReward;
 		}
 
 		public override Framework.Photon.ProtoOperationResponse MakeClone()

@@ -20,7 +20,7 @@ namespace App.Data.Responses
 		/// </summary>
 		public OpenChestOpResponse()
 		{
-			opCode = 57;
+			opCode = (byte)AppOpCode.OpenChest;
 		}
 
 		public override Framework.Photon.ProtoOperationResponse MakeClone()
