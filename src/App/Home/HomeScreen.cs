@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using App.Data;
 using App.DB;
 using App.Social.FBook;
 using App.Users;
@@ -33,7 +34,7 @@ namespace App.Home
         /// Views created by RefreshCards; ClearCards disposes them and empties these lists so views
         /// are not stacked up when the screen is enabled again.
         /// </summary>
-        private readonly List<AppHeroView> _battleHeroes = new List<AppHeroView>();
+        private readonly List<AppHeroView> _battleHeroViews = new List<AppHeroView>();
         private readonly List<AppCardView> _battleDeckCardViews = new List<AppCardView>();
 
         private TextMeshProUGUI _userText;
@@ -332,8 +333,8 @@ namespace App.Home
         {
             var appUser = TdpApplication.instance.tdpAppUser;
 
-            _goldAmount.text = appUser.resources.GetValue("Gold").ToString();
-            _gemsAmount.text = appUser.resources.GetValue("Gems").ToString();
+            _goldAmount.text = appUser.resources.GetValue(ResourceId.Gold).ToString();
+            _gemsAmount.text = appUser.resources.GetValue(ResourceId.Gems).ToString();
         }
 
         private void OnLogoutButtonClick()
@@ -428,11 +429,11 @@ namespace App.Home
             // Needs a coordinator registered under "tdp"; the cast fails if another type is stored
             // there.
             TdpGameCoordinator gameCoordinator = (TdpGameCoordinator)TdpApplication.instance.battleMediator.gameCoordinators["tdp"];
-            BattleDescriptionBase battleDesciption = gameCoordinator.CreateTestBattleDescription();
+            BattleDescriptionBase battleDescription = gameCoordinator.CreateTestBattleDescription();
             
             GameObject battleLauncherObj = new GameObject("pve battle launcher");
             PveBattleLauncher battleLauncher = battleLauncherObj.AddComponent<PveBattleLauncher>();
-            battleLauncher.Initialize(battleDesciption, lobbyMediator, battleMediator, TdpApplication.instance.OnBattleStarting, TdpApplication.instance.OnBattleComplete);
+            battleLauncher.Initialize(battleDescription, lobbyMediator, battleMediator, TdpApplication.instance.OnBattleStarting, TdpApplication.instance.OnBattleComplete);
             battleLauncher.Launch();
         }
 
@@ -464,11 +465,11 @@ namespace App.Home
 
         private void ClearCards()
         {
-            foreach (var battleHeroView in _battleHeroes)
+            foreach (var battleHeroView in _battleHeroViews)
             {
                 battleHeroView.Dispose();
             }
-            _battleHeroes.Clear();
+            _battleHeroViews.Clear();
 
             foreach (var appCardView in _battleDeckCardViews)
             {
@@ -486,7 +487,7 @@ namespace App.Home
             foreach (var battleHero in appUser.battleHeroes)
             {
                 var cardView = AppHeroView.Create(battleHero, _battleHeroesContainer);
-                _battleHeroes.Add(cardView);
+                _battleHeroViews.Add(cardView);
             }
 
             foreach (var deckCard in appUser.battleDeck)
