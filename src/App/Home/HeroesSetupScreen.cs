@@ -236,12 +236,10 @@ namespace App.Home {
 			} else {
 				fromCard = _battleHeroes.FirstOrDefault(c => c.id == from);
 
-				// These names are crossed: toCardIndex is where the dragged hero sits,
-				// fromCardIndex is where the target sits, so the two assignments swap them.
-				var toCardIndex = _battleHeroes.IndexOf(fromCard);
-				var fromCardIndex = _battleHeroes.IndexOf(toCard);
-				_battleHeroes[toCardIndex] = toCard;
-				_battleHeroes[fromCardIndex] = fromCard;
+				var fromCardIndex = _battleHeroes.IndexOf(fromCard);
+				var toCardIndex = _battleHeroes.IndexOf(toCard);
+				_battleHeroes[fromCardIndex] = toCard;
+				_battleHeroes[toCardIndex] = fromCard;
 			}
 			
 			RefreshCardViews();
@@ -258,9 +256,9 @@ namespace App.Home {
 		}
 
 		private void ShowHeroInfoWindow(AppHero appHero) {
-			var cardInfoWindow = ModalWindow.Create<HeroInfoWindow>("App/UI/CardInfoWindow");
+			var heroInfoWindow = ModalWindow.Create<HeroInfoWindow>("App/UI/CardInfoWindow");
 			// Passing RefreshCardViews lets changes made in the info window show on the cards.
-			cardInfoWindow.Initialize(appHero, RefreshCardViews);
+			heroInfoWindow.Initialize(appHero, RefreshCardViews);
 		}
 		
 		public override void Dispose() {
