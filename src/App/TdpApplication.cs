@@ -54,7 +54,7 @@ namespace App
 
 		public Games.Tdp.Data.Static.StaticGameViewData staticGameViewData { get; private set; }
 
-		public Dictionary<string, GameObject> _boards { get; private set; }
+		public Dictionary<string, GameObject> boards { get; private set; }
 		private Transform _boardsRoot;
 
 		#region Overridden methods
@@ -174,7 +174,7 @@ namespace App
 			_boardsRoot = boardsRootObj.transform;
 			_boardsRoot.SetParent(transform, false);
 
-			_boards = new Dictionary<string, GameObject>();
+			boards = new Dictionary<string, GameObject>();
 
 			// One board per map is created and kept inactive until SetBoard activates it by name.
 			foreach (var boardId in maps.Keys)
@@ -185,7 +185,7 @@ namespace App
 				board.transform.SetParent(_boardsRoot, false);
 				board.SetActive(false);
 
-				_boards.Add(boardId, board);
+				boards.Add(boardId, board);
 			}
 
 
@@ -237,13 +237,13 @@ namespace App
 		{
 			// The board root is found by the name "Boards", so only one object with that name
 			// should be in the scene.
-			var activeBoardSetter = GameObject.Find("Boards");
+			var boardsRootObj = GameObject.Find("Boards");
 
-			var childCount = activeBoardSetter.transform.childCount;
+			var childCount = boardsRootObj.transform.childCount;
 
 			for (var i = 0; i < childCount; i++)
 			{
-				var child = activeBoardSetter.transform.GetChild(i);
+				var child = boardsRootObj.transform.GetChild(i);
 				// Activates only the child whose name equals the id; with an unknown id every
 				// board ends up hidden.
 				child.gameObject.SetActive(child.name == boardId);
@@ -374,7 +374,7 @@ namespace App
 				Destroy(_boardsRoot.gameObject);
 				_boardsRoot = null;
 			}
-			_boards.Clear();
+			boards.Clear();
 
 			base.Dispose();
 		}
