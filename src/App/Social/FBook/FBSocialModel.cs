@@ -102,7 +102,7 @@ namespace App.Social.FBook
 			});
 		}
 
-		public override void RequestAppUserData(Action<UserSocialData> onConnectionComplete, Action onFail = null)
+		public override void RequestAppUserData(Action<UserSocialData> onComplete, Action onFail = null)
 		{
 			// Asks only for the fields that are read below; the picture URL sits nested under
 			// picture/data/url.
@@ -137,9 +137,9 @@ namespace App.Social.FBook
 
 					Debug.Log("FB user data: " + socialData);
 
-					if (onConnectionComplete != null)
+					if (onComplete != null)
 					{
-						onConnectionComplete(socialData);
+						onComplete(socialData);
 					}
 				}
 			);
@@ -147,13 +147,11 @@ namespace App.Social.FBook
 
 		public override UserLoginData GetUserLoginData()
 		{
-			var ld = new FBUserLoginData
+			return new FBUserLoginData
 			{
 				userId = AccessToken.CurrentAccessToken.UserId,
 				accessToken = AccessToken.CurrentAccessToken.TokenString
 			};
-
-			return ld;
 		}
 
 		public void Logout()
