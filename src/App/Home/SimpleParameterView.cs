@@ -24,9 +24,9 @@ namespace App.Home
             return true;
         }
 
-        public void Set(string paramNname, string paramValue)
+        public void Set(string paramName, string paramValue)
         {
-            _nameText.text = paramNname;
+            _nameText.text = paramName;
             _valueText.text = paramValue;
         }
 

@@ -18,9 +18,9 @@ namespace App.InitTasks
         {
             base.Start();
             
-            var appUserId = TdpApplication.instance.socialModel.GetUserLoginData();
+            var loginData = TdpApplication.instance.socialModel.GetUserLoginData();
             var dbMediator = TdpApplication.instance.dbMediator;
-            dbMediator.Login(appUserId, AppSettings.appVersion, OnLoginResult);
+            dbMediator.Login(loginData, AppSettings.appVersion, OnLoginResult);
         }
 
         private void OnLoginResult(bool success, UserAuthData authData)
