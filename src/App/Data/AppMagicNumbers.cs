@@ -4,7 +4,7 @@ namespace App.Data
 	{
 		public const int maxChests = 5;
 		/// <summary>
-		/// One hour per chest recharge; with 5 chests, charging all of them takes 18000 seconds.
+		/// One hour per chest recharge; a recharge refills all the chests at once.
 		/// </summary>
 		public const int chestRechargeTime = 3600; //in seconds
 	}
