@@ -55,7 +55,7 @@ namespace App.Home {
 
             // Reparenting to layer 150 draws the card above other UI while dragging. The false
             // argument keeps the local values rather than the world position.
-            transform.SetParent(ClientFramework.UI.AppUI.instance.GetLayer(150), false);
+            transform.SetParent(ClientFramework.UI.AppUI.instance.GetLayer((int)ClientFramework.UI.UILayer.Drag), false);
         }
 
         public void OnDrag(PointerEventData eventData) {
