@@ -70,9 +70,9 @@ namespace App
 				{
 					mapId = TdpApplication.instance.tdpAppUser.selectedMap,
 					// specific settings
-					battleTime = 1800,
-					overTime = 600,
-					doubleManaTime = 900
+					battleTime = MagicNumbers.battleMatchTicks,
+					overTime = MagicNumbers.overtimeTicks,
+					doubleManaTime = MagicNumbers.doubleManaTicks
 				},
 				players = new System.Collections.Generic.Dictionary<string, PlayerDescriptionBase>(),
 			};

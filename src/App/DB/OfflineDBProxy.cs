@@ -13,6 +13,7 @@ using App.Data.Rewards;
 using App.Data.Static;
 using ClientFramework.App;
 using ClientFramework.Server;
+using Games.Tdp.Data;
 
 namespace App.DB
 {
@@ -128,7 +129,7 @@ namespace App.DB
 			List<AppCardTemplate> tempCards = new List<AppCardTemplate>(allCards);
 			// Draws 8 distinct cards. Removing each pick from tempCards prevents duplicates, so at
 			// least 8 card templates must exist.
-			for(int i = 0; i < 8; i++)
+			for(int i = 0; i < MagicNumbers.cardDeckSize; i++)
 			{
 				AppCardTemplate selectedCard = tempCards.RandomListElement();
 				battleDeck.Add(selectedCard.id);
@@ -151,7 +152,7 @@ namespace App.DB
 			List<AppHeroTemplate> allHeroes = staticAppData.heroes.Values.ToList();
 			List<AppHeroTemplate> tempHeroes = new List<AppHeroTemplate>(allHeroes);
 			// Draws 3 distinct heroes the same way, so at least 3 hero templates must exist.
-			for(int i = 0; i < 3; i++)
+			for(int i = 0; i < MagicNumbers.battleHeroesCount; i++)
 			{
 				AppHeroTemplate selectedHero = tempHeroes.RandomListElement();
 				battleHeroes.Add(selectedHero.id);

@@ -8,6 +8,7 @@ using ClientFramework.UI;
 using ClientFramework.UI.Screens;
 using ClientFramework.UI.Windows;
 using Framework.Common;
+using Games.Tdp.Data;
 using Games.Tdp.Data.Static;
 using Games.Tdp.Data.Static.Actions;
 using TMPro;
@@ -139,7 +140,7 @@ namespace App.Home
             }
 
             // The deck size of 8 is fixed here. It assumes the user owns at least eight cards.
-            for (int i = 0; i < 8; i++) {
+            for (int i = 0; i < MagicNumbers.cardDeckSize; i++) {
                 AppCard card = RandomUtils.RandomListElement(_unusedCards);
                 _battleDeckCards.Add(card);
                 _unusedCards.Remove(card);
