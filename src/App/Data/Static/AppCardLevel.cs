@@ -23,9 +23,7 @@ namespace App.Data.Static
 
 		public AppCardLevel MakeClone()
 		{
-			AppCardLevel res = new AppCardLevel() { cardTemplate = cardTemplate, expRequired = expRequired, goldRequired = goldRequired };
-
-			return res;
+			return new AppCardLevel() { cardTemplate = cardTemplate, expRequired = expRequired, goldRequired = goldRequired };
 		}
 	}
 }

@@ -27,9 +27,7 @@ namespace App.Data.Static
 
 		public AppHeroLevel MakeClone()
 		{
-			AppHeroLevel res = new AppHeroLevel() { cardTemplate = cardTemplate, recoveryTime = recoveryTime, expRequired = expRequired, goldRequired = goldRequired };
-
-			return res;
+			return new AppHeroLevel() { cardTemplate = cardTemplate, recoveryTime = recoveryTime, expRequired = expRequired, goldRequired = goldRequired };
 		}
 	}
 }
