@@ -295,7 +295,7 @@ namespace Games.Tdp.Sim
 						time.overtime = true;
 					}
 				}
-				else if (time.tick >= 2400)
+				else if (time.tick >= MagicNumbers.battleMatchTicks + MagicNumbers.overtimeTicks)
 				{
 					var player1Score = MagicNumbers.battleHeroesCount - players[2].GetHeroesCount();
 					var player2Score = MagicNumbers.battleHeroesCount - players[1].GetHeroesCount();
