@@ -38,14 +38,14 @@ namespace Games.Tdp.Sim
             checkpoints = new Dictionary<int, List<CellPoint>>();
             // Player 1 uses the other side's P2 points and player 2 the P1 points, and both share
             // Mid1 and Mid2. UnitBehavior treats index 0 as the final lane goal.
-            checkpoints.Add(1, new List<CellPoint>() {
+            checkpoints.Add(MagicNumbers.leftPlayerId, new List<CellPoint>() {
                     mapData.keyPoints["P2_1"].MakeClone(),
                     mapData.keyPoints["P2_2"].MakeClone(),
                     mapData.keyPoints["P2_3"].MakeClone(),
                     mapData.keyPoints["Mid1"].MakeClone(),
                     mapData.keyPoints["Mid2"].MakeClone(),
                  });
-            checkpoints.Add(2, new List<CellPoint>() {
+            checkpoints.Add(MagicNumbers.rightPlayerId, new List<CellPoint>() {
                     mapData.keyPoints["P1_1"].MakeClone(),
                     mapData.keyPoints["P1_2"].MakeClone(),
                     mapData.keyPoints["P1_3"].MakeClone(),

@@ -93,7 +93,7 @@ namespace Games.Tdp.Sim
 			board = new Board(mapData);
 			entityManager = new EntityManager(this);
 			
-			int playerId = 1;
+			int playerId = MagicNumbers.leftPlayerId;
 			players = new Dictionary<int, Player>();
 			foreach (PlayerDescription playerDescription in battleDescription.players.Values)
 			{
@@ -120,7 +120,7 @@ namespace Games.Tdp.Sim
 			UnitEntityTemplate template;
 
 			// Player 1
-			int playerId = 1;
+			int playerId = MagicNumbers.leftPlayerId;
 			var playerDescription = (PlayerDescription) battleDescription.players[players[playerId].userId];
 					
 			template = (UnitEntityTemplate) staticGameData.entityTemplates[playerDescription.heroes[0]];
@@ -153,7 +153,7 @@ namespace Games.Tdp.Sim
 
 
 			// Player 2
-			playerId = 2;
+			playerId = MagicNumbers.rightPlayerId;
 			playerDescription = (PlayerDescription) battleDescription.players[players[playerId].userId];
 					
 			template = (UnitEntityTemplate) staticGameData.entityTemplates[playerDescription.heroes[0]];
@@ -279,13 +279,13 @@ namespace Games.Tdp.Sim
 			{
 				if (!time.overtime)
 				{
-					var player1Score = MagicNumbers.battleHeroesCount - players[2].GetHeroesCount();
-					var player2Score = MagicNumbers.battleHeroesCount - players[1].GetHeroesCount();
+					var player1Score = MagicNumbers.battleHeroesCount - players[MagicNumbers.rightPlayerId].GetHeroesCount();
+					var player2Score = MagicNumbers.battleHeroesCount - players[MagicNumbers.leftPlayerId].GetHeroesCount();
 					if (player1Score != player2Score)
 					{
 						battleResult = new BattleResult
 						{
-							winnerPlayerId = player1Score > player2Score ? 1 : player1Score < player2Score ? 2 : 0,
+							winnerPlayerId = player1Score > player2Score ? MagicNumbers.leftPlayerId : player1Score < player2Score ? MagicNumbers.rightPlayerId : 0,
 							reason = BattleResult.EndReason.Domination,  
 						};
 						Finish();
@@ -297,12 +297,12 @@ namespace Games.Tdp.Sim
 				}
 				else if (time.tick >= MagicNumbers.battleMatchTicks + MagicNumbers.overtimeTicks)
 				{
-					var player1Score = MagicNumbers.battleHeroesCount - players[2].GetHeroesCount();
-					var player2Score = MagicNumbers.battleHeroesCount - players[1].GetHeroesCount();
+					var player1Score = MagicNumbers.battleHeroesCount - players[MagicNumbers.rightPlayerId].GetHeroesCount();
+					var player2Score = MagicNumbers.battleHeroesCount - players[MagicNumbers.leftPlayerId].GetHeroesCount();
 					
 					battleResult = new BattleResult
 					{
-						winnerPlayerId = player1Score > player2Score ? 1 : player1Score < player2Score ? 2 : 0,
+						winnerPlayerId = player1Score > player2Score ? MagicNumbers.leftPlayerId : player1Score < player2Score ? MagicNumbers.rightPlayerId : 0,
 						reason = BattleResult.EndReason.Timeout,
 					};
 					Finish();
@@ -320,14 +320,14 @@ namespace Games.Tdp.Sim
 			state = GameState.Finished;
 			var result = (BattleResult) battleResult;
 			result.scores = new Dictionary<int, int>();
-			result.scores.Add(1, MagicNumbers.battleHeroesCount - players[2].GetHeroesCount());
-			result.scores.Add(2, MagicNumbers.battleHeroesCount - players[1].GetHeroesCount());
+			result.scores.Add(MagicNumbers.leftPlayerId, MagicNumbers.battleHeroesCount - players[MagicNumbers.rightPlayerId].GetHeroesCount());
+			result.scores.Add(MagicNumbers.rightPlayerId, MagicNumbers.battleHeroesCount - players[MagicNumbers.leftPlayerId].GetHeroesCount());
 			result.userIds = new Dictionary<int, string>();
-			result.userIds.Add(1, players[1].userId);
-			result.userIds.Add(2, players[2].userId);
+			result.userIds.Add(MagicNumbers.leftPlayerId, players[MagicNumbers.leftPlayerId].userId);
+			result.userIds.Add(MagicNumbers.rightPlayerId, players[MagicNumbers.rightPlayerId].userId);
 			result.heroStates = new Dictionary<int, List<bool>>();
-			result.heroStates.Add(1, players[1].GetHeroStates());
-			result.heroStates.Add(2, players[2].GetHeroStates());
+			result.heroStates.Add(MagicNumbers.leftPlayerId, players[MagicNumbers.leftPlayerId].GetHeroStates());
+			result.heroStates.Add(MagicNumbers.rightPlayerId, players[MagicNumbers.rightPlayerId].GetHeroStates());
 			result.tick = time.tick;
 			var battleFinishedEvent = new BattleFinishedGameEvent
 			{

@@ -83,7 +83,7 @@ namespace Games.Tdp.Sim.AI
                 int limit = (int)(System.Math.Ceiling(_gameSimulation.mapData.length * 0.5f) - 1);
 
                 // Player 1 picks z from 0 to limit - 1, the other player from limit to length - 2.
-                if (playerId == 1)
+                if (playerId == MagicNumbers.leftPlayerId)
                     pos = new CellPoint(RandomUtils.SharedRandom.Next(_gameSimulation.mapData.width), RandomUtils.SharedRandom.Next(limit));
                 else
                     pos = new CellPoint(RandomUtils.SharedRandom.Next(_gameSimulation.mapData.width), limit + RandomUtils.SharedRandom.Next(_gameSimulation.mapData.length - 1 - limit));
@@ -107,7 +107,7 @@ namespace Games.Tdp.Sim.AI
         /// </summary>
         private bool IsCellBlocked(CellPoint point)
         {
-            if (playerId == 1)
+            if (playerId == MagicNumbers.leftPlayerId)
             {
                 if (point.z >= System.Math.Ceiling(_gameSimulation.mapData.length * 0.5f) - 1)
                     return true;

@@ -134,7 +134,7 @@ namespace Games.Tdp.Sim.Behaviors
             // added to the 3-cell checkpoint radius.
             float halfSize = (unit.body.size + 1) * 0.5f;
 
-            if (unit.playerId == 1) {
+            if (unit.playerId == MagicNumbers.leftPlayerId) {
                 // Once the unit is within reach of the first checkpoint in z, it keeps targeting
                 // that one.
                 if ((points[0].z - (MagicNumbers.checkpointRadius + halfSize)) <= unitPos.z) {
