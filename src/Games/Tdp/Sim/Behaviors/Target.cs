@@ -66,8 +66,8 @@ namespace Games.Tdp.Sim.Behaviors
             if (!(otherTarget is UnitTarget)) {
                 return false;
             }
-            UnitTarget ut = (UnitTarget)otherTarget;
-            return ut.target == target;
+            UnitTarget otherUnitTarget = (UnitTarget)otherTarget;
+            return otherUnitTarget.target == target;
         }
     }
 
@@ -87,10 +87,10 @@ namespace Games.Tdp.Sim.Behaviors
             if (!(otherTarget is CheckpointTarget)) {
                 return false;
             }
-            CheckpointTarget ct = (CheckpointTarget)otherTarget;
+            CheckpointTarget otherCheckpointTarget = (CheckpointTarget)otherTarget;
             // CellPoint compares by value, so two searches for one checkpoint count as the same even
             // though FindCheckpointTarget clones it each time.
-            return ct.target == this.target;
+            return otherCheckpointTarget.target == this.target;
         }
 
         //----------------------------------------------------------------------
