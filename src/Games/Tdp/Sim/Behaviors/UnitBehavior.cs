@@ -127,7 +127,7 @@ namespace Games.Tdp.Sim.Behaviors
         //----------------------------------------------------------------------
         private Target FindCheckpointTarget() {
             // With no enemy in sight, the unit heads for a lane checkpoint ahead of it. Player 1
-            // advances toward lower z, and the other player toward higher z.
+            // advances toward higher z, and the other player toward lower z.
             var points = unit.simulation.board.checkpoints[unit.playerId];
             CellPoint unitPos = unit.body.pos;
             // Half the body extent, in cells. For example, size 1 gives 1.0 and size 2 gives 1.5,
