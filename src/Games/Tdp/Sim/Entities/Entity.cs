@@ -285,7 +285,7 @@ namespace Games.Tdp.Sim.Entities
 
 			if (currentAction != null)
 			{
-				// A running action ends as failed or complete depending on its state. A stopped
+				// A running action is finalized, which raises ActionFailedEvent for it. A stopped
 				// one is disposed without raising an event.
 				if (currentAction.state == TaskState.Running)
 				{
