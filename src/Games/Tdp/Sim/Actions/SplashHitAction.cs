@@ -67,7 +67,7 @@ namespace Games.Tdp.Sim.Actions
             int radius = (_areaSize - 1) / 2;
             // Units already at 0 hitpoints are skipped, so a kill is never counted twice across
             // overlapping splashes.
-            _targetEntities = entity.simulation.entityManager.units.Values.Where(e => !e.isDisposed && e.playerId != entity.playerId && e.health.hitpoints > 0 && !(EntityUtils.GetDistance(e, _targetPoint) > radius)).ToList();
+            _targetEntities = entity.simulation.entityManager.units.Values.Where(e => !e.isDisposed && e.playerId != entity.playerId && e.health.hitpoints > 0 && EntityUtils.GetDistance(e, _targetPoint) <= radius).ToList();
             _ids = _targetEntities.Select(e => e.id).ToList();
             foreach (UnitEntity target in _targetEntities) {
                 target.health.SetHealth(target.health.hitpoints - _hitpoints);

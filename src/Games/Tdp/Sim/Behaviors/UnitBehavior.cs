@@ -106,7 +106,7 @@ namespace Games.Tdp.Sim.Behaviors
             // Either way the closest one within sight range wins.
             if (unit.template.hit.hitType == HitType.Ground) {
                 UnitEntity enemy = entityManager.units.Values.Where(
-                    e => !e.isDisposed && e.playerId != entity.playerId && e.template.unitType != UnitType.Flying && !(EntityUtils.GetDistance(entity, e) > unit.template.sightRange)
+                    e => !e.isDisposed && e.playerId != entity.playerId && e.template.unitType != UnitType.Flying && EntityUtils.GetDistance(entity, e) <= unit.template.sightRange
                 ).OrderBy(e => EntityUtils.GetDistance(entity, e)).FirstOrDefault();
                 if (enemy != null) {
                     return new UnitTarget(enemy, unit.template.hitRange);
@@ -114,7 +114,7 @@ namespace Games.Tdp.Sim.Behaviors
             }
             else {
                 UnitEntity enemy = entityManager.units.Values.Where(
-                    e => !e.isDisposed && e.playerId != entity.playerId && !(EntityUtils.GetDistance(entity, e) > unit.template.sightRange)
+                    e => !e.isDisposed && e.playerId != entity.playerId && EntityUtils.GetDistance(entity, e) <= unit.template.sightRange
                 ).OrderBy(e => EntityUtils.GetDistance(entity, e)).FirstOrDefault();
                 if (enemy != null) {
                     return new UnitTarget(enemy, unit.template.hitRange);
