@@ -74,7 +74,7 @@ namespace Server
 			{
 				gameType = "tdp",
 				battleName = "Pvp battle",
-				rules = new BattleRules() { mapId = ((PlayerDescription)opponent).mapId, battleTime = 1800, overTime = 600, doubleManaTime = 900 },
+				rules = new BattleRules() { mapId = ((PlayerDescription)opponent).mapId, battleTime = MagicNumbers.battleMatchTicks, overTime = MagicNumbers.overtimeTicks, doubleManaTime = MagicNumbers.doubleManaTicks },
 				players = new Dictionary<string, PlayerDescriptionBase>() { { opponent.userId, opponent }, { player.userId, player } },
 			});
 			SendBattlesInfo(room);
