@@ -47,7 +47,7 @@ namespace Server
 					SendBattlesInfo(room);
 					return new CreateBattleOpResponse() { battleId = room.id };
 				case FindBattleOpRequest find:
-					if (find.gameType != "tdp" || find.playerDescription == null || find.playerDescription.userId != connection.userId)
+					if (find.gameType != MagicNumbers.gameType || find.playerDescription == null || find.playerDescription.userId != connection.userId)
 						return new ProtoOperationResponse() { returnCode = NotAllowed };
 					Pair(find.playerDescription);
 					return new ProtoOperationResponse();
@@ -72,7 +72,7 @@ namespace Server
 			_waiting.Remove(opponent.userId);
 			var room = _battle.CreateRoom(new BattleDescriptionBase()
 			{
-				gameType = "tdp",
+				gameType = MagicNumbers.gameType,
 				battleName = "Pvp battle",
 				rules = new BattleRules() { mapId = ((PlayerDescription)opponent).mapId, battleTime = MagicNumbers.battleMatchTicks, overTime = MagicNumbers.overtimeTicks, doubleManaTime = MagicNumbers.doubleManaTicks },
 				players = new Dictionary<string, PlayerDescriptionBase>() { { opponent.userId, opponent }, { player.userId, player } },
