@@ -41,7 +41,7 @@ namespace ClientFramework.UI
         }
 
         /// <summary>
-        /// Takes an int, as callers pass UILayer values and their numbers (e.g. 150 for Drag).
+        /// Takes an int; callers pass a UILayer value cast to int.
         /// </summary>
         public Transform GetLayer(int layer)
         {
