@@ -29,7 +29,7 @@ namespace ClientFramework.App
         /// <summary>
         /// Get sprite by Path
         /// </summary>
-        /// <param name="path">Path - e.g. Avatar/GameObject/AvatarLobbyController</param>
+        /// <param name="path">Path - e.g. App/Images/GoldChest</param>
         /// <returns>Sprite</returns>
         public Sprite GetSprite(string path)
         {
