@@ -154,10 +154,10 @@ namespace UnityEngine
 		{
 			if (_active == value)
 				return;
-			bool was = activeInHierarchy;
+			bool wasActive = activeInHierarchy;
 			_active = value;
-			if (was != activeInHierarchy)
-				Player.Activate(this, !was);
+			if (wasActive != activeInHierarchy)
+				Player.Activate(this, !wasActive);
 		}
 
 		public T AddComponent<T>() where T : Component
@@ -391,7 +391,7 @@ namespace UnityEngine
 			if (ReferenceEquals(newParent, _parent))
 				return;
 			var go = gameObject;
-			bool was = go.activeInHierarchy;
+			bool wasActive = go.activeInHierarchy;
 			Vector3 pos = position;
 			Quaternion rot = rotation;
 			if (_parent != null)
@@ -408,8 +408,8 @@ namespace UnityEngine
 				position = pos;
 				rotation = rot;
 			}
-			if (was != go.activeInHierarchy)
-				Player.Activate(go, !was);
+			if (wasActive != go.activeInHierarchy)
+				Player.Activate(go, !wasActive);
 		}
 
 		/// <summary>Finds a child by a slash path; under a placeholder prefab instance a missing child is made blank.</summary>
