@@ -3,6 +3,7 @@ using Framework.Common.Tasks;
 using ClientFramework;
 using ClientFramework.App;
 using ClientFramework.Battles;
+using ClientFramework.Server;
 
 
 namespace App.InitTasks
@@ -13,8 +14,8 @@ namespace App.InitTasks
         /// <summary>
         /// Event ids must match those the battle server proxy raises.
         /// </summary>
-        private const int ConnectErrorEvent = 20202;
-        private const int ConnectionAuthenticatedEvent = 20204;
+        private const int ConnectErrorEvent = (int)ConnectionEventType.ConnectionError;
+        private const int ConnectionAuthenticatedEvent = (int)ConnectionEventType.ConnectionAuthenticated;
 
         private bool _started;
 
