@@ -150,7 +150,7 @@ namespace App
 			battleMediator = GameObjectUtils.CreateObject<BattleMediator>("BattleMediator", transform);
 			// The "tdp" key must match the gameType set in battle descriptions so the coordinator
 			// can be found.
-			battleMediator.gameCoordinators.Add("tdp", new TdpGameCoordinator());
+			battleMediator.gameCoordinators.Add(Games.Tdp.Data.MagicNumbers.gameType, new TdpGameCoordinator());
 
 
 			// init static data

@@ -64,7 +64,7 @@ namespace App
 		{
 			var battleDescription = new BattleDescriptionBase
 			{
-				gameType = "tdp",
+				gameType = MagicNumbers.gameType,
 				battleName = "Pve battle",
 				rules = new BattleRules
 				{

@@ -7,6 +7,7 @@ using App.Users;
 using fastJSON;
 using Framework.Photon.Data;
 using Framework.Photon.Data.Battle;
+using Games.Tdp.Data;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -398,7 +399,7 @@ namespace App.Home
             // screen staying active.
             GameObject battleLauncherObj = new GameObject("pvp battle launcher");
             PvpBattleLauncher battleLauncher = battleLauncherObj.AddComponent<PvpBattleLauncher>();
-            battleLauncher.Initialize("tdp", lobbyMediator, battleMediator, TdpApplication.instance.OnBattleStarting, TdpApplication.instance.OnBattleComplete);
+            battleLauncher.Initialize(MagicNumbers.gameType, lobbyMediator, battleMediator, TdpApplication.instance.OnBattleStarting, TdpApplication.instance.OnBattleComplete);
             battleLauncher.Launch();
         }
 
@@ -428,7 +429,7 @@ namespace App.Home
 
             // Needs a coordinator registered under "tdp"; the cast fails if another type is stored
             // there.
-            TdpGameCoordinator gameCoordinator = (TdpGameCoordinator)TdpApplication.instance.battleMediator.gameCoordinators["tdp"];
+            TdpGameCoordinator gameCoordinator = (TdpGameCoordinator)TdpApplication.instance.battleMediator.gameCoordinators[MagicNumbers.gameType];
             BattleDescriptionBase battleDescription = gameCoordinator.CreateTestBattleDescription();
             
             GameObject battleLauncherObj = new GameObject("pve battle launcher");
@@ -443,7 +444,7 @@ namespace App.Home
         /// </summary>
         private void OnLocalBattleButtonClick()
         {
-            TdpGameCoordinator gameCoordinator = (TdpGameCoordinator)TdpApplication.instance.battleMediator.gameCoordinators["tdp"];
+            TdpGameCoordinator gameCoordinator = (TdpGameCoordinator)TdpApplication.instance.battleMediator.gameCoordinators[MagicNumbers.gameType];
             BattleDescriptionBase battleDescription = gameCoordinator.CreateTestBattleDescription();
 
             GameObject battleLauncherObj = new GameObject("local battle launcher");
@@ -454,7 +455,7 @@ namespace App.Home
 
         private void OnTestBattleButtonClick()
         {
-            TdpGameCoordinator gameCoordinator = (TdpGameCoordinator)TdpApplication.instance.battleMediator.gameCoordinators["tdp"];
+            TdpGameCoordinator gameCoordinator = (TdpGameCoordinator)TdpApplication.instance.battleMediator.gameCoordinators[MagicNumbers.gameType];
             BattleDescriptionBase battleDescription = gameCoordinator.CreateTestBattleDescription();
 
             GameObject battleLauncherObj = new GameObject("test battle launcher");
