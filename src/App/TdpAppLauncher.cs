@@ -11,7 +11,7 @@ namespace App
 	{
 		void Update()
 		{
-			var appObject = (GameObject)Instantiate(PrefabCache.Instance.GetPrefab("App/App"));
+			var appObject = Instantiate(PrefabCache.Instance.GetPrefab("App/App"));
 			appObject.name = "App";
 
 			Destroy(gameObject);

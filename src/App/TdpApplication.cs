@@ -180,7 +180,7 @@ namespace App
 			foreach (var boardId in maps.Keys)
 			{
 				var boardPrefab = Resources.Load<GameObject>("Game/Boards/" + boardId);
-				var board = (GameObject)Instantiate(boardPrefab);
+				var board = Instantiate(boardPrefab);
 				board.name = boardId;
 				board.transform.SetParent(_boardsRoot, false);
 				board.SetActive(false);
