@@ -222,8 +222,8 @@ namespace App
 
 				var battleLobbyInfo = battleLobbyInfos[0];
 
-				var obj = new GameObject("pve battle launcher");
-				var launcher = obj.AddComponent<RemoteBattleLauncher>();
+				var battleLauncherObj = new GameObject("pve battle launcher");
+				var launcher = battleLauncherObj.AddComponent<RemoteBattleLauncher>();
 				launcher.Initialize(battleLobbyInfo.id, lobbyMediator, battleMediator, OnBattleStarting, OnBattleComplete);
 				launcher.Launch();
 			}

@@ -50,8 +50,8 @@ namespace App
 
 		public override GameVisualizationBase CreateGameVisualization(IGameSimulation simulation, BattleDescriptionBase battleDescription)
 		{
-			var obj = new GameObject("GameVis");
-			var gameVis = obj.AddComponent<GameVisualization>();
+			var gameVisObj = new GameObject("GameVis");
+			var gameVis = gameVisObj.AddComponent<GameVisualization>();
 
 			gameVis.Initialize(simulation, TdpApplication.instance.staticGameData, TdpApplication.instance.staticGameViewData, battleDescription);
 			return gameVis;

@@ -100,9 +100,9 @@ namespace App.DB
 			// destroys it together with the mediator.
 			if(!TdpApplication.instance.settings.serverOn)
 			{
-				GameObject gameObject = new GameObject("Server");
-				gameObject.transform.SetParent(transform);
-				return gameObject.AddComponent<OfflineDBProxy>();
+				GameObject serverObj = new GameObject("Server");
+				serverObj.transform.SetParent(transform);
+				return serverObj.AddComponent<OfflineDBProxy>();
 			}
 
 			return base.CreateServerProxy();
