@@ -123,8 +123,8 @@ namespace App.Social.FBook
 					}
 
 					Debug.Log("FB response: " + fbResult.RawResult);
-					var o = JSON.Instance.Parse(fbResult.RawResult);
-					var profileInfo = new JsonNode(o);
+					var parsedResult = JSON.Instance.Parse(fbResult.RawResult);
+					var profileInfo = new JsonNode(parsedResult);
 					// The user id comes from the current access token, not from the response body;
 					// missing names fall back to empty strings.
 					var socialData = new UserSocialData

@@ -22,14 +22,14 @@ namespace App.UI.Rewards
 				case RewardType.Resource:
 					// Both subclasses use the same prefab, which must contain the Amount and View
 					// children.
-					var rrv = UIElement.Create<ResourceRewardView>("App/UI/Reward", parent, false, true);
-					rrv.Initialize((ResourceRewardData)rewardData);
-					return rrv;
+					var resourceRewardView = UIElement.Create<ResourceRewardView>("App/UI/Reward", parent, false, true);
+					resourceRewardView.Initialize((ResourceRewardData)rewardData);
+					return resourceRewardView;
 
 				case RewardType.Card:
-					var crv = UIElement.Create<CardRewardView>("App/UI/Reward", parent, false, true);
-					crv.Initialize((CardRewardData)rewardData);
-					return crv;
+					var cardRewardView = UIElement.Create<CardRewardView>("App/UI/Reward", parent, false, true);
+					cardRewardView.Initialize((CardRewardData)rewardData);
+					return cardRewardView;
 
 				default:
 					// Any reward type that is not Resource or Card throws instead of returning
