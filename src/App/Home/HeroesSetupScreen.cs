@@ -9,6 +9,7 @@ using ClientFramework.UI.Windows;
 using Framework.GameCore.Data;
 using GameVis.Tdp;
 using GameVis.Tdp.Entities.Views;
+using Games.Tdp.Data;
 using Games.Tdp.Data.Static;
 using Games.Tdp.Data.Static.Entities;
 using UnityEngine;
@@ -61,9 +62,9 @@ namespace App.Home {
 			// Moves the camera to the inventory viewpoint so the lineup units placed on the map
 			// are in view.
 			var cameraPoint = ClientApplication.instance.transform.Find("CameraPointInventory");
-			var camera = ClientApplication.instance.cameraController.camera.transform;
-			camera.position = cameraPoint.transform.position;
-			camera.rotation = cameraPoint.transform.rotation;
+			var cameraTransform = ClientApplication.instance.cameraController.camera.transform;
+			cameraTransform.position = cameraPoint.transform.position;
+			cameraTransform.rotation = cameraPoint.transform.rotation;
 			
 			RefreshCards();
 			RefreshCardViews();
@@ -250,7 +251,7 @@ namespace App.Home {
 			
 			var entity = new GameObject("Hero View " + unitViewData.id);
 			var view = entity.AddComponent<UnitView>();
-			view.Initialize(unitTemplate, unitViewData, 1);
+			view.Initialize(unitTemplate, unitViewData, MagicNumbers.leftPlayerId);
 			view.SetPos(VisUtils.PointToVector3(pos.x, pos.z, _mapData.width, _mapData.length));
 			return view;
 		}
