@@ -107,7 +107,7 @@ namespace App.Home {
             if (unitEntityTemplate.hit != null) {
                 // Example: hit power 50 with a cooldown of 20 gives 50 / 20 * 10 = 25.00. A zero
                 // cooldown would divide by zero.
-                AddParameter("DPS", ((float)unitEntityTemplate.hit.hitpoints / unitEntityTemplate.hitCooldown * 10).ToString("F"));
+                AddParameter("DPS", ((float)unitEntityTemplate.hit.hitpoints / unitEntityTemplate.hitCooldown * MagicNumbers.ticksPerSecond).ToString("F"));
                 AddParameter("Hit power", unitEntityTemplate.hit.hitpoints.ToString());
                 AddParameter("Hit type", unitEntityTemplate.hit.hitType.ToString());
                 AddParameter("Hit range", unitEntityTemplate.hitRange.ToString());
@@ -118,7 +118,7 @@ namespace App.Home {
             }
 
             if (unitEntityTemplate.moveStepDuration > 0) {
-                AddParameter("Move speed", (10f / unitEntityTemplate.moveStepDuration).ToString("F"));
+                AddParameter("Move speed", ((float)MagicNumbers.ticksPerSecond / unitEntityTemplate.moveStepDuration).ToString("F"));
             }
             AddParameter("Size", unitEntityTemplate.size.ToString());
         }
