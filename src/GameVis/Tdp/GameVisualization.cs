@@ -461,7 +461,7 @@ namespace GameVis.Tdp
         }
         #endregion
 
-        #region Public methods. Coordinate conversation
+        #region Public methods. Coordinate conversion
         public Vector3 PointToVector3(CellPoint cellPoint)
         {
             return VisUtils.PointToVector3(cellPoint.x, cellPoint.z, this.mapData.width, this.mapData.length);
