@@ -505,12 +505,12 @@ namespace GameVis.Tdp.PlayerControls
         {
             // Slots 0–3 of the hand map to the four card buttons and slot 4 is the next-card
             // preview, so cardsInHand needs at least five entries.
-            for (var i = 0; i < 4; i++)
+            for (var i = 0; i < MagicNumbers.cardsInHand; i++)
             {
                 var cardButton = _gameVisualization.gameScreen.cardButtons[i];
                 cardButton.SetCardType(player.cardsInHand[i]);
             }
-            _gameVisualization.gameScreen.nextCard.SetCardTemplate(player.cardsInHand[4]);
+            _gameVisualization.gameScreen.nextCard.SetCardTemplate(player.cardsInHand[MagicNumbers.cardsInHand]);
         }
 
         private CellPoint GetTouchCellPoint()

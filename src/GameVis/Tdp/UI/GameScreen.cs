@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using ClientFramework.UI.Windows;
+using Games.Tdp.Data;
 using Games.Tdp.Data.Commands;
 
 namespace GameVis.Tdp.UI
@@ -55,7 +56,7 @@ namespace GameVis.Tdp.UI
             manaPanel.Initialize(this);
 
             // Card slots are the children named Card1 to Card4, added to the list in that order.
-            for (var i = 1; i <= 4; i++)
+            for (var i = 1; i <= MagicNumbers.cardsInHand; i++)
             {
                 gameObject = rectTransform.Find("Card" + i).gameObject;
                 var cardButton = gameObject.AddComponent<CardButton>();
