@@ -209,7 +209,7 @@ namespace GameVis.Tdp
             // shows (1800-1500)*0.1 = 30 s. Past tick 1800 the value is negative, and adding 60
             // turns it into an overtime countdown: tick 1900 gives -10+60 = 50 s.
             float timerSeconds = (MagicNumbers.battleMatchTicks - this.time.tick) * MagicNumbers.tickDuration;
-            if (timerSeconds < 0) timerSeconds += 60;
+            if (timerSeconds < 0) timerSeconds += MagicNumbers.overtimeTicks * MagicNumbers.tickDuration;
             this.gameScreen.timerText.text = VisUtils.FormatTime((int)Mathf.Ceil(timerSeconds));
 
             // The double mana banner shows after tick 900 and the overtime banner after tick 1800.
