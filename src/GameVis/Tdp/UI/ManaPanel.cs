@@ -1,6 +1,5 @@
 using UnityEngine;
 using ClientFramework.UI;
-using Games.Tdp.Sim.Models;
 using UnityEngine.UI;
 using TMPro;
 
