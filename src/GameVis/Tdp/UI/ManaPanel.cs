@@ -1,5 +1,6 @@
 using UnityEngine;
 using ClientFramework.UI;
+using Games.Tdp.Data;
 using UnityEngine.UI;
 using TMPro;
 
@@ -42,10 +43,10 @@ namespace GameVis.Tdp.UI
 				return;
 			_valueText.text = player.mana.ToString();
 			// Fill is mana over 10, so a full bar means 10 mana; 5 mana fills half the bar.
-			_progressBar.fillAmount = player.mana / 10f;
+			_progressBar.fillAmount = player.mana / (float)MagicNumbers.maxMana;
 			// The float bar shows predicted mana on the same scale of 10, drawn alongside the
 			// current mana.
-			_progressBarFloat.fillAmount = player.predictedMana / 10f;
+			_progressBarFloat.fillAmount = player.predictedMana / MagicNumbers.maxMana;
 		}
 
 		public override void Dispose()
