@@ -303,7 +303,7 @@ namespace GameVis.Tdp.Entities
 			if (this.template.moveStepDuration > 0)
 			{
 				// Speed is 10 divided by the step duration. For example, a duration of 5 gives 2.
-				this.movement.Init(this.view.gameObject, 10f / this.template.moveStepDuration, this.template.unitType == Games.Tdp.Data.UnitType.Flying);
+				this.movement.Init(this.view.gameObject, Games.Tdp.Data.MagicNumbers.ticksPerSecond / (float)this.template.moveStepDuration, this.template.unitType == Games.Tdp.Data.UnitType.Flying);
 			}
 			return true;
 		}
