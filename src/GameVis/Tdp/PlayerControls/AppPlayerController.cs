@@ -397,7 +397,7 @@ namespace GameVis.Tdp.PlayerControls
             var opponentHeroes = _gameVisualization.entities.Values.Where(e => e.playerId == opponentPlayerId && e.entityType == EntityType.Unit && ((UnitEntity) e).template.unitType == UnitType.Hero).Select(e => e.id).ToList();
             // Index i links a hero id in this list to the territory key "P1_"/"P2_" plus i+1.
             var opponentTerritories = opponentPlayerId == MagicNumbers.leftPlayerId ? new List<int> { 3, 4, 5 } : new List<int> {6, 7, 8};
-            for (var i = 0; i < 3; i++)
+            for (var i = 0; i < MagicNumbers.battleHeroesCount; i++)
             {
                 if (!opponentHeroes.Contains(opponentTerritories[i]))
                     continue;
