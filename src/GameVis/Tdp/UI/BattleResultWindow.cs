@@ -150,15 +150,15 @@ namespace GameVis.Tdp.UI
                 // label is shown.
                 if (scoreA > 0)
                 {
-                    var goPlusExp = UIElement.Create<UIElement>("Game/UI/TextEffects/ExpInc", heroView.rectTransform, true, true);
-                    goPlusExp.GetComponent<TextMeshProUGUI>().text = "+" + scoreA + "xp";
+                    var expLabel = UIElement.Create<UIElement>("Game/UI/TextEffects/ExpInc", heroView.rectTransform, true, true);
+                    expLabel.GetComponent<TextMeshProUGUI>().text = "+" + scoreA + "xp";
                 }
             }
            
             // Player B
-            foreach (string cardId in playerB.heroes)
+            foreach (string heroId in playerB.heroes)
             {
-                var unitTemplate = (UnitEntityTemplate)gameVisualization.staticGameData.entityTemplates[cardId];
+                var unitTemplate = (UnitEntityTemplate)gameVisualization.staticGameData.entityTemplates[heroId];
                 var heroCardView = HeroCardView.Create(unitTemplate, _playerBHeroesContainer);
                 _playerBHeroes.Add(heroCardView);
             }
