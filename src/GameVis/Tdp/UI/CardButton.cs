@@ -9,7 +9,7 @@ using UnityEngine.UI;
 namespace GameVis.Tdp.UI
 {
     /// <summary>
-    /// One playable card slot; it forwards pointer events to the screen's callbacks and shows mana
+    /// One playable card slot; it forwards pointer events to its callbacks and shows mana
     /// cooldown and lock state.
     /// </summary>
     public class CardButton: UIElement, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
