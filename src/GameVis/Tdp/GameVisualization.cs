@@ -284,12 +284,12 @@ namespace GameVis.Tdp
                 ? mapData.cameraPoints["Player1"]
                 : mapData.cameraPoints["Player2"];
 
-            var camera = ClientApplication.instance.cameraController.camera.transform;
-            camera.position = new Vector3(observePoint.x, observePoint.y, observePoint.z);
-            camera.rotation = Quaternion.Euler(observePoint.rotX, observePoint.rotY, observePoint.rotZ);
+            var cameraTransform = ClientApplication.instance.cameraController.camera.transform;
+            cameraTransform.position = new Vector3(observePoint.x, observePoint.y, observePoint.z);
+            cameraTransform.rotation = Quaternion.Euler(observePoint.rotX, observePoint.rotY, observePoint.rotZ);
 
-            iTween.MoveTo(camera.gameObject, new Vector3(targetPoint.x, targetPoint.y, targetPoint.z), 2);
-            iTween.RotateTo(camera.gameObject, new Vector3(targetPoint.rotX, targetPoint.rotY, targetPoint.rotZ), 2);
+            iTween.MoveTo(cameraTransform.gameObject, new Vector3(targetPoint.x, targetPoint.y, targetPoint.z), 2);
+            iTween.RotateTo(cameraTransform.gameObject, new Vector3(targetPoint.rotX, targetPoint.rotY, targetPoint.rotZ), 2);
 
             this.gameScreen.gameObject.SetActive(true);
 
