@@ -1,6 +1,5 @@
 using ClientFramework.UI;
 using TMPro;
-using Games.Tdp.Data.Static.Attributes;
 using Games.Tdp.Data.Events;
 using UnityEngine;
 using UnityEngine.UI;
