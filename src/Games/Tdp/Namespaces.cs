@@ -2,11 +2,3 @@
 namespace Games.Tdp.Sim.Entities.Models
 {
 }
-
-namespace Games.Tdp.Sim.Models
-{
-}
-
-namespace Games.Tdp.Data.Static.Attributes
-{
-}
